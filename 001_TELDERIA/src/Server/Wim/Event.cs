@@ -1,0 +1,30 @@
+using System.Runtime.Serialization;
+
+namespace TELDERIA.Server.Wim
+{
+    [DataContract]
+    public class Event
+    {
+        /// <summary>
+        /// Type is filled from "type" text via _s_Type and is not serialized directly.
+        /// </summary>
+        [IgnoreDataMember]
+        public EventType Type = default(EventType);
+        /// <summary>
+        /// Starts null; stays null when the payload has no "eventData".
+        /// </summary>
+        [DataMember(Name = "eventData")]
+        public EventData EventData = default(EventData);
+        [DataMember(Name = "seqNum")]
+        public int SeqNum = 0;
+        [DataMember(Name = "type")]
+        public string _s_Type { get
+                {
+                    return EnumStrings.ToName(Type);
+                }
+            set
+                {
+                    Type = EnumStrings.Parse<EventType>(value);
+                } }
+    }
+}

@@ -1,0 +1,43 @@
+namespace TELDERIA.Server.Wim
+{
+    public enum SMSErrors
+    {
+        [JsonString( "1" )] _1 = 0,
+        [JsonString( "400" )] _400 = 1,
+        [JsonString( "500" )] _500 = 2,
+        [JsonString( "510" )] _510 = 3,
+        [JsonString( "520" )] _520 = 4,
+        [JsonString( "530" )] _530 = 5,
+        [JsonString( "540" )] _540 = 6,
+        [JsonString( "550" )] _550 = 7,
+        [JsonString( "560" )] _560 = 8,
+        [JsonString( "570" )] _570 = 9,
+        [JsonString( "580" )] _580 = 10,
+        [JsonString( "590" )] _590 = 11,
+        [JsonString( "600" )] _600 = 12,
+        [JsonString( "1000" )] _1000 = 13,
+        [JsonString( "1010" )] _1010 = 14,
+        [JsonString( "1020" )] _1020 = 15,
+        [JsonString( "1030" )] _1030 = 16,
+        [JsonString( "1040" )] _1040 = 17,
+        [JsonString( "1050" )] _1050 = 18,
+        [JsonString( "1060" )] _1060 = 19,
+        [JsonString( "1070" )] _1070 = 20,
+        [JsonString( "1080" )] _1080 = 21,
+        [JsonString( "1090" )] _1090 = 22,
+        [JsonString( "1100" )] _1100 = 23,
+        [JsonString( "1110" )] _1110 = 24,
+        [JsonString( "1120" )] _1120 = 25,
+        [JsonString( "1130" )] _1130 = 26,
+        [JsonString( "1140" )] _1140 = 27,
+        [JsonString( "1500" )] _1500 = 28,
+        [JsonString( "1510" )] _1510 = 29,
+        [JsonString( "1520" )] _1520 = 30,
+        [JsonString( "1530" )] _1530 = 31,
+        [JsonString( "1540" )] _1540 = 32,
+        [JsonString( "1550" )] _1550 = 33,
+        [JsonString( "1560" )] _1560 = 34,
+        [JsonString( "1570" )] _1570 = 35,
+        [JsonString( "3000" )] _3000 = 36
+    }
+}

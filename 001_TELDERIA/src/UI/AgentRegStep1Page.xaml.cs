@@ -1,0 +1,38 @@
+using System.Windows;
+using System.Windows.Controls;
+using Microsoft.Phone.Controls;
+using TELDERIA.Debug;
+using TELDERIA.Server;
+
+namespace TELDERIA.UI
+{
+	public partial class AgentRegStep1Page : PhoneApplicationPage
+	{
+		/// <summary>
+		/// Static, so the profile is set before navigation and shared by every instance of this
+		/// page.
+		/// </summary>
+		public static ProfileBase Profile;
+		public AgentRegStep1Page()
+		{
+			InitializeComponent();
+		}
+
+		private void ListPicker_Tap(object sender, System.Windows.Input.GestureEventArgs e)
+		{
+			ListPicker listPiker = sender as ListPicker;
+			// A non-null Tag means this tap was already handled and the picker opened; clear the
+			// flag and return so the tap does not open the picker a second time.
+			if (listPiker.Tag != null) { listPiker.Tag = null; return; }
+			listPiker.Tag = true;
+			listPiker.Open();
+		}
+
+		private void Next_Tap(object sender, System.Windows.Input.GestureEventArgs e)
+		{
+			// 1u selects the step after this page in the registration flow.
+			Helper.Navigate.RegisterNewAccount(this, Profile, 1u);
+		}
+
+	}
+}

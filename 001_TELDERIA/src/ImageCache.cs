@@ -34,8 +34,8 @@ namespace TELDERIA
 
 				if (__storage__.FileExists (fileName))
 				{
-					using (var reader = __storage__.OpenReader (fileName, new DataContractSerializer (typeof (Dictionary<int, string>))))
-						lastModificationTable = reader.Read ();
+					using (var reader = __storage__.SerializedReader (fileName, new DataContractSerializer (typeof (Dictionary<int, string>))))
+						lastModificationTable = (Dictionary<int, string>)reader.Read ();
 				}
 			}
 
@@ -61,7 +61,7 @@ namespace TELDERIA
 		{
 			var image = new BitmapImage ();
 
-			CachingEngine.Instance.Add (new AsyncRequest
+			SyncController.LowPriority.Enqueue (new AsyncRequest
 				{
 					BitmapImage = image,
 					OnError = onerror,
@@ -74,7 +74,7 @@ namespace TELDERIA
 			return image;
 		}
 
-		private class AsyncRequest : ActionBase
+		private class AsyncRequest : ISyncAction
 		{
 			private AutoResetEvent _sync = new AutoResetEvent (false);
 
@@ -90,7 +90,7 @@ namespace TELDERIA
 			{
 			}
 
-			public override void Execute ()
+			public void Run ()
 			{
 				try
 				{

@@ -17,7 +17,7 @@ namespace TELDERIA
     /// Each getter reads the next object from one shared stream, so callers must call them in the
     /// order the data was written.
     /// </summary>
-    class PersistanceV2iso:IDisposable, iPersists
+    partial class PersistanceV2iso:IDisposable, Data.IStorage
     {
         /// <summary>
         /// One serializer reads every kind of object from the same stream, so it must be set up to

@@ -6,7 +6,7 @@ using System.Text;
 using System.Runtime.Serialization;
 using System.Collections.Generic;
 
-internal class StateReader : BinaryReader, IDisposable, ix
+internal partial class StateReader : BinaryReader, IDisposable, ix
 {
 	public StateReader(Stream stream) : base(stream, Encoding.UTF8) { }
 

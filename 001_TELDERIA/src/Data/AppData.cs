@@ -11,7 +11,7 @@ using System.Windows.Threading;
 using System.IO.IsolatedStorage;
 using System.IO;
 using TELDERIA.Server;
-using TELDERIA.Server.Statuses;
+using static TELDERIA.Server.Statuses;
 using TELDERIA.UI;
 using TELDERIA.Localization;
 using TELDERIA.Utils.Runtime;
@@ -156,7 +156,7 @@ namespace TELDERIA.Data
                 // The agent URL is worked out only when there are profiles and none of them is a
                 // Torvono profile.
                 if (Profiles.Count > 0 && Profiles.OfType<TorvonoProfile>().FirstOrDefault() == null)
-                    AppStatistics.CalculateAgentUrl();
+                    AppStatistics.Save();
 
                 // The job is unscheduled before it is scheduled again, so repeated calls leave one
                 // job of each kind. Both jobs run after 15000 ms.
@@ -390,7 +390,7 @@ namespace TELDERIA.Data
                 if ((flags & AppDataElement.Profiles) == AppDataElement.Profiles)
                 {
                     using (var writer = new AppDataWriter(storage, ProfilesStorage))
-                        writer.WriteProfiles(Instance.Profiles);
+                        writer.Write(Instance.Profiles);
                 }
 
                 // With updatedProfile null, the contact list of every profile is written;
@@ -408,7 +408,7 @@ namespace TELDERIA.Data
                             if (!storage.DirectoryExists(saveDir))
                                 storage.CreateDirectory(saveDir);
                             using (var profilewriter = new AppDataWriter(storage, saveFile))
-                                profilewriter.WriteContactList(profile.Groups);
+                                profilewriter.Write(profile.Groups);
                         }
                     }
                     else
@@ -418,20 +418,23 @@ namespace TELDERIA.Data
                         if (!storage.DirectoryExists(saveDir))
                             storage.CreateDirectory(saveDir);
                         using (var profilewriter = new AppDataWriter(storage, saveFile))
-                            profilewriter.WriteContactList(updatedProfile.Groups);
+                            profilewriter.Write(updatedProfile.Groups);
                     }
                 }
                 if ((flags & AppDataElement.OpenChats) == AppDataElement.OpenChats)
                 {
                     using (var writer = new AppDataWriter(storage, OpenChatsStorage))
-                        writer.WriteOpenChats(appDataOpenChats.Where(a => a != null && !string.IsNullOrEmpty(a.Id))
+                        writer.Write(appDataOpenChats.Where(a => a != null && !string.IsNullOrEmpty(a.Id))
                             .Select(a => string.Format("{0}\n{1}", a.Profile.Login, a.Id)).ToList());
                 }
                 if ((flags & AppDataElement.Notifications) == AppDataElement.Notifications)
                 {
                     using (var writer = new AppDataWriter(storage, NotificationsStorage))
-                        writer.WriteNotifications(appDataNotifications);
+                        writer.Write(appDataNotifications);
                 }
+                // The setter of KnownTileUrls writes the list to its own file.
+                if ((flags & AppDataElement.PushKnownUrls) == AppDataElement.PushKnownUrls)
+                    PushService.KnownTileUrls = PushService.KnownTileUrls;
             }
         }
 

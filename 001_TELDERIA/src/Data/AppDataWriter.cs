@@ -489,7 +489,7 @@ namespace TELDERIA.Data
 
          public void Write(IncomingAuthorizationNotification src)
          {
-            Write(src.Timestamp);
+            Write(src.respond);
             Write(src.Message);
          }
 

@@ -19,9 +19,9 @@ namespace TELDERIA.Data
 
         public static AppResources Instance = new AppResources();
 
-        public static UI UiStrings = new UI();
+        public static Localization.UI UiStrings = new Localization.UI();
 
-        public UI Strings
+        public Localization.UI Strings
         {
             get { return UiStrings; }
         }

@@ -671,23 +671,23 @@ namespace TELDERIA.Data
 				// The toolbar list also holds a Connecting entry that the profile list does not
 				// have; the position of each entry is fixed here.
 				IcqToobar = new[] {
-                                                  new Status(Server.Statuses.ClientStatusGeneral.Mobile, UI.ICQ_ClientStatus_Mobile, toolbarset  + "/icq-toolbar/MobileOnline.png"), 
-                                                  new Status(Server.Statuses.ClientStatusGeneral.Busy, UI.ICQ_ClientStatus_Busy, toolbarset  + "/icq-toolbar/Busy.png"), 
-                                                  new Status(Server.Statuses.ClientStatusGeneral.Away, UI.ICQ_ClientStatus_Away, toolbarset + "/icq-toolbar/Away.png"), 
-                                                  new Status(Server.Statuses.ClientStatusGeneral.NotAvailable, UI.ICQ_ClientStatus_NotAvailable, toolbarset  + "/icq-toolbar/NotAvailable.png"), 
-                                                  new Status(Server.Statuses.ClientStatusGeneral.Invisible, UI.ICQ_ClientStatus_Invisible, toolbarset + "/icq-toolbar/Invisible.png"), 
-                                                  new Status(Server.Statuses.ClientStatusGeneral.ReadyForChat, UI.ICQ_ClientStatus_ReadyForChat, toolbarset  + "/icq-toolbar/ReadyForChat.png"), 
-                                                  new Status(Server.Statuses.ClientStatusGeneral.Offline, UI.ICQ_ClientStatus_Offline, toolbarset  + "/icq-toolbar/Offline.png"),
-                                                  new Status(Server.Statuses.ClientStatusGeneral.Connecting, UI.ClientState_Connecting, toolbarset  + "/icq-toolbar/Connecting.png"),
+                                                  new Status(Server.Statuses.ClientStatusGeneral.Mobile, Localization.UI.ICQ_ClientStatus_Mobile, toolbarset  + "/icq-toolbar/MobileOnline.png"), 
+                                                  new Status(Server.Statuses.ClientStatusGeneral.Busy, Localization.UI.ICQ_ClientStatus_Busy, toolbarset  + "/icq-toolbar/Busy.png"), 
+                                                  new Status(Server.Statuses.ClientStatusGeneral.Away, Localization.UI.ICQ_ClientStatus_Away, toolbarset + "/icq-toolbar/Away.png"), 
+                                                  new Status(Server.Statuses.ClientStatusGeneral.NotAvailable, Localization.UI.ICQ_ClientStatus_NotAvailable, toolbarset  + "/icq-toolbar/NotAvailable.png"), 
+                                                  new Status(Server.Statuses.ClientStatusGeneral.Invisible, Localization.UI.ICQ_ClientStatus_Invisible, toolbarset + "/icq-toolbar/Invisible.png"), 
+                                                  new Status(Server.Statuses.ClientStatusGeneral.ReadyForChat, Localization.UI.ICQ_ClientStatus_ReadyForChat, toolbarset  + "/icq-toolbar/ReadyForChat.png"), 
+                                                  new Status(Server.Statuses.ClientStatusGeneral.Offline, Localization.UI.ICQ_ClientStatus_Offline, toolbarset  + "/icq-toolbar/Offline.png"),
+                                                  new Status(Server.Statuses.ClientStatusGeneral.Connecting, Localization.UI.ClientState_Connecting, toolbarset  + "/icq-toolbar/Connecting.png"),
                                           };
 				IcqProfile = new[] {
-                                                new Status(Server.Statuses.ClientStatusGeneral.Mobile, UI.ICQ_ClientStatus_Mobile, themedset  + "/icq/MobileOnline.png"), 
-                                                new Status(Server.Statuses.ClientStatusGeneral.Busy, UI.ICQ_ClientStatus_Busy, themedset  + "/icq/Busy.png"), 
-                                                new Status(Server.Statuses.ClientStatusGeneral.Away, UI.ICQ_ClientStatus_Away, themedset + "/icq/Away.png"), 
-                                                new Status(Server.Statuses.ClientStatusGeneral.NotAvailable, UI.ICQ_ClientStatus_NotAvailable, themedset  + "/icq/NotAvailable.png"), 
-                                                new Status(Server.Statuses.ClientStatusGeneral.Invisible, UI.ICQ_ClientStatus_Invisible, themedset + "/icq/Invisible.png"), 
-                                                new Status(Server.Statuses.ClientStatusGeneral.ReadyForChat, UI.ICQ_ClientStatus_ReadyForChat, themedset  + "/icq/ReadyForChat.png"), 
-                                                new Status(Server.Statuses.ClientStatusGeneral.Offline, UI.ICQ_ClientStatus_Offline, themedset  + "/icq/Offline.png"),
+                                                new Status(Server.Statuses.ClientStatusGeneral.Mobile, Localization.UI.ICQ_ClientStatus_Mobile, themedset  + "/icq/MobileOnline.png"), 
+                                                new Status(Server.Statuses.ClientStatusGeneral.Busy, Localization.UI.ICQ_ClientStatus_Busy, themedset  + "/icq/Busy.png"), 
+                                                new Status(Server.Statuses.ClientStatusGeneral.Away, Localization.UI.ICQ_ClientStatus_Away, themedset + "/icq/Away.png"), 
+                                                new Status(Server.Statuses.ClientStatusGeneral.NotAvailable, Localization.UI.ICQ_ClientStatus_NotAvailable, themedset  + "/icq/NotAvailable.png"), 
+                                                new Status(Server.Statuses.ClientStatusGeneral.Invisible, Localization.UI.ICQ_ClientStatus_Invisible, themedset + "/icq/Invisible.png"), 
+                                                new Status(Server.Statuses.ClientStatusGeneral.ReadyForChat, Localization.UI.ICQ_ClientStatus_ReadyForChat, themedset  + "/icq/ReadyForChat.png"), 
+                                                new Status(Server.Statuses.ClientStatusGeneral.Offline, Localization.UI.ICQ_ClientStatus_Offline, themedset  + "/icq/Offline.png"),
 											};
 				// All messaging networks share the ICQ status texts and differ only in the icon
 				// folder.
@@ -1707,7 +1707,7 @@ namespace TELDERIA.Data
 			get
 			{
 				// The name is looked up again on every read, so it follows the current UI culture.
-				return UI.ResourceManager.GetString(_namekey, UI.Culture);
+				return Localization.UI.ResourceManager.GetString(_namekey, Localization.UI.Culture);
 			}
 		}
 

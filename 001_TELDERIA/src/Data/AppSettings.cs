@@ -8,8 +8,8 @@ namespace TELDERIA.Data
     using System.Globalization;
     using System.Runtime.Serialization;
 
-    using AppStat = TELDERIA.AppStatistics;
-    using AppSch = TELDERIA.AppScheme;
+    using AppStat = TELDERIA.Data.AppStatistics;
+    using AppSch = TELDERIA.Data.AppScheme;
 
     #endregion
 
@@ -144,7 +144,7 @@ namespace TELDERIA.Data
                     // сбрасываем инкрементированное число немного позже
                     Scheduler.Instance.Schedule(
                         10000,
-                        delegate { AppData.SaveData(AppDataElement.Settings, null); },
+                        delegate { AppData.SaveAppState(AppDataElement.Settings, null); },
                         _syncLUniqueIdentifier);
                 }
 
@@ -450,7 +450,7 @@ namespace TELDERIA.Data
                     if (AppResources.UiScheme != null)
                     {
                         // для статистики
-                        AppStat.Flurry.LogColorSchemeChanged(_colorScheme);
+                        AppStat.Flurry.FlurrySchemeSelected(_colorScheme);
                     }
 
                     // The new scheme must be stored before the event fires, so that handlers read

@@ -8,7 +8,7 @@ using Microsoft.Phone.Controls;
 using System.Windows;
 using System.Globalization;
 using TELDERIA.Server.Torvono;
-using TELDERIA.Server.Statuses;
+using static TELDERIA.Server.Statuses;
 using FlurryWP7SDK;
 using FlurryWP7SDK.Models;
 using TELDERIA.Server.FilesTeldeRia;

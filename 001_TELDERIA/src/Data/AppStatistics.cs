@@ -8,7 +8,7 @@ using Microsoft.Phone.Controls;
 using System.Windows;
 using System.Runtime.Serialization;
 using TELDERIA.Server.Torvono;
-using TELDERIA.Server.Statuses;
+using static TELDERIA.Server.Statuses;
 using TELDERIA.Server;
 
 namespace TELDERIA.Data

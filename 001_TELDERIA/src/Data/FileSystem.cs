@@ -37,7 +37,7 @@ namespace TELDERIA.Data
 
         public static string GetHystoryFileName(TELDERIA.Server.ContactBase contact, IsolatedStorageFile storage)
         {
-            TELDERIA.Server.ProfileBase hostProfile = contact.HostProfile;
+            TELDERIA.Server.ProfileBase hostProfile = contact.Profile;
             string contactPath = GetProfileFolder(hostProfile) + "/history";
             // The history folder is created here, so asking for a file name has a side effect on
             // storage.

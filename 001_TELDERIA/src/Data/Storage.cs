@@ -45,7 +45,7 @@ namespace TELDERIA.Data
                             // Dispose(false) releases the reader without closing the MemoryStream,
                             // because the same stream is handed to Binary next.
                             r.Dispose(false);
-                            return new Binary(m);
+                            return new StateReader(m);
                         case OBJECT_XML:
                             // The reader is returned positioned just after the tag byte, so later
                             // Read* calls start at the payload.
@@ -54,7 +54,7 @@ namespace TELDERIA.Data
                             // An unknown first byte means the file has no tag. The in-memory copy
                             // is dropped and the file is reopened from the start for XmlStorage.
                             r.Dispose();
-                            return new XmlStorage(f.OpenFile(filename, FileMode.Open, FileAccess.Read), s);
+                            return new PersistanceV2iso(f.OpenFile(filename, FileMode.Open, FileAccess.Read), s);
                     }
                 }
             }
@@ -478,7 +478,7 @@ namespace TELDERIA.Data
                  BuddyIcon = ReadString(),
                  DisplayName = ReadString(), StatusMsg = ReadString(),
                  UnsentMessage = ReadString(),
-                 CurrentStatus = Server.Statuses.ClientStatusGeneral.Offline
+                 State = Server.Statuses.ClientStatusGeneral.Offline
             };
         }
 
@@ -493,7 +493,7 @@ namespace TELDERIA.Data
         private TELDERIA.UI.IncomingAuthorizationNotification ReadAuthRequest() {
             // Convert.ToBoolean(ReadByte()) and ReadBoolean both consume one byte. The stream
             // format is the same either way.
-            return new UI.IncomingAuthorizationNotification() { IsHandled = Convert.ToBoolean(ReadByte()), Message = ReadString() };
+            return new UI.IncomingAuthorizationNotification() { respond = Convert.ToBoolean(ReadByte()), Message = ReadString() };
         }
 
         private Server.Wim.PhoneRegistrationState ReadPhoneRegistration() {
@@ -565,7 +565,7 @@ namespace TELDERIA.Data
                 Phones = ReadString(),
                 Type = (Server.Torvono.torvonoContact.ContactType)ReadInt32(),
                 IsInList = ReadBoolean(), UnsentMessage = ReadString(),
-                CurrentStatus = Server.Statuses.ClientStatusGeneral.Offline
+                State = Server.Statuses.ClientStatusGeneral.Offline
             };
         }
         /// <summary>
@@ -585,7 +585,7 @@ namespace TELDERIA.Data
                 Phones = ReadString(),
                 Type = (Server.Torvono.torvonoContact.ContactType)ReadInt32(),
                 IsInList = ReadBoolean(), UnsentMessage = ReadString(),
-                CurrentStatus = Server.Statuses.ClientStatusGeneral.Offline
+                State = Server.Statuses.ClientStatusGeneral.Offline
             };
         }
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TELDERIA.Server.Statuses;
+using static TELDERIA.Server.Statuses;
 using TELDERIA.Server;
 using TELDERIA.Server.Wim;
 

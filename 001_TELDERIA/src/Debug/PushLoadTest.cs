@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using TELDERIA.Server.Wim;
-using TELDERIA.Server.Statuses;
+using static TELDERIA.Server.Statuses;
 using TELDERIA.Server;
 
 namespace TELDERIA.Debug

@@ -30,6 +30,11 @@ namespace TELDERIA.Localization
         /// </summary>
         public  BitmapImage Icon { get; private set; }
 
+        /// <summary>
+        /// Status type (the same as Id).
+        /// </summary>
+        public  Server.Statuses.ClientStatusGeneral Value { get { return Id; } }
+
         public Status(TELDERIA.Server.Statuses.ClientStatusGeneral id, string name, string iconuri)
         {
             Id = id;
@@ -52,6 +57,16 @@ namespace TELDERIA.Localization
             // member Away give "Status_Away".
             return (from a1 in ids 
                     select new Status(a1, UI.ResourceManager.GetString(namePrefix + a1.ToString()), iconPrefix + a1.ToString() + ".png")).ToArray();
+        }
+
+        /// <summary>
+        /// Loads a status set. Sets of plain statuses become tables indexed by status value, as
+        /// contacts look them up by (int)status; sets with agent statuses keep the order of ids,
+        /// which is their display order.
+        /// </summary>
+        internal static Status[] Load(Server.Statuses.ClientStatusGeneral[] ids, string namePrefix, string iconPrefix)
+        {
+            return ids.Max() < Server.Statuses.ClientStatusGeneral.AgentX01 ? CreateIndexed(ids, namePrefix, iconPrefix) : Create(ids, namePrefix, iconPrefix);
         }
 
         /// <summary>

@@ -6,12 +6,12 @@ namespace TELDERIA.Server
     /// <summary>
     /// Класс, реализующий сравнение для сортировки контактов
     /// </summary>
-    class ContactBaseComparer : IComparer<ContactBase>, IEqualityComparer<ContactBase>
+    class ContactComparer : IComparer<ContactBase>, IEqualityComparer<ContactBase>
     {
         /// <summary>
         /// Статически создаваемый экземпляр, для сравнения
         /// </summary>
-        public static readonly ContactBaseComparer Instance = new ContactBaseComparer();
+        public static readonly ContactComparer Instance = new ContactComparer();
 
         /// <summary>
         /// Сравнивает контакты для сортировки
@@ -29,7 +29,7 @@ namespace TELDERIA.Server
             var wimContact1 = x as Wim.WimContact;
             if (wimContact1 != null)
             {
-                switch (wimContact1.Status)
+                switch (wimContact1.State)
                 {
                     case Statuses.ClientStatusGeneral.NotAuthorized:
                         priority1 = 0;
@@ -57,7 +57,7 @@ namespace TELDERIA.Server
                     {
                         priority1 = 1;
                     }
-                    else if (torvonoContact1.Status == Statuses.ClientStatusGeneral.Offline)
+                    else if (torvonoContact1.State == Statuses.ClientStatusGeneral.Offline)
                     {
                         priority1 = 2;
                     }
@@ -87,7 +87,7 @@ namespace TELDERIA.Server
             var wimContact2 = y as Wim.WimContact;
             if (wimContact2 != null)
             {
-                switch (wimContact2.Status)
+                switch (wimContact2.State)
                 {
                     case Statuses.ClientStatusGeneral.NotAuthorized:
                         priority2 = 0;
@@ -113,7 +113,7 @@ namespace TELDERIA.Server
                     {
                         priority2 = 1;
                     }
-                    else if (torvonoContact2.Status == Statuses.ClientStatusGeneral.Offline)
+                    else if (torvonoContact2.State == Statuses.ClientStatusGeneral.Offline)
                     {
                         priority2 = 2;
                     }

@@ -195,5 +195,13 @@ namespace TELDERIA.Server
                 group.PushUpdated();
             }
         }
+
+        /// <summary>
+        /// Сообщает об изменении свойств IM (то же, что PushUpdated()).
+        /// </summary>
+        protected void NotifyPropertyChanged()
+        {
+            PushUpdated();
+        }
     }
 }

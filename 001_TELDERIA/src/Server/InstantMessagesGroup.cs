@@ -160,7 +160,7 @@ namespace TELDERIA.Server
 
 			if (this[0].IsOutgoing && this[0].IsFileTransfer && int.TryParse(this[0].Text, out FileId))
 			{
-				FileUpload upload = Agent.GetFileUpload(FileId);
+				FileUpload upload = FileUploader.Find(FileId);
 				if (upload != null && !string.IsNullOrEmpty(upload.FriendlyLink))
 					Clipboard.SetText(upload.FriendlyLink);
 				return;
@@ -185,6 +185,12 @@ namespace TELDERIA.Server
 
 			Clipboard.SetText(String.Join(Environment.NewLine, this.Select((im) => im.Text)));
 		}
+
+		/// <summary>
+		/// Копирует в буфер обмена ссылку на файл или текст группы (см. TryCopyLink()).
+		/// </summary>
+		internal void Copy() { TryCopyLink(); }
+		internal void RepeatToClipboard() { TryCopyLink(); }
 
         public override string ToString()
         {

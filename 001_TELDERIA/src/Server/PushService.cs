@@ -71,8 +71,8 @@ namespace TELDERIA.Server {
             get {
                 if (knownUrls == null) {
                     using (var storage = IsolatedStorageFile.GetUserStoreForApplication()) {
-                        using (var reader = storage.ReadStream(PushServiceKnownHostsFile, KnownHostSerializer)) {
-                            knownUrls = (ObservableCollection<Uri>)reader.ReadObject();
+                        using (var reader = storage.SerializedReader(PushServiceKnownHostsFile, KnownHostSerializer)) {
+                            knownUrls = (ObservableCollection<Uri>)reader.Read();
                         }
                     }
                     if (knownUrls == null) {
@@ -196,7 +196,7 @@ namespace TELDERIA.Server {
                 CurrentChannel.UnbindToShellTile();
             }
             CurrentChannel_ChangeTileOption();
-            AppData.Do(AppDataElement.PushKnownUrls, null);
+            AppData.SaveAppState(AppDataElement.PushKnownUrls, null);
         }
 
         /// <summary> Handles push notification channel token updates </summary>

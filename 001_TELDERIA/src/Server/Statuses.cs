@@ -41,14 +41,18 @@ namespace TELDERIA.Server {
             /// </summary>
             AgentX21, AgentX22, AgentX23, AgentX24, AgentX25, AgentX26, AgentX27, AgentX28, AgentX29, AgentX30 = 120,
             AgentX31 = 131, AgentX32, AgentX33, AgentX34, AgentX35, AgentX36, AgentX37, AgentX38, AgentX39, AgentX40,
-            AgentX41, AgentX42, AgentX43, AgentX44, AgentX45, AgentX46, AgentX47, AgentX48
+            AgentX41, AgentX42, AgentX43, AgentX44, AgentX45, AgentX46, AgentX47, AgentX48,
+            // Aliases: Available is the name WimProfile keeps for Online; Pending (authorization
+            // awaited) compares as NotAuthorized. Declared last, in this order, so that ToString of
+            // every value (used for resource keys and icon names) stays as it was.
+            Pending = NotAuthorized, Available = Online
         }
 
         /// <summary>
         /// Entries are looked up by position, so the order defines the mapping. For example,
         /// position 0 is NotAuthorized, 2 is Online and 16 is Unknown, out of 17 entries.
         /// </summary>
-        internal static ClientStatusGeneral[] StatusCodeMap = new[] { ClientStatusGeneral.NotAuthorized, ClientStatusGeneral.Offline, ClientStatusGeneral.Online, ClientStatusGeneral.Busy, ClientStatusGeneral.ReadyForChat, ClientStatusGeneral.Away, ClientStatusGeneral.Mobile, ClientStatusGeneral.Dnd, ClientStatusGeneral.NotAvailable, ClientStatusGeneral.Invisible,
+        internal static ClientStatusGeneral[] Status = new[] { ClientStatusGeneral.NotAuthorized, ClientStatusGeneral.Offline, ClientStatusGeneral.Online, ClientStatusGeneral.Busy, ClientStatusGeneral.ReadyForChat, ClientStatusGeneral.Away, ClientStatusGeneral.Mobile, ClientStatusGeneral.Dnd, ClientStatusGeneral.NotAvailable, ClientStatusGeneral.Invisible,
                                                               ClientStatusGeneral.Evil, ClientStatusGeneral.Depressed, ClientStatusGeneral.AtHome, ClientStatusGeneral.AtWork, ClientStatusGeneral.Lunch, ClientStatusGeneral.NotFound, ClientStatusGeneral.Unknown,
                                                             };
 
@@ -90,5 +94,17 @@ namespace TELDERIA.Server {
             ClientStatusGeneral.AgentX31, ClientStatusGeneral.AgentX32, ClientStatusGeneral.AgentX33, ClientStatusGeneral.AgentX34, ClientStatusGeneral.AgentX35, ClientStatusGeneral.AgentX36, ClientStatusGeneral.AgentX37, ClientStatusGeneral.AgentX38, ClientStatusGeneral.AgentX39, ClientStatusGeneral.AgentX40,
             ClientStatusGeneral.AgentX41, ClientStatusGeneral.AgentX42, ClientStatusGeneral.AgentX43, ClientStatusGeneral.AgentX44, ClientStatusGeneral.AgentX45, ClientStatusGeneral.AgentX46, ClientStatusGeneral.AgentX47, ClientStatusGeneral.AgentX48
         };
+    }
+
+    /// <summary>
+    /// Positions in the network icon sets (AppScheme.StatusSet.Icq and the like), which are
+    /// indexed by status value.
+    /// </summary>
+    public enum IconSetStatusIndex {
+        Unauthorized = (int)Statuses.ClientStatusGeneral.NotAuthorized,
+        Offline = (int)Statuses.ClientStatusGeneral.Offline,
+        Chat = (int)Statuses.ClientStatusGeneral.ReadyForChat,
+        Away = (int)Statuses.ClientStatusGeneral.Away,
+        Dnd = (int)Statuses.ClientStatusGeneral.Dnd
     }
 }

@@ -4,7 +4,7 @@ using System.Linq;
 
 namespace TELDERIA.Server
 {
-	static class Extensions
+	static class ContactHelper
 	{
 		public static ProfileBase GetProfile(this ContactBase c)
 		{

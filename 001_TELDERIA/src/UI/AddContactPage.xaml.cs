@@ -8,6 +8,7 @@ using System.Windows.Media.Animation;
 using System.Windows.Navigation;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Shell;
+using TELDERIA.Server;
 
 namespace TELDERIA.UI
 {

@@ -118,7 +118,7 @@ namespace TELDERIA.UI
                     // order. Moving is disabled when the contact's group is not editable.
                     ApplicationBar.MenuItems.Add(new ApplicationBarMenuItem() {
                         Text = "0",
-                        IsEnabled = ContactGroupHelper.GetGroup(groupContact, isPopup: true).IsEditable });
+                        IsEnabled = ContactHelper.GetGroup(groupContact, true).IsEditable });
 
                     ApplicationBar.MenuItems.Add(new ApplicationBarMenuItem() {
                         Text = "1",
@@ -465,7 +465,7 @@ namespace TELDERIA.UI
                 var phones = string.Join(", ", Contact.AvailablePhoneNumbers);
                 PhoneNumbers.Text = string.IsNullOrEmpty(phones) ? UI.Wim_Profile_NoPhones : phones;
 
-                groupBase = ContactGroupHelper.GetGroup(Contact, isPopup: false);
+                groupBase = ContactHelper.GetGroup(Contact, false);
 
                 if (groupBase != null)
                 {

@@ -5,7 +5,7 @@ using System.Windows.Media.Animation;
 using System.Windows.Shapes;
 using TELDERIA.Data;
 
-namespace TELDERIA.UI
+namespace TELDERIA.UI.Controls
 {
     /// <summary>
     /// Thin progress bar. A 2px background line spans the available width, and a 6px foreground

@@ -147,7 +147,7 @@ namespace TELDERIA.UI
                     if (!AppData.Instance.Profiles.Contains(profile))
                         AppData.Instance.Profiles.Add(profile);
 
-                    AppData.Save(AppDataElement.Profiles, null);
+                    AppData.SaveAppState(AppDataElement.Profiles, null);
 
                     connectSucceed = true;
 

@@ -5,6 +5,7 @@ using System.Windows.Navigation;
 using Microsoft.Phone.Shell;
 using TELDERIA.Data;
 using TELDERIA.Localization;
+using System.Net;
 
 namespace TELDERIA.UI
 {

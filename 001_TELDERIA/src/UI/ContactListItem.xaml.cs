@@ -10,7 +10,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Navigation;
-using TELDERIA.Server.Statuses;
+using static TELDERIA.Server.Statuses;
 
 namespace TELDERIA.UI
 {
@@ -370,7 +370,7 @@ namespace TELDERIA.UI
             var contact = Contact;
             if (contact == null) return;
 
-            var group = contact.Group(false);
+            var group = contact.GetGroup(false);
             // Most actions are enabled only while the contact's profile is online. Visibility is
             // decided separately below.
             var isOnline = contact.Profile.State == ClientState.Online;
@@ -387,9 +387,9 @@ namespace TELDERIA.UI
             {
                 canAdd = contact.AuthRequest != null ||
                          (group != null && (group.IsNotInList || group.IsUnauthorized)) ||
-                         contact.StatusGeneral == ClientStatusGeneral.Unknown ||
-                         contact.StatusGeneral == ClientStatusGeneral.NotAuthorized ||
-                         contact.StatusGeneral == ClientStatusGeneral.Undetermined;
+                         contact.State == ClientStatusGeneral.Unknown ||
+                         contact.State == ClientStatusGeneral.NotAuthorized ||
+                         contact.State == ClientStatusGeneral.Undetermined;
             }
             else
             {
@@ -409,7 +409,7 @@ namespace TELDERIA.UI
             renameItem.IsEnabled = isOnline;
         }
 
-        private void OnAddContactClick(object sender, RoutedEventArgs e) => Helper.Navigate.AddContact(Page, Contact.Client(), Contact);
+        private void OnAddContactClick(object sender, RoutedEventArgs e) => Helper.Navigate.AddContact(Page, Contact.Profile, Contact);
 
         private void OnRequestAuthClick(object sender, RoutedEventArgs e) => Helper.PopupManager.RequestAuth(Contact);
 
@@ -423,7 +423,7 @@ namespace TELDERIA.UI
             // unchanged.
             if (MessageBox.Show(string.Format(TELDERIA.Localization.UI.ConfirmRemoveContact, Contact.DisplayName), string.Empty, MessageBoxButton.OKCancel) == MessageBoxResult.OK)
             {
-                Contact.Client().RemoveContact(Contact);
+                Contact.Profile.RemoveContact(Contact);
             }
         }
 

@@ -5,7 +5,7 @@ using System.Windows.Media.Imaging;
 using TELDERIA.Data;
 using TELDERIA.Localization;
 using TELDERIA.Server;
-using TELDERIA.Server.Statuses;
+using static TELDERIA.Server.Statuses;
 
 
 namespace TELDERIA.UI

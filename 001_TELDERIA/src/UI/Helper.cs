@@ -502,7 +502,7 @@ namespace TELDERIA.UI
 
 				// Contacts already in an editable or unauthorized group get an auth request popup
 				// rather than the add page.
-				if ((group = contact.GetParentGroup(false)) != null)
+				if ((group = contact.GetGroup(false)) != null)
                     if (group.IsEditable || group.IsUnauthorized)
                     {
                         PopupManager.RequestAuth(contact);
@@ -569,7 +569,7 @@ namespace TELDERIA.UI
 
 				if (chatpage == null)
 				{
-                    ProfileBase profile = contact.GetOwnerProfile();
+                    ProfileBase profile = contact.Profile;
 
                     string type;
 
@@ -692,7 +692,7 @@ namespace TELDERIA.UI
                 {
                     // GetParentGroup(true) is dereferenced directly, so a Wim contact is expected
                     // to have a parent group here.
-                    Helper.Navigate.NavigateTo(sending, ProfileUri((WimProfile)contact.Profile, contact.Id, contact.GetParentGroup(true).Name, false));
+                    Helper.Navigate.NavigateTo(sending, ProfileUri((WimProfile)contact.Profile, contact.Id, contact.GetGroup(true).Name, false));
                 }
             }
 

@@ -58,7 +58,7 @@ namespace TELDERIA.UI
                 else
                     Helper.Navigate.MainPage(this);
 
-            Profile = AppData.Instance.Profiles[Contact];
+            Profile = Contact.Profile;
 
             this.LayoutRoot.DataContext = Contact;
 
@@ -176,7 +176,7 @@ namespace TELDERIA.UI
                 {
                     // A contact already in the list and not IsNotInList needs no AddContact, so
                     // the page just leaves.
-                    if (Profile.HasContact(Contact, false) && !Profile.GetContact(Contact.Id, true).IsNotInList)
+                    if (Profile.HasContact(Contact, false) && !Profile.GetContactById(Contact.Id, true).IsNotInList)
                     {
                         if (this.NavigationService.CanGoBack)
                         {

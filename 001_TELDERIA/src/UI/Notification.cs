@@ -9,6 +9,7 @@ using System.Windows;
 using System.Reflection;
 using Microsoft.Phone.Net.NetworkInformation;
 using System.Windows.Threading;
+using System.Net;
 
 namespace TELDERIA.UI
 {
@@ -25,6 +26,11 @@ namespace TELDERIA.UI
         public DateTime? DisplayedDateTime;
         [IgnoreDataMember]
         internal object dynamicObject;
+        /// <summary>
+        /// Контакт, к которому относится уведомление (или null)
+        /// </summary>
+        [IgnoreDataMember]
+        internal TELDERIA.Server.ContactBase RelatedContact { get; set; }
 
         /// <summary>
         /// Произвести действие возникшее после появления Toast-уведомления
@@ -92,7 +98,7 @@ namespace TELDERIA.UI
             // Another_folder.
             var uri = this.Sender is ulong ? TELDERIA.Server.Torvono.TorvonoProfile.Uri_pda.Read((ulong)this.Sender, this.profile.Login, s) : TELDERIA.Server.Torvono.TorvonoProfile.Uri_pda.Read(TELDERIA.Server.Torvono.TorvonoProfile.Uri_pda.Another_folder, this.profile.Login, s);
 
-            TELDERIA.Helper.Navigate.TryRead(null, uri);
+            TELDERIA.UI.Helper.Navigate.OpenBrowser(null, uri);
             // Removal from the notification list is queued on the UI dispatcher so that it runs on
             // the UI thread.
             Deployment.Current.Dispatcher.BeginInvoke((Action)delegate

@@ -17,7 +17,7 @@ using TELDERIA.Server;
 using TELDERIA.Server.Wim;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Shell;
-using TELDERIA.Server.Statuses;
+using static TELDERIA.Server.Statuses;
 using System.Windows.Input;
 using GestureEventArgs = System.Windows.Input.GestureEventArgs;
 
@@ -508,9 +508,9 @@ namespace TELDERIA.UI
 						Contact.Profile.IsContactListLoading == Visibility.Collapsed &&
 						(Contact.AuthRequest != null ||
 						CurrentGroup.IsNotInList || CurrentGroup.IsUnauthorized ||
-						Contact.IsAccepted == default(ClientStatusGeneral) ||
-						Contact.IsAccepted == ClientStatusGeneral.NotAuthorized ||
-						Contact.IsAccepted == ClientStatusGeneral.Undetermined);
+						Contact.State == default(ClientStatusGeneral) ||
+						Contact.State == ClientStatusGeneral.NotAuthorized ||
+						Contact.State == ClientStatusGeneral.Undetermined);
 				}
 				else
 				{
@@ -611,7 +611,7 @@ namespace TELDERIA.UI
 				}
 				// The status message is hidden for empty text and for contacts whose acceptance is
 				// Pending or lower.
-				if (string.IsNullOrWhiteSpace(Contact.StatusMsg) || Contact.IsAccepted <= ClientStatusGeneral.Pending)
+				if (string.IsNullOrWhiteSpace(Contact.StatusMsg) || Contact.State <= ClientStatusGeneral.Pending)
 				{
 					this.MessageEditorTiangle.Visibility = Visibility.Collapsed;
 					this.MicroblogBorder.Visibility = Visibility.Collapsed;

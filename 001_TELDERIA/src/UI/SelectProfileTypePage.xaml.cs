@@ -11,6 +11,7 @@ using TELDERIA.Server;
 using TELDERIA.Server.Torvono;
 using TELDERIA.Server.Wim;
 using TELDERIA.Data;
+using GestureEventArgs = System.Windows.Input.GestureEventArgs;
 
 namespace TELDERIA.UI
 {

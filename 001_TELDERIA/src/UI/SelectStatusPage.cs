@@ -15,6 +15,7 @@ namespace TELDERIA.UI
     using System.Windows.Input;
     using System.Windows.Media.Imaging;
     using System.Windows.Navigation;
+    using GestureEventArgs = System.Windows.Input.GestureEventArgs;
 
     /// <summary>
     /// Page for choosing an online status, either for one account or for every account at once. The

@@ -1,7 +1,7 @@
 using System;
 using System.Globalization;
 using System.Windows.Data;
-using TELDERIA.Server.Statuses;
+using static TELDERIA.Server.Statuses;
 
 namespace TELDERIA.UI
 {

@@ -15,7 +15,7 @@ using Microsoft.Phone.Net.NetworkInformation;
 using Microsoft.Phone.Shell;
 using TELDERIA.Data;
 using TELDERIA.Server;
-using TELDERIA.Server.Statuses;
+using static TELDERIA.Server.Statuses;
 using TELDERIA.Server.Wim;
 
 namespace TELDERIA.UI
@@ -309,7 +309,7 @@ namespace TELDERIA.UI
 						{
 							AppData.Instance.Profiles.Add(wimProfile);
 						}
-						AppData.SaveToIs(AppDataElement.Profiles, null);
+						AppData.SaveAppState(AppDataElement.Profiles, null);
 
 						Helper.Navigate.MainPage(this);
 						// Set after starting navigation but on the same thread, so the main page

@@ -188,9 +188,9 @@ namespace TELDERIA.Server.FilesTeldeRia
                 {
                     try
                     {
-                        using (var dataReader = store.ReadFile(UploadsListFileName, null))
+                        using (var dataReader = store.SerializedReader(UploadsListFileName, null))
                         {
-                            upList = dataReader.ReadList<FileUpload>();
+                            upList = (List<FileUpload>)dataReader.Read();
                         }
                     }
                     catch (Exception)
@@ -921,7 +921,7 @@ namespace TELDERIA.Server.FilesTeldeRia
         /// <param name="callback">вызывается после обновления</param>
         private static void RefreshLoginState(ProfileBase profile, Action<ProfileBase> callback)
         {
-            new LoginStateRefresher(profile).Refresh(callback);
+            new ContactBaseWaitStatusChange(profile).StatusChanged(callback);
         }
 
         private static void GetMpop(FileUpload upload)

@@ -204,48 +204,48 @@ namespace TELDERIA.Server.Torvono
 			switch (TorvonoStatus)
 			{
 				case (uint)StatusAgent.Offline:
-					return UI.Agent_ClientStatus_Offline;
+					return Localization.UI.Agent_ClientStatus_Offline;
 				case (uint)StatusAgent.Away:
-					return UI.Agent_ClientStatus_Away;
+					return Localization.UI.Agent_ClientStatus_Away;
 				case (uint)StatusAgent.Online:
 					if (StatusPict == "status_dnd")
-					    return UI.Agent_ClientStatus_Dnd;
+					    return Localization.UI.Agent_ClientStatus_Dnd;
 					else if (StatusPict == "status_chat")
-						return UI.Agent_ClientStatus_ReadyForChat;
+						return Localization.UI.Agent_ClientStatus_ReadyForChat;
 					else
 						return StatusName;
 				default:
-					return UI.Agent_ClientStatus_Online;
+					return Localization.UI.Agent_ClientStatus_Online;
 			}
 		}
 
 		void UpdateUiStatus() {
 			// Status values above 2 count as online. The earlier value is read before UiStatus is
 			// overwritten so the online and offline sounds fire only on a real transition.
-			bool wasOnline = (int)UiStatus > 2;
+			bool wasOnline = (int)State > 2;
 			if (Type == ContactType.Phone) {
-				UiStatus = Statuses.ClientStatusGeneral.Online;
+				State = Statuses.ClientStatusGeneral.Online;
 			} else {
 				// Phone contacts are always treated as online, whatever status the server sends.
 				switch (TorvonoStatus) {
 					case (uint)StatusAgent.Offline:
-						UiStatus = Statuses.ClientStatusGeneral.Offline;
+						State = Statuses.ClientStatusGeneral.Offline;
 						break;
 					case (uint)StatusAgent.Away:
-						UiStatus = Statuses.ClientStatusGeneral.Away;
+						State = Statuses.ClientStatusGeneral.Away;
 						break;
 					case (uint)StatusAgent.Online:
 						if (StatusPict == "status_dnd")
-							UiStatus = Statuses.ClientStatusGeneral.Busy;
+							State = Statuses.ClientStatusGeneral.Busy;
 						else if (StatusPict == "status_chat")
-							UiStatus = Statuses.ClientStatusGeneral.ReadyForChat;
+							State = Statuses.ClientStatusGeneral.ReadyForChat;
 						else if (!string.IsNullOrEmpty(StatusPict) && ExStats.ContainsKey(StatusPict))
-							try { UiStatus = ExStats[StatusPict]; } catch { UiStatus = Statuses.ClientStatusGeneral.Online; }
+							try { State = ExStats[StatusPict]; } catch { State = Statuses.ClientStatusGeneral.Online; }
 						else
-							UiStatus = Statuses.ClientStatusGeneral.Online;
+							State = Statuses.ClientStatusGeneral.Online;
 						break;
 					default:
-						UiStatus = Statuses.ClientStatusGeneral.Online;
+						State = Statuses.ClientStatusGeneral.Online;
 						break;
 				}
 			}
@@ -253,11 +253,11 @@ namespace TELDERIA.Server.Torvono
 				// The offline sound plays only while the profile itself is online, so the whole
 				// list dropping on disconnect stays silent. Neither sound plays in statistics
 				// mode.
-				if ((int)UiStatus <= 2 && Profile.State == ClientState.Online && !((TorvonoProfile) Profile).StatisticsMode)
+				if ((int)State <= 2 && Profile.State == ClientState.Online && !((TorvonoProfile) Profile).StatisticsMode)
 				{
 				    SoundPlayer.PlayUserOffline();
 				}
-			} else if ((int)UiStatus > 2) {
+			} else if ((int)State > 2) {
 				if (!((TorvonoProfile) Profile).StatisticsMode)
 				{
 				   SoundPlayer.PlayUserOnline();
@@ -272,7 +272,7 @@ namespace TELDERIA.Server.Torvono
 		[OnDeserialized]
 		public void Init1(StreamingContext ctx)
 		{
-			UiStatus = Statuses.ClientStatusGeneral.Unknown;
+			State = Statuses.ClientStatusGeneral.Unknown;
 		}
 
         [DataMember]
@@ -675,7 +675,7 @@ namespace TELDERIA.Server.Torvono
                 if (IsPhone)
                     return Phones;
                 else if (IsChat)
-                    return UI.Contact_Chat;
+                    return Localization.UI.Contact_Chat;
                 else if (TorvonoStatus == (uint)StatusAgent.Online && StatusPict != "status_dnd" && StatusPict != "status_chat")
                     return StatusName;
                 else
@@ -706,7 +706,7 @@ namespace TELDERIA.Server.Torvono
                     {
                         var msg = History[i].Last();
                         if (msg.IsFileTransfer)
-                            m_Info = UI.IncomingImageNotification;
+                            m_Info = Localization.UI.IncomingImageNotification;
                         else
                             m_Info = msg.Text;
                     }
@@ -723,19 +723,19 @@ namespace TELDERIA.Server.Torvono
                 }
                 else if (IsChat)
                 {
-                    m_Info = UI.Contact_Chat;
+                    m_Info = Localization.UI.Contact_Chat;
                 }
                 else if (!IsInList)
                 {
-                    m_Info = UI.Agent_ClientStatus_NotAuthorized;
+                    m_Info = Localization.UI.Agent_ClientStatus_NotAuthorized;
                 }
                 else if (!IsAuthorized)
                 {
-                    m_Info = UI.Contact_Unauthorized;
+                    m_Info = Localization.UI.Contact_Unauthorized;
                 }
                 else if (Profile.State == ClientState.Offline)
                 {
-                    m_Info = UI.Agent_ClientStatus_Offline;
+                    m_Info = Localization.UI.Agent_ClientStatus_Offline;
                 }
                 else if (TorvonoStatus == (uint)StatusAgent.Online && StatusPict != "status_dnd" && StatusPict != "status_chat")
                 {

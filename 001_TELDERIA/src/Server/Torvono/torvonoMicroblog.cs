@@ -23,7 +23,7 @@ namespace TELDERIA.Server.Torvono
         /// </summary>
         public override string ToString()
         {
-            string strreply = UI.ResourceManager.GetString("TORVONO_Microblog_Reply");
+            string strreply = Localization.UI.ResourceManager.GetString("TORVONO_Microblog_Reply");
             if (ReplyTo.Length > 0)
             {
                 return string.Format(strreply, ReplyTo, this.Text);

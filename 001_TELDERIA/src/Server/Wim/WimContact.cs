@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows.Media.Imaging;
 using TELDERIA.Data;
 using TELDERIA.Localization;
+using System.Net;
 
 namespace TELDERIA.Server.Wim
 {

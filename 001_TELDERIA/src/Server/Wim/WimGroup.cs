@@ -35,7 +35,7 @@ namespace TELDERIA.Server.Wim
             // A group with any service tag, or one of the two built-in names, is virtual.
             IsVirtual = !string.IsNullOrEmpty(Service) ||
                         Name == "Phone Contacts" ||
-                        Name == UI.TORVONO_VirtualGroup_NotInList;
+                        Name == Localization.UI.TORVONO_VirtualGroup_NotInList;
         }
 
         [DataMember(Name = "buddies")]

@@ -474,7 +474,7 @@ namespace TELDERIA.Server.Wim
 		{
 			// Only non-200 results show an error, and only while EmulateErrors is set.
 			if (EmulateErrors && result != 200)
-				NotificationManager.ShowError(UI.CommonNetworkError, DisplayName);
+				NotificationManager.ShowError(Localization.UI.CommonNetworkError, DisplayName);
 		}
 
 		#region Tools
@@ -517,7 +517,7 @@ namespace TELDERIA.Server.Wim
 					if (_notInList == null)
 						_notInList = new WimGroup()
 						{
-							Name = UI.TORVONO_VirtualGroup_NotInList,
+							Name = Localization.UI.TORVONO_VirtualGroup_NotInList,
 							IsVirtual = true
 						};
 

@@ -6,7 +6,7 @@ namespace TELDERIA.UI.ICQUI
     using Microsoft.Phone.Shell;
     using TELDERIA.Data;
     using TELDERIA.Server;
-    using TELDERIA.Server.Statuses;
+    using static TELDERIA.Server.Statuses;
     using TELDERIA.Server.Wim;
     using System.Windows;
     using System.Windows.Controls;

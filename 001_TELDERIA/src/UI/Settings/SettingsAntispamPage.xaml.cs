@@ -54,7 +54,7 @@ namespace TELDERIA.UI.Settings
 			AppData.Instance.Settings.AntispamMessage = textBoxASMessage.Text;
 			// Saving happens only through the done button; cancel and back navigation discard
 			// edits.
-			AppData.Save(AppDataElement.Settings);
+			AppData.SaveAppState(AppDataElement.Settings);
 		}
 
 		private void toggleBtnAntispam_Checked(object sender, RoutedEventArgs e)

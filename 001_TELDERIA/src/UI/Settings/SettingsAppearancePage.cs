@@ -11,6 +11,7 @@ namespace TELDERIA.UI.Settings
     using System.Windows.Controls;
     using System.Windows.Input;
     using System.Windows.Navigation;
+    using GestureEventArgs = System.Windows.Input.GestureEventArgs;
 
     /// <summary>
     /// Appearance settings page. The smiley animation toggle is read once at construction and
@@ -71,7 +72,7 @@ namespace TELDERIA.UI.Settings
             // IsChecked.Value throws if the toggle is in the indeterminate (null) state. Init
             // always sets it to true or false.
             AppData.Instance.Settings.AnimateSmiles = this.toggleBtnAnimation.IsChecked.Value;
-            AppData.Save(AppDataElement.Settings, null);
+            AppData.SaveAppState(AppDataElement.Settings, null);
         }
 
         private void toggleBtnAnimation_Checked(object sender, RoutedEventArgs e)

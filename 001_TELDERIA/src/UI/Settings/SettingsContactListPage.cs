@@ -11,6 +11,7 @@ namespace TELDERIA.UI.Settings
     using System.Windows.Controls;
     using System.Windows.Input;
     using System.Windows.Navigation;
+    using GestureEventArgs = System.Windows.Input.GestureEventArgs;
 
     /// <summary>
     /// Contact list settings page covering offline contacts, avatars and groups. The toggles are
@@ -85,7 +86,7 @@ namespace TELDERIA.UI.Settings
             AppData.Instance.Settings.ShowOffline = this.toggleBtnShowOffline.IsChecked.Value;
             AppData.Instance.Settings.ShowAvatars = this.toggleBtnShowAvatars.IsChecked.Value;
             AppData.Instance.Settings.ShowGroups = this.toggleBtnShowGroups.IsChecked.Value;
-            AppData.Save(AppDataElement.Settings, null);
+            AppData.SaveAppState(AppDataElement.Settings, null);
         }
 
         private void toggleBtnShowAvatars_Checked(object sender, RoutedEventArgs e)

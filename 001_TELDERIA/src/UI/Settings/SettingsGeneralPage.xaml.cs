@@ -65,7 +65,7 @@ namespace TELDERIA.UI.Settings
             // Auto-download files
             AppData.Instance.Settings.AutoDownloadFiles = (AutoDownloadFilesSettings)Enum.Parse(typeof(AutoDownloadFilesSettings), (string)((ListPickerItem)pickerAutoDownloadFiles.SelectedItem).Tag, true);
             // Save changes
-            AppData.SaveData(AppDataElement.Settings);
+            AppData.SaveAppState(AppDataElement.Settings);
         }
         protected override void OnNavigatedFrom(NavigationEventArgs e)
         {

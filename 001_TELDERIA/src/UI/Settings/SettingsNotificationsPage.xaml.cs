@@ -40,7 +40,7 @@ namespace TELDERIA.UI.Settings
             AppData.Instance.Settings.VibrationOn = (bool)toggleBtnVibro.IsChecked;
             AppData.Instance.Settings.PushNotificationsOn = (bool)toggleBtnPush.IsChecked;
             AppData.Instance.Settings.PrivateModeOn = (AppData.Instance.Settings.PushNotificationsOn ? (bool)toggleBtnPrivate.IsChecked : prevVal);
-            AppData.SaveData(AppDataElement.Settings);
+            AppData.SaveAppState(AppDataElement.Settings);
             foreach (ProfileBase p in AppData.Instance.Profiles)
             {
                 p.OnSettingsChanged();

@@ -128,7 +128,7 @@ namespace TELDERIA.UI.Settings
                         }
                         // Profiles are saved before the list is rebuilt, so the page shows what
                         // was stored.
-                        AppData.SaveElements(AppDataElement.Profiles);
+                        AppData.SaveAppState(AppDataElement.Profiles);
                         LaodProfilesList();
                     }
                     catch (ArgumentOutOfRangeException ex)

@@ -140,7 +140,7 @@ namespace TELDERIA.UI.Settings
                 if (newScheme != AppData.Instance.Settings.ColorScheme)
                 {
                     AppData.Instance.Settings.ColorScheme = newScheme;
-                    AppData.SaveElements(AppDataElement.Settings);
+                    AppData.SaveAppState(AppDataElement.Settings);
                 }
             }
         }

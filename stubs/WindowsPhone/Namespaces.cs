@@ -4,3 +4,4 @@ namespace System.Windows.Automation { internal static class NamespacePlaceholder
 namespace System.Windows.Automation.Peers { internal static class NamespacePlaceholder { } }
 namespace System.Windows.Automation.Provider { internal static class NamespacePlaceholder { } }
 namespace System.Windows.Interop { internal static class NamespacePlaceholder { } }
+namespace System.ServiceModel.Web { internal static class NamespacePlaceholder { } }

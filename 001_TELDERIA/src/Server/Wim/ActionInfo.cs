@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.Serialization;
+using TELDERIA.Tools;
 
 namespace TELDERIA.Server.Wim {
     [DataContract]
@@ -12,7 +13,7 @@ namespace TELDERIA.Server.Wim {
         /// string on read and formatted back on write.
         /// </summary>
         [DataMember(Name = "type")]
-        public String _s_Type { get { return Type.GetValueStr(); } set { Type = value.ParseEnum<ActionType>(); } }
+        public String _s_Type { get { return Type.EnumToString(); } set { Type = value.StringToEnum<ActionType>(); } }
         [IgnoreDataMember]
         public ActionType Type;
 

@@ -1,4 +1,5 @@
 using System.Runtime.Serialization;
+using TELDERIA.Tools;
 
 namespace TELDERIA.Server.Wim {
     /// <summary>
@@ -20,7 +21,7 @@ namespace TELDERIA.Server.Wim {
         /// serializer ignores.
         /// </summary>
         [DataMember(Name = "resultCode")]
-        public string _s_ResultCode { get { return ResultCode.GetValueStr(); } set { ResultCode = value.ParseEnum<AddBuddyResultCodeValue>(); } }
+        public string _s_ResultCode { get { return ResultCode.EnumToString(); } set { ResultCode = value.StringToEnum<AddBuddyResultCodeValue>(); } }
         [IgnoreDataMember]
         public AddBuddyResultCodeValue ResultCode;
     }

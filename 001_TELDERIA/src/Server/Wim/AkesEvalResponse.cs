@@ -1,4 +1,5 @@
 using System.Runtime.Serialization;
+using TELDERIA.Tools;
 using TELDERIA.Common;
 using TELDERIA.Data;
 
@@ -10,7 +11,7 @@ namespace TELDERIA.Server.Wim {
         /// ignores.
         /// </summary>
         [DataMember(Name="access")]
-        public string _s_Access { get { return Access.GetValueStr(); } set { Access = value.ParseEnum<AkesEvalAccessCode>(); } }
+        public string _s_Access { get { return Access.EnumToString(); } set { Access = value.StringToEnum<AkesEvalAccessCode>(); } }
         [IgnoreDataMember]
         public AkesEvalAccessCode Access;
 

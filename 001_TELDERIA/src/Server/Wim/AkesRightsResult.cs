@@ -1,4 +1,5 @@
 using System.Runtime.Serialization;
+using TELDERIA.Tools;
 
 namespace TELDERIA.Server.Wim
 {
@@ -17,11 +18,11 @@ namespace TELDERIA.Server.Wim
         [DataMember(Name = "access")]
         public string _s_Access { get
                 {
-                    return EnumStrings.ToName(Access);
+                    return EnumProcessor.EnumToString(Access);
                 }
             set
                 {
-                    Access = EnumStrings.Parse<AkesEvalAccessCode>(value);
+                    Access = EnumProcessor.StringToEnum<AkesEvalAccessCode>(value);
                 } }
     }
 }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Runtime.Serialization;
+using TELDERIA.Tools;
 
 namespace TELDERIA.Server.Wim
 {
@@ -57,11 +58,11 @@ namespace TELDERIA.Server.Wim
         [DataMember(Name = "statusCode")]
         public string _s_StatusCode { get
                 {
-                    return EnumStrings.ToName(StatusCode);
+                    return EnumProcessor.EnumToString(StatusCode);
                 }
             set
                 {
-                    StatusCode = EnumStrings.Parse<AvTrackResultCodeValue>(value);
+                    StatusCode = EnumProcessor.StringToEnum<AvTrackResultCodeValue>(value);
                 } }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
+using TELDERIA.Tools;
 
 namespace TELDERIA.Server.Wim {
 	/// <summary>
@@ -135,7 +136,7 @@ namespace TELDERIA.Server.Wim {
 		[IgnoreDataMember]
 		public IMServActivityType Action;
 		[DataMember(Name = "action")]
-		public string _s_Action { get { return Action.ToCustomString(); } set { Action = value.ToEnum<IMServActivityType>(); } }
+		public string _s_Action { get { return Action.EnumToString(); } set { Action = value.StringToEnum<IMServActivityType>(); } }
 		[DataMember(Name = "timestamp")]
 		public int Timestamp = default(int);
 		[DataMember(Name = "member1")]
@@ -157,10 +158,10 @@ namespace TELDERIA.Server.Wim {
 		public MemberType MemberType;
 		/// <summary>
 		/// Serializing a filter runs this getter, so MemberType must hold a value that
-		/// ToCustomString can turn into text.
+		/// EnumToString can turn into text.
 		/// </summary>
 		[DataMember(Name = "memberType")]
-		public string _s_MemberType { get { return MemberType.ToCustomString(); } set { MemberType = value.ToEnum<MemberType>(); } }		
+		public string _s_MemberType { get { return MemberType.EnumToString(); } set { MemberType = value.StringToEnum<MemberType>(); } }		
 		[DataMember(Name = "name")]
 		public string Name = "";
 		[DataMember(Name = "regex")]
@@ -188,14 +189,14 @@ namespace TELDERIA.Server.Wim {
 		[IgnoreDataMember]
 		public MemberType MemberType;
 		[DataMember(Name = "memberType")]
-		public string _s_MemberType { get { return MemberType.ToCustomString(); } set { MemberType = value.ToEnum<MemberType>(); } }		
+		public string _s_MemberType { get { return MemberType.EnumToString(); } set { MemberType = value.StringToEnum<MemberType>(); } }		
 		/// <summary>
 		/// Serialized only through "sortOrder" below; setting the string replaces this value.
 		/// </summary>
 		[IgnoreDataMember]
 		public IMServSortOrderType SortOrder;
 		[DataMember(Name = "sortOrder")]
-		public string _s_SortOrder { get { return SortOrder.ToCustomString(); } set { SortOrder = value.ToEnum<IMServSortOrderType>(); } }		
+		public string _s_SortOrder { get { return SortOrder.EnumToString(); } set { SortOrder = value.StringToEnum<IMServSortOrderType>(); } }		
 		[DataMember(Name = "message")]
 		public string Message = "";
 		[DataMember(Name = "regex")]
@@ -209,7 +210,7 @@ namespace TELDERIA.Server.Wim {
 		[IgnoreDataMember]
 		public MemberType MemberType;
 		[DataMember(Name = "memberType")]
-		public string _s_MemberType { get { return MemberType.ToCustomString(); } set { MemberType = value.ToEnum<MemberType>(); } }
+		public string _s_MemberType { get { return MemberType.EnumToString(); } set { MemberType = value.StringToEnum<MemberType>(); } }
 		[DataMember(Name = "ownerTransferInvited")]
 		public bool OwnerTransferInvited;
 		[DataMember(Name = "member")]
@@ -225,7 +226,7 @@ namespace TELDERIA.Server.Wim {
 		[IgnoreDataMember]
 		public IMServResultCodeValue ResultCode;
 		[DataMember(Name = "resultCode")]
-		public string _s_ResultCode { get { return ResultCode.ToCustomString(); } set { ResultCode = value.ToEnum<IMServResultCodeValue>(); } }
+		public string _s_ResultCode { get { return ResultCode.EnumToString(); } set { ResultCode = value.StringToEnum<IMServResultCodeValue>(); } }
 		[DataMember(Name = "member")]
 		public string Member = "";
 	}
@@ -237,7 +238,7 @@ namespace TELDERIA.Server.Wim {
 		[IgnoreDataMember]
 		public InterestCode Code;
 		[DataMember(Name = "code")]
-		public string _s_Code { get { return Code.ToCustomString(); } set { Code = value.ToEnum<InterestCode>(); } }
+		public string _s_Code { get { return Code.EnumToString(); } set { Code = value.StringToEnum<InterestCode>(); } }
 		[DataMember(Name = "text")]
 		public string Text = "";
 	}
@@ -249,7 +250,7 @@ namespace TELDERIA.Server.Wim {
 		[IgnoreDataMember]
 		public InviteeResultCodeValue Status;
 		[DataMember(Name = "status")]
-		public string _s_Status { get { return Status.ToCustomString(); } set { Status = value.ToEnum<InviteeResultCodeValue>(); } }
+		public string _s_Status { get { return Status.EnumToString(); } set { Status = value.StringToEnum<InviteeResultCodeValue>(); } }
 		[DataMember(Name = "email")]
 		public string Email = "";
 		[DataMember(Name = "token")]
@@ -264,11 +265,11 @@ namespace TELDERIA.Server.Wim {
 		[IgnoreDataMember]
 		public IndustryCode Industry;
 		[DataMember(Name = "industry")]
-		public string _s_Industry { get { return Industry.ToCustomString(); } set { Industry = value.ToEnum<IndustryCode>(); } }		
+		public string _s_Industry { get { return Industry.EnumToString(); } set { Industry = value.StringToEnum<IndustryCode>(); } }		
 		[IgnoreDataMember]
 		public SubIndustryCode SubIndustry;
 		[DataMember(Name = "subIndustry")]
-		public string _s_SubIndustry { get { return SubIndustry.ToCustomString(); } set { SubIndustry = value.ToEnum<SubIndustryCode>(); } }		
+		public string _s_SubIndustry { get { return SubIndustry.EnumToString(); } set { SubIndustry = value.StringToEnum<SubIndustryCode>(); } }		
 		/// <summary>
 		/// Dates here are plain ints, so the unit and epoch come from the server.
 		/// </summary>
@@ -323,7 +324,7 @@ namespace TELDERIA.Server.Wim {
 		[IgnoreDataMember]
 		public KeyMatchType Match;
 		[DataMember(Name = "match")]
-		public string _s_Match { get { return Match.ToCustomString(); } set { Match = value.ToEnum<KeyMatchType>(); } }
+		public string _s_Match { get { return Match.EnumToString(); } set { Match = value.StringToEnum<KeyMatchType>(); } }
 		[DataMember(Name = "name")]
 		public string Name = "";
 		[DataMember(Name = "value")]
@@ -351,7 +352,7 @@ namespace TELDERIA.Server.Wim {
 		[IgnoreDataMember]
 		public Mode Mode;
 		[DataMember(Name = "mode")]
-		public string _s_Mode { get { return Mode.ToCustomString(); } set { Mode = value.ToEnum<Mode>(); } }		
+		public string _s_Mode { get { return Mode.EnumToString(); } set { Mode = value.StringToEnum<Mode>(); } }		
 		/// <summary>
 		/// AuthRequired and Suspended are strings on the wire, not bools, so compare them as text.
 		/// </summary>
@@ -421,11 +422,11 @@ namespace TELDERIA.Server.Wim {
 		[IgnoreDataMember]
 		public KeyTypeCode KeyType;
 		[DataMember(Name = "keyType")]
-		public string _s_KeyType { get { return KeyType.ToCustomString(); } set { KeyType = value.ToEnum<KeyTypeCode>(); } }		
+		public string _s_KeyType { get { return KeyType.EnumToString(); } set { KeyType = value.StringToEnum<KeyTypeCode>(); } }		
 		[IgnoreDataMember]
 		public KeySubTypeCode SubType;
 		[DataMember(Name = "subType")]
-		public string _s_SubType { get { return SubType.ToCustomString(); } set { SubType = value.ToEnum<KeySubTypeCode>(); } }		
+		public string _s_SubType { get { return SubType.EnumToString(); } set { SubType = value.StringToEnum<KeySubTypeCode>(); } }		
 		[DataMember(Name = "id")]
 		public string Id = "";
 		[DataMember(Name = "owner")]

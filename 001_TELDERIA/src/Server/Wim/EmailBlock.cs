@@ -1,4 +1,5 @@
 using System.Runtime.Serialization;
+using TELDERIA.Tools;
 
 namespace TELDERIA.Server.Wim
 {
@@ -15,11 +16,11 @@ namespace TELDERIA.Server.Wim
         [DataMember(Name = "type")]
         public string _s_Type { get
                 {
-                    return EnumStrings.ToName(Type);
+                    return EnumProcessor.EnumToString(Type);
                 }
             set
                 {
-                    Type = EnumStrings.Parse<BlockType>(value);
+                    Type = EnumProcessor.StringToEnum<BlockType>(value);
                 } }
     }
 }

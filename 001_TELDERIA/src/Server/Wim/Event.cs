@@ -1,4 +1,5 @@
 using System.Runtime.Serialization;
+using TELDERIA.Tools;
 
 namespace TELDERIA.Server.Wim
 {
@@ -20,11 +21,11 @@ namespace TELDERIA.Server.Wim
         [DataMember(Name = "type")]
         public string _s_Type { get
                 {
-                    return EnumStrings.ToName(Type);
+                    return EnumProcessor.EnumToString(Type);
                 }
             set
                 {
-                    Type = EnumStrings.Parse<EventType>(value);
+                    Type = EnumProcessor.StringToEnum<EventType>(value);
                 } }
     }
 }

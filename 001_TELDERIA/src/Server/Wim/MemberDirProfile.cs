@@ -7,6 +7,7 @@ using System.Windows.Documents;
 using System.Windows.Ink;
 using System.Windows.Media.Animation;
 using System.Runtime.Serialization;
+using TELDERIA.Tools;
 using TELDERIA.Server;
 using System.Reflection;
 using TELDERIA.Data;
@@ -128,11 +129,11 @@ namespace TELDERIA.Server.Wim
 
         /// <summary>
         /// Wire form of Gender as a string; the setter parses through ValueOf, and the getter
-        /// writes the enum through XMLAttr. The same pattern is used for every other "_s_" member
+        /// writes the enum through EnumToString. The same pattern is used for every other "_s_" member
         /// below.
         /// </summary>
         [DataMember(Name = "gender")]
-        public String _s_Gender { get { return this.Gender.XMLAttr(); } set { this.Gender = value.ValueOf<Gender>(); } }
+        public String _s_Gender { get { return this.Gender.EnumToString(); } set { this.Gender = value.StringToEnum<Gender>(); } }
 
         [DataMember(Name = "homeAddress")]
         public List<Address> HomeAddress { get; set; }
@@ -150,7 +151,7 @@ namespace TELDERIA.Server.Wim
         [IgnoreDataMember]
         public RelationshipStatus RelationshipStatus { get { return relationshipStatus; } set { relationshipStatus = value; } }
         [DataMember(Name = "relationshipStatus")]
-        public String _s_RelationshipStatus { get { return this.RelationshipStatus.XMLAttr(); } set { this.RelationshipStatus = value.ValueOf<RelationshipStatus>(); } }
+        public String _s_RelationshipStatus { get { return this.RelationshipStatus.EnumToString(); } set { this.RelationshipStatus = value.StringToEnum<RelationshipStatus>(); } }
 
         [DataMember(Name = "lang1")]
         public String Lang1 { get; set; }
@@ -198,7 +199,7 @@ namespace TELDERIA.Server.Wim
         [IgnoreDataMember]
         public EducationCode Education { get { return education; } set { education = value; } }
         [DataMember(Name = "education")]
-        public String _s_Education { get { return this.Education.XMLAttr(); } set { this.Education = value.ValueOf<EducationCode>(); } }
+        public String _s_Education { get { return this.Education.EnumToString(); } set { this.Education = value.StringToEnum<EducationCode>(); } }
 
         [DataMember(Name = "studies")]
         public List<Study> Studies { get; set; }
@@ -225,13 +226,13 @@ namespace TELDERIA.Server.Wim
         [IgnoreDataMember]
         public ReligionCode Religion { get { return religion; } set { religion = value; } }
         [DataMember(Name = "religion")]
-        public String _s_Religion { get { return this.Religion.XMLAttr(); } set { this.Religion = value.ValueOf<ReligionCode>(); } }
+        public String _s_Religion { get { return this.Religion.EnumToString(); } set { this.Religion = value.StringToEnum<ReligionCode>(); } }
 
         SexualOrientationCode sexualOrientation;
         [IgnoreDataMember]
         public SexualOrientationCode SexualOrientation { get { return sexualOrientation; } set { sexualOrientation = value; } }
         [DataMember(Name = "sexualOrientation")]
-        public String _s_SexualOrientation { get { return this.SexualOrientation.XMLAttr(); } set { this.SexualOrientation = value.ValueOf<SexualOrientationCode>(); } }
+        public String _s_SexualOrientation { get { return this.SexualOrientation.EnumToString(); } set { this.SexualOrientation = value.StringToEnum<SexualOrientationCode>(); } }
 
         [DataMember(Name = "smoking")]
         public bool Smoking { get; set; }
@@ -243,7 +244,7 @@ namespace TELDERIA.Server.Wim
         [IgnoreDataMember]
         public HairColorCode HairColor { get { return hairColor; } set { hairColor = value; } }
         [DataMember(Name = "hairColor")]
-        public String _s_HairColor { get { return this.HairColor.XMLAttr(); } set { this.HairColor = value.ValueOf<HairColorCode>(); } }
+        public String _s_HairColor { get { return this.HairColor.EnumToString(); } set { this.HairColor = value.StringToEnum<HairColorCode>(); } }
 
         [DataMember(Name = "tz")]
         public int Tz { get; set; } // timezone offset
@@ -270,7 +271,7 @@ namespace TELDERIA.Server.Wim
         [IgnoreDataMember]
         public ICQUserType UserType { get { return userType; } set { userType = value; } }
         [DataMember(Name = "userType")]
-        public String _s_UserType { get { return this.UserType.XMLAttr(); } set { this.UserType = value.ValueOf<ICQUserType>(); } }
+        public String _s_UserType { get { return this.UserType.EnumToString(); } set { this.UserType = value.StringToEnum<ICQUserType>(); } }
 
         [DataMember(Name = "allowEmail")]
         public bool AllowEmail { get; set; } // may be sent ICQ emails
@@ -279,7 +280,7 @@ namespace TELDERIA.Server.Wim
         [IgnoreDataMember]
         public HideLevel HideLevel { get { return hideLevel; } set { hideLevel = value; } }
         [DataMember(Name = "hideLevel")]
-        public String _s_HideLevel { get { return this.HideLevel.XMLAttr(); } set { this.HideLevel = value.ValueOf<HideLevel>(); } }
+        public String _s_HideLevel { get { return this.HideLevel.EnumToString(); } set { this.HideLevel = value.StringToEnum<HideLevel>(); } }
 
         [DataMember(Name = "betaFlag")]
         public int BetaFlag { get; set; }
@@ -309,7 +310,7 @@ namespace TELDERIA.Server.Wim
         /// Lowercase string here is the same type as String elsewhere.
         /// </summary>
         [DataMember(Name = "matchFlag")]
-        public string _s_MatchFlag { get { return this.MatchFlag.XMLAttr(); } set { this.MatchFlag = value.ValueOf<MatchFlagCode>(); } }
+        public string _s_MatchFlag { get { return this.MatchFlag.EnumToString(); } set { this.MatchFlag = value.StringToEnum<MatchFlagCode>(); } }
 
         [DataMember(Name = "allowSearchable")]
         public string AllowSearchable { get; set; }

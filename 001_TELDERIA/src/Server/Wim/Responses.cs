@@ -6,10 +6,11 @@ namespace TELDERIA.Server.Wim
 	using System.Text;
 	using System.Xml.Serialization;
 	using System.Runtime.Serialization;
+	using TELDERIA.Tools;
 
 	/// <summary>
 	/// Expression entry of a buddy, such as an icon. The type travels as a string and is converted
-	/// through GetString and GetEnumFromString.
+	/// through EnumToString and StringToEnum.
 	/// </summary>
 	[DataContract]
 	public class Expression
@@ -29,8 +30,8 @@ namespace TELDERIA.Server.Wim
         {
         	// Conversion in both directions goes through the ExpressionType string helpers. The
         	// enum member names are not used.
-        	get { return Type.GetString() ; }
-        	set { Type = value.GetEnumFromString<ExpressionType>();}
+        	get { return Type.EnumToString() ; }
+        	set { Type = value.StringToEnum<ExpressionType>();}
         }	
         
 		[DataMember( Name="url" )]

@@ -4,6 +4,7 @@ using System.Linq;
 
 using TELDERIA.Server.Http;
 using System.Runtime.Serialization;
+using TELDERIA.Tools;
 using System.Diagnostics;
 using TELDERIA.Localization;
 using TELDERIA.Data;
@@ -47,7 +48,7 @@ namespace TELDERIA.Server.Wim
         /// serializer.
         /// </summary>
         [DataMember(Name="memberType")]
-        public string _s_MemberType { get { return EnumProcessor.EnumToString(MemberType); } set { MemberType = EnumProcessor.EnumFromString<MemberType>(value); } }
+        public string _s_MemberType { get { return EnumProcessor.EnumToString(MemberType); } set { MemberType = EnumProcessor.StringToEnum<MemberType>(value); } }
         [DataMember(Name = "when")]
         public int When;
     }
@@ -100,7 +101,7 @@ namespace TELDERIA.Server.Wim
         /// The status code travels as text and is converted to PDResultCode on read.
         /// </summary>
         [DataMember(Name="statusCode")]
-        public string _s_StatusCode { get { return EnumProcessor.EnumToString(StatusCode); } set { StatusCode = EnumProcessor.EnumFromString<PDResultCode>(value); } }
+        public string _s_StatusCode { get { return EnumProcessor.EnumToString(StatusCode); } set { StatusCode = EnumProcessor.StringToEnum<PDResultCode>(value); } }
     }
     /// <summary>
     /// Represents result of whole PD-batch processing
@@ -224,7 +225,7 @@ namespace TELDERIA.Server.Wim
         /// The phone type is sent as text and converted to PhoneType here.
         /// </summary>
         [DataMember(Name="type")]
-        public string _s_Type { get { return EnumProcessor.EnumToString(Type); } set { Type = EnumProcessor.EnumFromString<PhoneType>(value); } }
+        public string _s_Type { get { return EnumProcessor.EnumToString(Type); } set { Type = EnumProcessor.StringToEnum<PhoneType>(value); } }
     }
 
     public class PhoneRegistrationState
@@ -377,7 +378,7 @@ namespace TELDERIA.Server.Wim
         /// The right state travels as text; State holds the parsed value.
         /// </summary>
         [DataMember(Name = "state")]
-        public string _s_State { get { return EnumProcessor.EnumToString(State); } set { State = EnumProcessor.EnumFromString<RightStateCode>(value); } }
+        public string _s_State { get { return EnumProcessor.EnumToString(State); } set { State = EnumProcessor.StringToEnum<RightStateCode>(value); } }
         [IgnoreDataMember]
         public RightStateCode State;
     }

@@ -8,6 +8,7 @@ using System.Windows;
 using System.Reflection;
 using System.Security.Cryptography;
 using System.Globalization;
+using TELDERIA.Tools;
 using System.Xml.Linq;
 
 namespace TELDERIA.Server.Wim
@@ -127,9 +128,9 @@ namespace TELDERIA.Server.Wim
 
 				if (tempEvents != null)
 				{
-					// Events are comma-separated, each written through Utils.GetDataMemberDefault.
+					// Events are comma-separated, each written through EnumProcessor.EnumToString.
 					// An empty array sends "tempEvents=" with an empty value.
-					parameters.Add("tempEvents=" + string.Join(",", tempEvents.Select(a=>Utils.GetDataMemberDefault(a))));
+					parameters.Add("tempEvents=" + string.Join(",", tempEvents.Select(a=>EnumProcessor.EnumToString(a))));
 				}
 
 				if (pollTimeout != null)

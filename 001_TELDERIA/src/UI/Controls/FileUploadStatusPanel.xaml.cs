@@ -7,6 +7,7 @@ using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
 
 using TELDERIA.Server.FilesTeldeRia;
+using UploadProgressChangedEventArgs = TELDERIA.Server.FilesTeldeRia.UploadProgressChangedEventArgs;
 using TELDERIA.Localization;
 
 

@@ -33,7 +33,7 @@ class __карта_хэшей_перечислений
     {
         object[] attrs =
             перечисление.GetType().
-                GetField(перечисление.ToString())?.
+                GetField(перечисление.ToString()).
                     GetCustomAttributes(typeof(enum_строка), false);
         // Falls back to the member name when no enum_строка attribute is present.
         return (attrs != null && attrs.Length > 0) ? ((enum_строка)attrs[0]).значение : перечисление.ToString();

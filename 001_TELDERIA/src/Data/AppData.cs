@@ -156,7 +156,7 @@ namespace TELDERIA.Data
                 // The agent URL is worked out only when there are profiles and none of them is a
                 // Torvono profile.
                 if (Profiles.Count > 0 && Profiles.OfType<TorvonoProfile>().FirstOrDefault() == null)
-                    AppStatistics.Save();
+                    AppStatistics.CalculateAgentUrl();
 
                 // The job is unscheduled before it is scheduled again, so repeated calls leave one
                 // job of each kind. Both jobs run after 15000 ms.

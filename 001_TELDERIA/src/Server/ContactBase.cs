@@ -145,10 +145,28 @@ namespace TELDERIA.Server
         {
             get
             {
-                if (m_History == null)
-                    System.Threading.Interlocked.CompareExchange(ref m_History, new InstantMessagesHistory(this), null);
+                // При первом обращении история читается из файла контакта (history/{Id}.hist).
+                if (m_History == null && System.Threading.Interlocked.CompareExchange(ref m_History, new InstantMessagesHistory(this), null) == null)
+                {
+                    try
+                    {
+                        TELDERIA.Data.HistoryFile.Load(this);
+                    }
+                    catch (TELDERIA.Data.HistoryCorruptedException)
+                    {
+                    }
+                }
                 return m_History;
             }
+        }
+
+        /// <summary>
+        /// Записывает историю в файл контакта, если она была прочитана или пополнена.
+        /// </summary>
+        internal void SaveHistory()
+        {
+            if (m_History != null)
+                TELDERIA.Data.HistoryFile.Save(this);
         }
 
         /// <summary>

@@ -511,6 +511,17 @@ namespace TELDERIA.Server
 
         public virtual void OnAppDeactivated()
         {
+            SaveHistory();
+        }
+
+        /// <summary>
+        /// Записывает историю сообщений каждого контакта в его файл.
+        /// </summary>
+        internal void SaveHistory()
+        {
+            foreach (GroupBase group in Groups)
+                foreach (ContactBase contact in group.Contacts)
+                    contact.SaveHistory();
         }
 
         public virtual void OnAppObscured()
@@ -526,6 +537,7 @@ namespace TELDERIA.Server
         /// </summary>
         public virtual void OnAppClosing()
         {
+            SaveHistory();
             if (State == ClientState.Offline)
                 return;
             m_ClosedEvent = new ManualResetEvent(false);

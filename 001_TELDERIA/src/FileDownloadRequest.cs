@@ -5,8 +5,8 @@ using System.Linq;
 using System.Net;
 using System.Runtime.Serialization.Json;
 using TELDERIA;
-using TELDERIA.Data.AppStatistics;
-using TELDERIA.Server.IxreDexRu;
+using static TELDERIA.Data.AppStatistics;
+using TELDERIA.Server.FilesTeldeRia;
 
 class FileDownloadRequest
 {
@@ -28,7 +28,7 @@ class FileDownloadRequest
 
     public FileDownloadRequest(String url, Object state)
     {
-        Flurry.LogVideoDownloadUrlRequested();
+        Flurry.FileTransferLinkRecieved();
         mUrl = url;
         mStateObj = state;
     }
@@ -148,17 +148,17 @@ class FileDownloadRequest
     private bool AreThumbsReady(FileDownloadJsonResponse resp)
     {
         // обновляем ссылки на превью у сохраненных файлов и проверяем, что у всех файлов ответа есть превью
-        var downloadedInf = FileInfoHolder.RetriveInfo(mUrl);
+        var downloadedInf = FileTransferCellViewModel.FindItemsByUrl(mUrl);
         var filesIntersection = from info in downloadedInf
                                 join remoteFile in resp.FileList
-                                    on info.ServerFilePath equals remoteFile.FileName
+                                    on info.FileName equals remoteFile.FileName
                                 select new { LocalFile = info, RemoteFile = remoteFile };
         // Saved files keep their old thumb link unless the server now supplies both thumb fields.
         foreach (var fi in filesIntersection)
         {
             if (!String.IsNullOrWhiteSpace(fi.RemoteFile.FixedThumbUrl) && !String.IsNullOrWhiteSpace(fi.RemoteFile.ThumbUrl))
             {
-                fi.LocalFile.ThumbBaseUrl = fi.RemoteFile.ThumbUrl;
+                fi.LocalFile.Url = fi.RemoteFile.ThumbUrl;
             }
         }
         return !resp.FileList.Any(a => String.IsNullOrWhiteSpace(a.FixedThumbUrl) || String.IsNullOrWhiteSpace(a.ThumbUrl));

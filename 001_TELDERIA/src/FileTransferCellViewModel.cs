@@ -58,6 +58,8 @@ namespace TELDERIA
         public DateTime ConstructDateTime;
         public Boolean CreateStarted;
         public Boolean DownloadRequested;
+        public Boolean IsManual;
+        public Boolean AnalyticsSent;
 
         EventHandler<EventArgs> onImageChanged;
         EventHandler<EventArgs> onIconChanged;
@@ -90,7 +92,7 @@ namespace TELDERIA
 
                 using (IsolatedStorageFile iso = IsolatedStorageFile.GetUserStoreForApplication())
                 {
-                    using (AppDataReader appData = new AppDataReader(iso, SaveFileName, null))
+                    using (IStorage appData = Storage.CreateExtBinaryReader(iso, SaveFileName, null))
                     {
                         Dictionary = appData.ReadFileTransferInfo();
                     }
@@ -161,11 +163,11 @@ namespace TELDERIA
         public static Boolean IsAnyDownloadRunning { get { return Dictionary.Values.Any(x => x.CreateStarted); } }
 
         /// <summary>
-        /// The indexer throws KeyNotFoundException for an identifier that is not in the list.
+        /// Gives null for an identifier that is not in the list.
         /// </summary>
         internal static FileTransferCellViewModel FindTransferItem(Int32 hashCode)
         {
-            return Dictionary[hashCode];
+            return Dictionary.TryGetValue(hashCode, out var model) ? model : null;
         }
 
         /// <summary>
@@ -308,7 +310,7 @@ namespace TELDERIA
             sender.ReceiveMessage(new InstantMessage(sender, contact, DateTime.Now, this.Identifier.ToString(), InstantMessageFlags.Incoming | InstantMessageFlags.Unread | InstantMessageFlags.FileTransfer));
             SoundPlayer.PlayIM();
 
-            App.ProfileManager.LastUpdate.Save();
+            AppData.SaveProfiles();
 
             ProcessDownload();
         }
@@ -499,6 +501,8 @@ namespace TELDERIA
         /// when there is no file info. The second is used while the preview is missing. Otherwise
         /// the cached preview is read from storage each time this is read.
         /// </summary>
+        public Boolean IsLinkOnly { get { return IsInfoReady && !HasFileInfo; } }
+
         public BitmapImage Thumbnail
         {
             get
@@ -621,11 +625,11 @@ namespace TELDERIA
             SaveFileTransferInfo();
             Deployment.Current.Dispatcher.BeginInvoke(model.OnLocalProfilesRemoved);
 
-            var request = new FileUploadRequest(url, model);
+            var request = new FileDownloadRequest(url, model);
 
-            request.ImageUploadComplete += OnUploadFileCompleteDownloadPreview;
-            request.ImageUploadFailed += OnUploadFileFailed;
-            request.BeginUpload();
+            request.Finished += OnUploadFileCompleteDownloadPreview;
+            request.Failed += OnUploadFileFailed;
+            request.DoRequest();
         }
 
         /// <summary>
@@ -653,7 +657,7 @@ namespace TELDERIA
         /// </summary>
         static void OnUploadFileCompleteDownloadPreview(Object sender, DataEventArgs<FileDownloadJsonResponse> e)
         {
-            FileTransferCellViewModel self = (FileTransferCellViewModel)(sender as FileUploadRequest).UserState;
+            FileTransferCellViewModel self = (FileTransferCellViewModel)(sender as FileDownloadRequest).mStateObj;
 
             var count = e.Data.FileList.Count();
 
@@ -681,7 +685,7 @@ namespace TELDERIA
         /// </summary>
         static void OnUploadFileFailed(Object sender, EventArgs e)
         {
-            FileTransferCellViewModel self = (FileTransferCellViewModel)(sender as FileUploadRequest).UserState;
+            FileTransferCellViewModel self = (FileTransferCellViewModel)(sender as FileDownloadRequest).mStateObj;
             self.HasFileInfo = false;
             self.OnImageError();
 
@@ -732,6 +736,7 @@ namespace TELDERIA
             }
 
             ConstructDateTime = DateTime.Now;
+            IsManual = forceDownload;
             HasError = false;
             createRequest = HttpWebRequest.CreateHttp(FileUrl);
             // Buffering is turned off so the response is read in chunks as it arrives, which lets
@@ -837,7 +842,7 @@ namespace TELDERIA
 
                 if (onIconChanged != null) onIconChanged(this, EventArgs.Empty);
 
-                Data.AppStatistics.Flurry.FileDownloaded(this);
+                Data.AppStatistics.Flurry.FileTransferDownloadSucceeded(this);
             }
             catch (WebException ex)
             {
@@ -920,7 +925,7 @@ namespace TELDERIA
                 PreviewLoaded = true;
 
                 SaveFileTransferInfo();
-                Data.AppStatistics.Flurry.PreviewDownloaded(this);
+                Data.AppStatistics.Flurry.FileTransferThumbObtained(this);
             }
             catch (WebException ex)
             {

@@ -199,6 +199,18 @@ namespace TELDERIA.Data
 				catch { }				
 			}
 
+			internal static void WriteSocialLoginEvent(string service, bool associated)
+			{
+				try
+				{
+					var eventParams = new List<Parameter>();
+					eventParams.Add(new Parameter("Service", service));
+					eventParams.Add(new Parameter("Associated", associated.ToString()));
+					FlurryWP7SDK.Api.LogEvent("SocialLoginEvent", eventParams);
+				}
+				catch { }
+			}
+
 			internal static void ReplaceAccountClicked()
 			{
 				try
@@ -263,20 +275,20 @@ namespace TELDERIA.Data
 			/// 10240: 15000 gives 20480. Below 1024000 the step is 102400: 150000 gives 204800.
 			/// Above that the step is 1024000: 1500000 gives 2048000.
 			/// </summary>
-			private static string GetFileSize(FileDownload file)
+			private static string GetFileSize(FileTransferCellViewModel file)
 			{
-				int size = file.Size;
+				int size = file.FileSize;
 				if (size < 102400)
 				{
-					return (((long)Math.Ceiling(file.Size / (double)10240)) * 10240).ToString();
+					return (((long)Math.Ceiling(file.FileSize / (double)10240)) * 10240).ToString();
 				}
-				else if (file.Size < 1024000)
+				else if (file.FileSize < 1024000)
 				{
-					return (((long)Math.Ceiling(file.Size / (double)102400)) * 102400).ToString();
+					return (((long)Math.Ceiling(file.FileSize / (double)102400)) * 102400).ToString();
 				}
 				else
 				{
-					return (((long)Math.Ceiling(file.Size / (double)1024000)) * 1024000).ToString();
+					return (((long)Math.Ceiling(file.FileSize / (double)1024000)) * 1024000).ToString();
 				}
 			}
 
@@ -353,7 +365,7 @@ namespace TELDERIA.Data
 				catch { }
 			}
 
-			internal static void FileTransferThumbObtained(FileDownload file)
+			internal static void FileTransferThumbObtained(FileTransferCellViewModel file)
 			{
 				try
 				{
@@ -361,7 +373,7 @@ namespace TELDERIA.Data
 					var eventParams = new List<Parameter>();
 					// The duration is measured against DateTime.Now, so this must be called at the
 					// moment the thumbnail arrives.
-					eventParams.Add(new Parameter("ThumbDownloadTime", GetTimeFromDelta(DateTime.Now - file.ThumbRequestTime)));
+					eventParams.Add(new Parameter("ThumbDownloadTime", GetTimeFromDelta(DateTime.Now - file.CreateDateTime)));
 					eventParams.Add(new Parameter("NetworkType", Microsoft.Phone.Net.NetworkInformation.NetworkInterface.NetworkInterfaceType.ToString()));
 					eventParams.Add(new Parameter("ImageSize", GetFileSize(file)));
 					FlurryWP7SDK.Api.LogEvent(eventName, eventParams);
@@ -369,7 +381,7 @@ namespace TELDERIA.Data
 				catch { }
 			}
 
-			internal static void FileTransferDownloadSucceeded(FileDownload file)
+			internal static void FileTransferDownloadSucceeded(FileTransferCellViewModel file)
 			{
 				try
 				{
@@ -379,7 +391,7 @@ namespace TELDERIA.Data
 					eventParams.Add(new Parameter("AutoDlSetting", AppData.Instance.Settings.AutoDownloadFiles.ToString()));
 					// As with the thumbnail, DateTime.Now makes this valid only when called right
 					// at completion.
-					eventParams.Add(new Parameter("ImageDownloadTime", GetTimeFromDelta(DateTime.Now - file.DownloadStartTime)));
+					eventParams.Add(new Parameter("ImageDownloadTime", GetTimeFromDelta(DateTime.Now - file.ConstructDateTime)));
 					eventParams.Add(new Parameter("NetworkType", Microsoft.Phone.Net.NetworkInformation.NetworkInterface.NetworkInterfaceType.ToString()));
 					eventParams.Add(new Parameter("ImageSize", GetFileSize(file)));
 					FlurryWP7SDK.Api.LogEvent(eventName, eventParams);

@@ -168,11 +168,11 @@ namespace TELDERIA.Server
 
 			if (this[0].IsIncoming && this[0].IsFileTransfer && int.TryParse(this[0].Text, out FileId))
 			{
-				FileDownload mlr_file = FileDownload.GetFileInfo(FileId);
+				var mlr_file = FileTransferCellViewModel.FindTransferItem(FileId);
 				if (mlr_file == null)
 					return;
 
-				string downloadPath = mlr_file.DownloadAddress;
+				string downloadPath = mlr_file.Text;
 
 				if (downloadPath.EndsWith("?json=1&meta=1"))
 				{

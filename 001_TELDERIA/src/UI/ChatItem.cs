@@ -519,10 +519,10 @@ namespace TELDERIA.UI
 		private bool tryAddIncomingFileMessage(Size availableSize, ref double y, int txy)
 		{
 			availableSize = new Size(192, availableSize.Height);
-			Data.FilesTeldeRia.Download download = null;
+			FileTransferCellViewModel download = null;
 			try
 			{
-				download = Data.FilesTeldeRia.Download.Get(txy);
+				download = FileTransferCellViewModel.FindTransferItem(txy);
 				var img = new Image()
 				{
 					Width = 192,
@@ -530,10 +530,10 @@ namespace TELDERIA.UI
 					Stretch = Stretch.None,
 					HorizontalAlignment = HorizontalAlignment.Center,
 					VerticalAlignment = VerticalAlignment.Center,
-					Source = download.ImageSource
+					Source = download.Thumbnail
 				};
 				bool arrangeRequested = false;
-				download.ProgressChanged += new EventHandler<DataEventArgs<double>>((obj, ea) =>
+				download.ImageProgress += new EventHandler<DataEventArgs<double>>((obj, ea) =>
 				{
 					// Only the first progress event queues an arrange; later ones do nothing.
 					if (!arrangeRequested)
@@ -553,23 +553,23 @@ namespace TELDERIA.UI
 				pnl.Width = 192;
 				pnl.Height = 35;
 				pnl.Measure(availableSize);
-				pnl.Download = download;
+				pnl.FileDownloadInfo = download;
 				pnl.UpdateControlsToState();
 
-				download.ImageCreated += new EventHandler<EventArgs>((obj, ea) => Dispatcher.BeginInvoke(() =>
+				download.TextChanged += new EventHandler<EventArgs>((obj, ea) => Dispatcher.BeginInvoke(() =>
 					{
-						img.Source = download.ImageSource;
+						img.Source = download.Thumbnail;
 						pnl.UpdateControlsToState();
 						InvalidateArrange();
 					}));
 
 				var pnlFailed = new FileTransferFailedPanel();
-				pnlFailed.Visibility = (download.IsFailed && !download.IsLinkOnly) ? Visibility.Visible : Visibility.Collapsed;
+				pnlFailed.Visibility = (download.HasError && !download.IsLinkOnly) ? Visibility.Visible : Visibility.Collapsed;
 				this._canvas.Children.Add(pnlFailed);
 				pnlFailed.Width = 192;
 				pnlFailed.Measure(availableSize);
 
-				download.Failed += new EventHandler<EventArgs>((object failObj, EventArgs failEa) => Dispatcher.BeginInvoke(() =>
+				download.ImageError += new EventHandler<EventArgs>((object failObj, EventArgs failEa) => Dispatcher.BeginInvoke(() =>
 					{
 						pnl.Visibility = Visibility.Collapsed;
 						pnlFailed.Visibility = Visibility.Visible;
@@ -579,7 +579,7 @@ namespace TELDERIA.UI
 
 				EventHandler<EventArgs> retryClicked = (retryObj, retryEa) =>
 					{
-						download.Start(true);
+						download.RequestDownload(true);
 						pnl.Visibility = Visibility.Visible;
 						pnl.UpdateControlsToState();
 						pnlFailed.Visibility = Visibility.Collapsed;
@@ -589,20 +589,20 @@ namespace TELDERIA.UI
 
 				img.Tap += new EventHandler<System.Windows.Input.GestureEventArgs>((obj, ea) =>
 					{
-						if (download.IsDownloaded || !download.IsImage || download.IsLinkOnly)
+						if (download.FileLoaded || download.IsNotImage || download.IsLinkOnly)
 							return;
 
-						if (download.IsFailed)
+						if (download.HasError)
 						{
-							download.Start(true);
+							download.RequestDownload(true);
 							pnl.Visibility = Visibility.Visible;
 							pnl.UpdateControlsToState();
 							pnlFailed.Visibility = Visibility.Collapsed;
 							InvalidateArrange();
 						}
-						else if (!download.IsDownloading)
+						else if (!download.CreateStarted)
 						{
-							download.Start(true);
+							download.RequestDownload(true);
 							pnl.UpdateControlsToState();
 							InvalidateArrange();
 						}
@@ -630,7 +630,7 @@ namespace TELDERIA.UI
 				if (download != null)
 				{
 					double ye = 8;
-					MessageInstant(download.Url, 0, download.Url.Length, availableSize, AppFontDescription.LinkText, ref ye, ref y, 32.333, new MessageLink(new Uri(download.Url)));
+					MessageInstant(download.Text, 0, download.Text.Length, availableSize, AppFontDescription.LinkText, ref ye, ref y, 32.333, new MessageLink(new Uri(download.Text)));
 					return true;
 				}
 			}
@@ -649,29 +649,29 @@ namespace TELDERIA.UI
 					return;
 				}
 
-				var downloadEntry = img.Tag as Data.FilesTeldeRia.Download;
+				var downloadEntry = img.Tag as FileTransferCellViewModel;
 				if (downloadEntry != null)
 				{
-					if (downloadEntry.IsDownloaded)
+					if (downloadEntry.FileLoaded)
 					{
 						var frame = Application.Current.RootVisual as PhoneApplicationFrame;
-						frame.Navigate(new Uri("/Core;component/UI/ImageViewerPage.xaml?DownloadID=" + downloadEntry.ID, UriKind.Relative));
+						frame.Navigate(new Uri("/Core;component/UI/ImageViewerPage.xaml?DownloadID=" + downloadEntry.Identifier, UriKind.Relative));
 						return;
 					}
 
 					// Images, and transfers that have not completed, open nothing in the browser
 					// unless they are link-only.
-					if ((downloadEntry.IsImage || !downloadEntry.IsCompleted) && !downloadEntry.IsLinkOnly)
+					if ((!downloadEntry.IsNotImage || !downloadEntry.IsInfoReady) && !downloadEntry.IsLinkOnly)
 						return;
 
 					var browserTask = new WebBrowserTask();
-					string url = downloadEntry.MetaUrl;
+					string url = downloadEntry.Text;
 					// The viewer query suffix is removed from the meta URL before it is opened in
 					// the browser.
 					if (url.EndsWith("?json=1&meta=1"))
 						url = url.Substring(0, url.LastIndexOf("?json=1&meta=1"));
 					if (downloadEntry.IsLinkOnly)
-						url = downloadEntry.Url;
+						url = downloadEntry.Text;
 					browserTask.Uri = new Uri(url);
 					browserTask.Show();
 				}
@@ -928,8 +928,8 @@ namespace TELDERIA.UI
 			if (Messages[0].IsIncoming
 				&& (int.TryParse(Messages[0].Text, out txy)))
 			{
-				var download = Data.FilesTeldeRia.Download.Get(txy);
-				if (download == null || !download.IsCompleted)
+				var download = FileTransferCellViewModel.FindTransferItem(txy);
+				if (download == null || !download.IsInfoReady)
 					itemCopy.IsEnabled = false;
 			}
 

@@ -14,7 +14,7 @@ using Microsoft.Phone.Controls;
 using TELDERIA.Data;
 using TELDERIA.Server.Wim;
 using Microsoft.Phone.Shell;
-using UiScheme = TELDERIA.Data.AppResources.UiScheme;
+using static TELDERIA.Data.AppResources;
 
 namespace TELDERIA.UI
 {

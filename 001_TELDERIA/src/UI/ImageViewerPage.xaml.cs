@@ -23,8 +23,8 @@ namespace TELDERIA.UI
         /// already set when the Loaded handler reads them.
         /// </summary>
         private BitmapImage bitmap = new BitmapImage() { CreateOptions = BitmapCreateOptions.None };
-        private FilesTeldeRia.FileDownload download;
-        private FilesTeldeRia.FileUpload upload;
+        private FileTransferCellViewModel download;
+        private Server.FilesTeldeRia.FileUpload upload;
         private ApplicationBarIconButton saveButton;
         private double scale = 1;
         private double minimumScale = 1;
@@ -330,19 +330,19 @@ namespace TELDERIA.UI
             if (NavigationContext.QueryString.ContainsKey("DownloadID"))
             {
                 var id = int.Parse(NavigationContext.QueryString["DownloadID"]);
-                download = FilesTeldeRia.FileDownload.GetFile(id);
-                path = download.DestinationPath;
+                download = FileTransferCellViewModel.FindTransferItem(id);
+                path = download.ImageAbsolutePath;
                 // The statistics event fires once per download, not once per viewing.
                 if (!download.AnalyticsSent)
                 {
-                    AppStatistics.Flurry.ImageDownload();
+                    AppStatistics.Flurry.FileTransferImageViewed();
                     download.AnalyticsSent = true;
                 }
             }
             else if (NavigationContext.QueryString.ContainsKey("UploadID"))
             {
                 var id = int.Parse(NavigationContext.QueryString["UploadID"]);
-                upload = FilesTeldeRia.FileUpload.GetFile(id);
+                upload = Server.FilesTeldeRia.FileUploader.Find(id);
                 path = upload.Location;
                 // Sent pictures can't be saved; SaveClicked reads only the download, which this
                 // branch never sets.
@@ -376,7 +376,7 @@ namespace TELDERIA.UI
             {
                 using (var file = IsolatedStorageFile.GetUserStoreForApplication())
                 {
-                    using (var stream = file.OpenFile(download.DestinationPath, FileMode.Open, FileAccess.Read))
+                    using (var stream = file.OpenFile(download.ImageAbsolutePath, FileMode.Open, FileAccess.Read))
                     {
                         library.SavePicture(download.FileName, stream);
                     }

@@ -29,7 +29,17 @@ namespace Microsoft.Xna.Framework
 
 namespace Microsoft.Xna.Framework.Audio
 {
-    internal static class NamespaceMarker { }
+    /// <summary>A sound read from a WAV stream; the device has no speaker, so Play only reports the sound.</summary>
+    public sealed class SoundEffect
+    {
+        public static SoundEffect FromStream(Stream stream)
+        {
+            stream.CopyTo(Stream.Null);
+            return new SoundEffect();
+        }
+
+        public bool Play() { return true; }
+    }
 }
 
 namespace Microsoft.Xna.Framework.Media

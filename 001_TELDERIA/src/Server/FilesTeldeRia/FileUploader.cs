@@ -1,7 +1,7 @@
 namespace TELDERIA.Server.FilesTeldeRia
 {
     using TELDERIA.Data;
-    using TELDERIA.Data.AppStatistics;
+    using static TELDERIA.Data.AppStatistics;
     using TELDERIA.Server;
     using TELDERIA.Server.Helpers;
     using TELDERIA.Server.Torvono;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.ComponentModel;
 using System.Globalization;
 using System.Runtime.Serialization.Json;
-using TELDERIA.UI.Helper;
 using FlurryWP7SDK.Models;
 using TELDERIA.Access;
 using TELDERIA.Data;
@@ -15,9 +14,20 @@ using TELDERIA.UI;
 using Microsoft.Phone.Controls;
 using TELDERIA.Resources;
 using Microsoft.Xna.Framework.Media;
+using System.Collections;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Runtime.Serialization;
+using System.Threading;
+using System.Windows;
+using System.Windows.Media.Imaging;
+using MRA;
+using TELDERIA.Server.FilesTeldeRia;
 
 namespace TELDERIA.Server.Torvono
 {
+    [DataContract]
     public partial class TorvonoProfile : ProfileBase, IContactCommonInfo
     {
         #region MESSAGES
@@ -962,6 +972,773 @@ namespace TELDERIA.Server.Torvono
                 biw = names[0];
                 bix = stream.ReadLPSA();
             }
+        }
+        #endregion
+
+        #region Session
+
+        /// <summary>
+        /// The Torvono server as "host:port"; the setting (environment variable) TORVONO_SERVER
+        /// replaces it when set.
+        /// </summary>
+        const string TorvonoServer = "im.agent.service.example:2042";
+
+        const string ClientDescription = "wp7";
+
+        /// <summary>
+        /// Flag of the status word asking to look Offline to others.
+        /// </summary>
+        const uint StatusFlagInvisible = 0x80000000;
+
+        /// <summary>
+        /// Contact-list flags: the contact has not authorised us, and our visible, invisible and
+        /// ignore lists.
+        /// </summary>
+        const uint ContactFlagNotAuthorized = 0x1;
+        const uint ContactFlagInvisible = 0x4;
+        const uint ContactFlagVisible = 0x8;
+        const uint ContactFlagIgnore = 0x10;
+
+        /// <summary>
+        /// A lost session that had signed in is tried again after this many milliseconds.
+        /// </summary>
+        const int RetryPeriod = 10000;
+
+        /// <summary>
+        /// One connection: its socket, the bytes not yet parsed, the packet counter, and the
+        /// messages waiting for their MESSAGE_ACK by seq.
+        /// </summary>
+        class Session
+        {
+            public Socket Socket;
+            public MemoryStream Received = new MemoryStream();
+            public uint Seq;
+            public bool LoggedIn;
+            public Timer Ping;
+            public readonly Dictionary<uint, TorvonoInstantMessage> Sent = new Dictionary<uint, TorvonoInstantMessage>();
+        }
+
+        Session m_Session;
+        Statuses.ClientStatusGeneral m_Status;
+        Timer m_Retry;
+        torvonoGroup m_NotInList;
+
+        /// <summary>
+        /// The short-lived statistics login (AppStatistics): sends the session statistics with
+        /// LOGIN3 and plays no sounds.
+        /// </summary>
+        [IgnoreDataMember]
+        public bool StatisticsMode { get; set; }
+
+        [DataMember]
+        public bool SavePassword { get; set; }
+
+        [IgnoreDataMember]
+        public override ClientState State
+        {
+            get
+            {
+                Session session = m_Session;
+                if (session == null)
+                    return ClientState.Offline;
+                return session.LoggedIn ? ClientState.Online : ClientState.Connecting;
+            }
+        }
+
+        /// <summary>
+        /// Above Offline connects (or sends CHANGE_STATUS when signed in); Offline disconnects.
+        /// </summary>
+        [IgnoreDataMember]
+        public override Statuses.ClientStatusGeneral Status
+        {
+            get { return m_Status; }
+            set
+            {
+                if (value <= Statuses.ClientStatusGeneral.Offline)
+                {
+                    m_Status = Statuses.ClientStatusGeneral.Offline;
+                    Drop(m_Session);
+                }
+                else
+                {
+                    bool changed = m_Status != value;
+                    m_Status = value;
+                    Session session = m_Session;
+                    if (session == null)
+                        Connect();
+                    else if (changed && session.LoggedIn)
+                        Send(session, ChangeStatusPacket());
+                }
+                _s_Status = m_Status;
+                OnPropertyChanged("Status");
+                OnPropertyChanged("StateIcon");
+            }
+        }
+
+        [IgnoreDataMember]
+        public override IEnumerable AcceptableStatuses
+        {
+            get { return AppResources.UiScheme.StatusesSet.AgentProfile; }
+        }
+
+        [IgnoreDataMember]
+        public override BitmapImage StateIcon
+        {
+            get
+            {
+                try
+                {
+                    ClientState state = State;
+                    Statuses.ClientStatusGeneral shown = state == ClientState.Online ? Status
+                        : state == ClientState.Connecting ? Statuses.ClientStatusGeneral.Connecting : Statuses.ClientStatusGeneral.Offline;
+                    var set = AppResources.UiScheme.StatusesSet.AgentToolbar;
+                    return (set.FirstOrDefault(s => s.Value == shown) ?? set.First(s => s.Value == Statuses.ClientStatusGeneral.Offline)).Icon;
+                }
+                catch
+                {
+                }
+                return null;
+            }
+            protected set { }
+        }
+
+        /// <summary>
+        /// The "not in list" group, holding the contacts that wrote to us from outside the list.
+        /// </summary>
+        internal override IEnumerable<GroupBase> VirtualGroups
+        {
+            get
+            {
+                torvonoGroup group = m_NotInList;
+                return group == null ? Enumerable.Empty<GroupBase>() : new GroupBase[] { group };
+            }
+        }
+
+        /// <summary>
+        /// With create, an unknown id gets a new contact in the "not in list" group.
+        /// </summary>
+        public override ContactBase GetContactById(string id, bool create = false)
+        {
+            ContactBase contact = base.GetContactById(id, create);
+            if (contact != null || !create || string.IsNullOrEmpty(id))
+                return contact;
+            lock (InternalSync)
+            {
+                contact = base.GetContactById(id, false);
+                if (contact == null)
+                {
+                    if (m_NotInList == null)
+                        m_NotInList = new torvonoGroup { Id = 1000004, Name = Localization.UI.TORVONO_VirtualGroup_NotInList, IsVirtual = true };
+                    torvonoContact created = NewContact(id, "");
+                    created.IsInList = false;
+                    m_NotInList.Contacts.Add(created);
+                    contact = created;
+                }
+            }
+            InvalidateContactList();
+            return contact;
+        }
+
+        torvonoContact NewContact(string id, string name)
+        {
+            if (torvonoContact.alx(id))
+                return torvonoICQContact.CreateNew(this, id, name);
+            return torvonoContact.alw(this, id, name, torvonoContact.ContactType.Contact);
+        }
+
+        static void ServerAddress(out string host, out int port)
+        {
+            string server = Environment.GetEnvironmentVariable("TORVONO_SERVER");
+            if (string.IsNullOrEmpty(server))
+                server = TorvonoServer;
+            int colon = server.LastIndexOf(':');
+            host = server.Substring(0, colon);
+            port = int.Parse(server.Substring(colon + 1), CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// Opens the connection; HELLO, LOGIN3 and the rest follow from the socket callbacks.
+        /// </summary>
+        void Connect()
+        {
+            string host;
+            int port;
+            ServerAddress(out host, out port);
+            Session session = new Session { Socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp) };
+            lock (InternalSync)
+            {
+                if (m_Session != null)
+                {
+                    session.Socket.Close();
+                    return;
+                }
+                m_Session = session;
+            }
+            OnPropertyChanged("State");
+            OnPropertyChanged("StateIcon");
+            SocketAsyncEventArgs args = new SocketAsyncEventArgs { RemoteEndPoint = new DnsEndPoint(host, port), UserToken = session };
+            args.Completed += OnSocketCompleted;
+            try
+            {
+                if (!session.Socket.ConnectAsync(args))
+                    OnSocketCompleted(session.Socket, args);
+            }
+            catch (Exception)
+            {
+                Drop(session);
+            }
+        }
+
+        void OnSocketCompleted(object sender, SocketAsyncEventArgs args)
+        {
+            Session session = (Session)args.UserToken;
+            if (args.LastOperation == SocketAsyncOperation.Connect)
+            {
+                if (args.SocketError != SocketError.Success)
+                {
+                    Drop(session);
+                    return;
+                }
+                Send(session, new torvonoPacket(TorvonoPacketType.TORVONO_CS_HELLO));
+                args.SetBuffer(new byte[8192], 0, 8192);
+                Receive(session, args);
+            }
+            else if (args.LastOperation == SocketAsyncOperation.Receive && OnReceived(session, args))
+            {
+                Receive(session, args);
+            }
+        }
+
+        void Receive(Session session, SocketAsyncEventArgs args)
+        {
+            try
+            {
+                // A receive that completes at once raises no Completed, so it is handled here.
+                while (!session.Socket.ReceiveAsync(args))
+                {
+                    if (!OnReceived(session, args))
+                        return;
+                }
+            }
+            catch (Exception)
+            {
+                Drop(session);
+            }
+        }
+
+        /// <summary>
+        /// Handles every whole packet received; false when the session is over.
+        /// </summary>
+        bool OnReceived(Session session, SocketAsyncEventArgs args)
+        {
+            if (args.SocketError != SocketError.Success || args.BytesTransferred == 0 || session != m_Session)
+            {
+                Drop(session);
+                return false;
+            }
+            try
+            {
+                session.Received.Write(args.Buffer, args.Offset, args.BytesTransferred);
+                torvonoPacket packet;
+                while (session == m_Session && (packet = new torvonoPacket(ref session.Received)).avt != 0)
+                {
+                    try
+                    {
+                        Dispatch(session, packet);
+                    }
+                    catch (EndOfStreamException)
+                    {
+                        // a short body: the packet is skipped
+                    }
+                }
+            }
+            catch (Exception)
+            {
+                Drop(session);
+                return false;
+            }
+            return session == m_Session;
+        }
+
+        void Dispatch(Session session, torvonoPacket packet)
+        {
+            switch (packet.avt)
+            {
+                case TorvonoPacketType.TORVONO_CS_HELLO_ACK:
+                    {
+                        uint period = packet.ReadUL() * 1000;
+                        if (period > 0)
+                            session.Ping = new Timer(state => Send(session, new torvonoPacket(TorvonoPacketType.TORVONO_CS_PING)), null, period, period);
+                        Send(session, LoginPacket(session));
+                        break;
+                    }
+                case TorvonoPacketType.TORVONO_CS_LOGIN_ACK:
+                    session.LoggedIn = true;
+                    IncLogin();
+                    OnPropertyChanged("State");
+                    OnPropertyChanged("StateIcon");
+                    break;
+                case TorvonoPacketType.TORVONO_CS_LOGIN_REJ:
+                case TorvonoPacketType.TORVONO_CS_LOGOUT:
+                    // A refused sign-in, or the account signed in elsewhere: offline for good.
+                    m_Status = Statuses.ClientStatusGeneral.Offline;
+                    _s_Status = m_Status;
+                    Drop(session);
+                    OnPropertyChanged("Status");
+                    break;
+                case TorvonoPacketType.TORVONO_CS_CONTACT_LIST2:
+                    OnContactList(packet);
+                    break;
+                case TorvonoPacketType.TORVONO_CS_USER_STATUS:
+                    OnUserStatus(packet);
+                    break;
+                case TorvonoPacketType.TORVONO_CS_MESSAGE:
+                    OnMessage(packet);
+                    break;
+                case TorvonoPacketType.TORVONO_CS_MESSAGE_ACK:
+                    OnMessageAck(session, packet);
+                    break;
+                case TorvonoPacketType.TORVONO_CS_AUTHORIZE_ACK:
+                    {
+                        torvonoContact contact = GetContactById(packet.ReadLPSA(), false) as torvonoContact;
+                        if (contact != null)
+                        {
+                            contact.IsAuthorized = true;
+                            contact.UpdateInfo();
+                        }
+                        break;
+                    }
+            }
+        }
+
+        /// <summary>
+        /// Sends the packet numbered with the session's next seq; 0 when it could not be sent.
+        /// </summary>
+        uint Send(Session session, torvonoPacket packet)
+        {
+            if (session == null)
+                return 0;
+            bool failed = false;
+            lock (session)
+            {
+                packet.seq = ++session.Seq;
+                byte[] body = packet.GetPacketBody();
+                byte[] head = packet.GetPacketHead();
+                byte[] bytes = new byte[head.Length + body.Length];
+                head.CopyTo(bytes, 0);
+                body.CopyTo(bytes, head.Length);
+                SocketAsyncEventArgs args = new SocketAsyncEventArgs { UserToken = session };
+                args.SetBuffer(bytes, 0, bytes.Length);
+                args.Completed += (sender, e) =>
+                {
+                    if (e.SocketError != SocketError.Success)
+                        Drop(session);
+                };
+                try
+                {
+                    session.Socket.SendAsync(args);
+                }
+                catch (Exception)
+                {
+                    failed = true;
+                }
+            }
+            if (!failed)
+                return packet.seq;
+            Drop(session);
+            return 0;
+        }
+
+        /// <summary>
+        /// Ends the session, if it is still the current one: the socket closes (the server takes
+        /// that as signing out) and messages still waiting for their ACK time out. A session
+        /// that had signed in and was not ended by choosing Offline is tried again later.
+        /// </summary>
+        void Drop(Session session)
+        {
+            if (session == null)
+                return;
+            bool current;
+            lock (InternalSync)
+            {
+                current = session == m_Session;
+                if (current)
+                    m_Session = null;
+            }
+            if (session.Ping != null)
+                session.Ping.Dispose();
+            try
+            {
+                session.Socket.Shutdown(SocketShutdown.Both);
+            }
+            catch (Exception)
+            {
+            }
+            session.Socket.Close();
+            if (!current)
+                return;
+            TorvonoInstantMessage[] waiting;
+            lock (session)
+            {
+                waiting = session.Sent.Values.ToArray();
+                session.Sent.Clear();
+            }
+            foreach (TorvonoInstantMessage im in waiting)
+                SetDelivery(im, TORVONO_CS_MESSAGE_ACK_STATUS._Timeout);
+            OnPropertyChanged("State");
+            OnPropertyChanged("StateIcon");
+            if (session.LoggedIn && m_Status > Statuses.ClientStatusGeneral.Offline)
+                m_Retry = new Timer(state =>
+                {
+                    if (m_Session == null && m_Status > Statuses.ClientStatusGeneral.Offline)
+                        Connect();
+                }, null, RetryPeriod, Timeout.Infinite);
+        }
+
+        torvonoPacket LoginPacket(Session session)
+        {
+            uint status;
+            string uri;
+            WireStatus(m_Status, out status, out uri);
+            torvonoPacketLogin3 login = new torvonoPacketLogin3(Login, Password, status, uri, StatusTitle(m_Status), "", 0, ClientDescription,
+                CultureInfo.CurrentUICulture.TwoLetterISOLanguageName);
+            if (StatisticsMode && AppData.Instance.Statistics != null)
+                AppData.Instance.Statistics.AddSessionStatistics(login, session.Socket);
+            login.WriteStatistics();
+            return login;
+        }
+
+        torvonoPacket ChangeStatusPacket()
+        {
+            uint status;
+            string uri;
+            WireStatus(m_Status, out status, out uri);
+            torvonoPacket packet = new torvonoPacket(TorvonoPacketType.TORVONO_CS_CHANGE_STATUS);
+            packet.WriteUL(status);
+            packet.WriteLPSA(uri);
+            packet.WriteLPSW(StatusTitle(m_Status));
+            packet.WriteLPSW("");
+            packet.WriteUL(0);
+            return packet;
+        }
+
+        /// <summary>
+        /// Own status on the wire: the inverse of torvonoContact's reading (dnd and chat are Online
+        /// with their picture, the extended statuses Online with their ExStats picture).
+        /// </summary>
+        static void WireStatus(Statuses.ClientStatusGeneral status, out uint wire, out string uri)
+        {
+            wire = (uint)StatusAgent.Online;
+            uri = "status_1";
+            switch (status)
+            {
+                case Statuses.ClientStatusGeneral.Away:
+                    wire = (uint)StatusAgent.Away;
+                    uri = "status_2";
+                    break;
+                case Statuses.ClientStatusGeneral.Busy:
+                    uri = "status_dnd";
+                    break;
+                case Statuses.ClientStatusGeneral.ReadyForChat:
+                    uri = "status_chat";
+                    break;
+                case Statuses.ClientStatusGeneral.Invisible:
+                    wire |= StatusFlagInvisible;
+                    break;
+                default:
+                    foreach (KeyValuePair<string, Statuses.ClientStatusGeneral> pair in torvonoContact.ExStats)
+                    {
+                        if (pair.Value == status)
+                        {
+                            uri = pair.Key;
+                            break;
+                        }
+                    }
+                    break;
+            }
+        }
+
+        static string StatusTitle(Statuses.ClientStatusGeneral status)
+        {
+            return Localization.UI.ResourceManager.GetString("Agent_ClientStatus_" + status) ?? "";
+        }
+
+        /// <summary>
+        /// CONTACT_LIST2: the groups, then the contacts with their presence; see torvono-framing.
+        /// </summary>
+        void OnContactList(torvonoPacket packet)
+        {
+            if (packet.ReadUL() != (uint)TORVONO_CS_CONTACT_LIST2_STATUS.GET_CONTACTS_OK)
+                return;
+            List<GroupBase> groups = new List<GroupBase>();
+            uint count = packet.ReadUL();
+            for (uint i = 0; i < count; i++)
+                torvonoGroup.InsertGroup(groups, new torvonoGroup { Id = packet.ReadUL(), Name = packet.ReadLPSW(), Index = i });
+            count = packet.ReadUL();
+            for (uint i = 0; i < count; i++)
+            {
+                uint flags = packet.ReadUL();
+                uint groupId = packet.ReadUL();
+                torvonoContact contact = NewContact(packet.ReadLPSA(), packet.ReadLPSW());
+                contact.GroupId = groupId;
+                contact.IsAuthorized = (flags & ContactFlagNotAuthorized) == 0;
+                contact.IsInvisible = (flags & ContactFlagInvisible) != 0;
+                contact.IsVisible = (flags & ContactFlagVisible) != 0;
+                contact.IsIgnore = (flags & ContactFlagIgnore) != 0;
+                contact.IsInList = true;
+                uint status = packet.ReadUL();
+                string uri = packet.ReadLPSA();
+                string title = packet.ReadLPSW();
+                string desc = packet.ReadLPSW();
+                SetPresence(contact, status, uri, title, desc, packet.ReadUL());
+                contact.Phones = packet.ReadLPSA();
+                GroupBase group = groups.FirstOrDefault(g => ((torvonoGroup)g).Id == groupId) ?? groups.FirstOrDefault();
+                if (group != null)
+                    group.Contacts.Add(contact);
+            }
+            OnContactListUpdated(groups, true);
+        }
+
+        static void SetPresence(torvonoContact contact, uint status, string uri, string title, string desc, uint features)
+        {
+            // The picture and texts go first: setting TorvonoStatus reads them.
+            contact.StatusPict = uri;
+            contact.StatusName = title;
+            contact.StatusDesc = desc;
+            contact.Caps = features;
+            contact.TorvonoStatus = status;
+        }
+
+        void OnUserStatus(torvonoPacket packet)
+        {
+            uint status = packet.ReadUL();
+            string uri = packet.ReadLPSA();
+            string title = packet.ReadLPSW();
+            string desc = packet.ReadLPSW();
+            torvonoContact contact = GetContactById(packet.ReadLPSA(), false) as torvonoContact;
+            uint features = packet.ReadUL();
+            string client = packet.ReadLPSA();
+            if (contact == null)
+                return;
+            contact.ClientDesc = client;
+            SetPresence(contact, status, uri, title, desc, features);
+            InvalidateContactList();
+        }
+
+        /// <summary>
+        /// MESSAGE from the server: "UL msgId | UL flags | LPSA from | LPSW text | LPSU rtf".
+        /// Typing notices are dropped; an authorisation request goes to the contact's AuthRequest.
+        /// </summary>
+        void OnMessage(torvonoPacket packet)
+        {
+            packet.ReadUL();
+            uint flags = packet.ReadUL();
+            string from = packet.ReadLPSA();
+            string text = packet.ReadLPSW();
+            if ((flags & (uint)TORVONO_CS_MESSAGE_FLAGS.MESSAGE_FLAG_NOTIFY) != 0)
+                return;
+            torvonoContact contact = GetContactById(from, true) as torvonoContact;
+            if (contact == null)
+                return;
+            if ((flags & (uint)TORVONO_CS_MESSAGE_FLAGS.MESSAGE_FLAG_AUTHORIZE) != 0)
+            {
+                contact.AuthRequest = new IncomingAuthorizationNotification(AuthRequestText(text), true);
+                return;
+            }
+            TorvonoInstantMessage im = new TorvonoInstantMessage(contact, contact, flags, DateTime.Now,
+                TorvonoInstantMessage.FormatSmilesFromTorvonoToMai(text.GetConditioned()), InstantMessageFlags.Incoming | InstantMessageFlags.Unread);
+            Deployment.Current.Dispatcher.BeginInvoke(() => OnIncomingMessage(im));
+        }
+
+        /// <summary>
+        /// The text of an authorisation request, packed as cl writes it (Base64 of "UL 2 | LPSW |
+        /// LPSW text").
+        /// </summary>
+        static string AuthRequestText(string text)
+        {
+            try
+            {
+                torvonoStream stream = new torvonoStream(Convert.FromBase64String(text));
+                stream.ReadUL();
+                stream.ReadLPSW();
+                return stream.ReadLPSW();
+            }
+            catch (Exception)
+            {
+                return text;
+            }
+        }
+
+        void OnMessageAck(Session session, torvonoPacket packet)
+        {
+            uint status = packet.ReadUL();
+            TorvonoInstantMessage im;
+            lock (session)
+            {
+                if (!session.Sent.TryGetValue(packet.seq, out im))
+                    return;
+                session.Sent.Remove(packet.seq);
+            }
+            SetDelivery(im, (TORVONO_CS_MESSAGE_ACK_STATUS)status);
+        }
+
+        static void SetDelivery(TorvonoInstantMessage im, TORVONO_CS_MESSAGE_ACK_STATUS status)
+        {
+            Deployment.Current.Dispatcher.BeginInvoke(() => im.DeliveryStatus = status);
+        }
+
+        /// <summary>
+        /// Sends a MESSAGE and returns its outgoing copy, waiting for the MESSAGE_ACK with the same
+        /// seq; one that could not be sent is marked timed out at once.
+        /// </summary>
+        TorvonoInstantMessage Post(ContactBase dst, torvonoPacket packet, string text, InstantMessageFlags kind)
+        {
+            Session session = m_Session;
+            TorvonoInstantMessage im;
+            if (session == null || !session.LoggedIn)
+            {
+                im = new TorvonoInstantMessage(dst, this, 0, DateTime.Now, text, kind);
+                im.DeliveryStatus = TORVONO_CS_MESSAGE_ACK_STATUS._Timeout;
+            }
+            else
+            {
+                lock (session)
+                {
+                    uint seq = Send(session, packet);
+                    im = new TorvonoInstantMessage(dst, this, 0, DateTime.Now, text, kind, seq);
+                    if (seq != 0)
+                        session.Sent[seq] = im;
+                    else
+                        im.DeliveryStatus = TORVONO_CS_MESSAGE_ACK_STATUS._Timeout;
+                }
+            }
+            OnOutgoingMessage(im);
+            return im;
+        }
+
+        internal override InstantMessage SendMessage(ContactBase dst, string message)
+        {
+            return Post(dst, new cl(dst, TorvonoInstantMessage.FormatSmilesFromMaiToTorvono(message), cl.cm.bhy), message, InstantMessageFlags.Outgoing);
+        }
+
+        /// <summary>
+        /// An uploaded file goes out as its link; the local copy carries the link id, as WIM's.
+        /// </summary>
+        internal override InstantMessage SendMessage(ContactBase dst, FileUpload upload)
+        {
+            return Post(dst, new cl(dst, upload.FriendlyLink, cl.cm.bhy), upload.ULinkID, InstantMessageFlags.FileTransfer);
+        }
+
+        internal override void SendMessage(IEnumerable<ContactBase> dsts, string message)
+        {
+            List<ContactBase> list = dsts.ToList();
+            if (list.Count == 0)
+                return;
+            uint seq = Send(m_Session, new cl(list, TorvonoInstantMessage.FormatSmilesFromMaiToTorvono(message)));
+            foreach (ContactBase dst in list)
+            {
+                // One MESSAGE goes to all of them, so the copies are not matched to its ACK.
+                TorvonoInstantMessage im = new TorvonoInstantMessage(dst, this, 0, DateTime.Now, message, InstantMessageFlags.Outgoing);
+                if (seq == 0)
+                    im.DeliveryStatus = TORVONO_CS_MESSAGE_ACK_STATUS._Timeout;
+                OnOutgoingMessage(im);
+            }
+        }
+
+        /// <summary>
+        /// The wake-up message (cl kind bib, WAKEUP with its fixed packed payload).
+        /// </summary>
+        internal InstantMessage messageLocked(ContactBase contact)
+        {
+            return Post(contact, new cl(contact, "", cl.cm.bib), "", InstantMessageFlags.Outgoing);
+        }
+
+        /// <summary>
+        /// A message sent as flash ("flash") or SMS ("sms"); other options send it plain.
+        /// </summary>
+        internal InstantMessage optionMessage(torvonoContact contact, string message, string options)
+        {
+            cl.cm kind = options == "flash" ? cl.cm.bic : options == "sms" ? cl.cm.bie : cl.cm.bhy;
+            return Post(contact, new cl(contact, message, kind), message, InstantMessageFlags.Outgoing);
+        }
+
+        internal override void BeginUpdateContactList()
+        {
+            Send(m_Session, new torvonoPacket(TorvonoPacketType.TORVONO_CS_GET_CONTACTS));
+        }
+
+        /// <summary>
+        /// Accepting sends AUTHORIZE (the contact may see our presence); declining sends nothing.
+        /// </summary>
+        internal override void AuthReply(ContactBase contact, bool accept)
+        {
+            if (!accept)
+                return;
+            torvonoPacket packet = new torvonoPacket(TorvonoPacketType.TORVONO_CS_AUTHORIZE);
+            packet.WriteLPSA(contact.Id);
+            Send(m_Session, packet);
+        }
+
+        internal override void AuthRequest(ContactBase contact, string message)
+        {
+            Send(m_Session, new cl(contact, message, cl.cm.bia));
+        }
+
+        // Contact-list editing and contact info are not written yet: these do nothing.
+        internal override void AddContact(GroupBase group, string id, string friendlyName, string authMessage)
+        {
+        }
+
+        internal override void RemoveContact(ContactBase contact)
+        {
+        }
+
+        internal override void Rename(ContactBase contact, string newfriendlyname)
+        {
+        }
+
+        internal override void MoveToGroup(ContactBase contact, GroupBase group)
+        {
+        }
+
+        internal override void AddGroup(string name)
+        {
+        }
+
+        internal override void RemoveGroup(GroupBase group)
+        {
+        }
+
+        internal override void RenameGroup(GroupBase group, string name)
+        {
+        }
+
+        internal override void SetContactPhone(ContactBase contact, string phones)
+        {
+        }
+
+        internal override void RequestContactInfo(string id, string tag)
+        {
+        }
+
+        /// <summary>
+        /// The phone closes sockets of a deactivated app; the chosen status stays, so activation
+        /// connects again.
+        /// </summary>
+        public override void OnAppDeactivated()
+        {
+            Drop(m_Session);
+            base.OnAppDeactivated();
+        }
+
+        /// <summary>
+        /// A session on the old network is dropped; the base connects again when a network is
+        /// there.
+        /// </summary>
+        public override void OnNetworkAvailabilityChanged(bool available, bool notWifi)
+        {
+            Drop(m_Session);
+            base.OnNetworkAvailabilityChanged(available, notWifi);
         }
         #endregion
     }

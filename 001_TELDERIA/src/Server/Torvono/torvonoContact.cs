@@ -654,6 +654,10 @@ namespace TELDERIA.Server.Torvono
                 return false;
         }
 
+        // The names the profile's parsers call for IsIcqId and Create.
+        internal static bool alx(string uin) { return IsIcqId(uin); }
+        internal static torvonoContact alw(TorvonoProfile profile, string id, string name, ContactType type) { return Create(profile, id, name, type); }
+
 
 		public override string StateMessageEx
 		{
@@ -807,7 +811,8 @@ namespace TELDERIA.Server.Torvono
 			Contact,
 			Chat,
 			Phone,
-			Group
+			Group,
+			ICQ
 		}
 	}
 }

@@ -35,7 +35,7 @@ namespace TELDERIA.Server.Wim
 	/// </para>
 	/// </remarks>
 	[DataContract]
-	public class EventData : WimContact, IAuthRequest, IAvatarIcon, ILinkable, IAlertSource, IImSource, IStatusSource, ISource, IDeliveryStatus, IUsers, IActivity, ILinks, IFiles, ITyping
+	public class EventData : WimContact, IAuthRequest, IAvatarIcon, ILinkable, IAlertSource, IImSource, IStatusSource, ISource, IDeliveryStatus, IUsers, IActivity, ILinks, IFiles, ITyping, IServiceData, IContactListData, ITypingData
 	{
 
 	#region Constructor

@@ -207,7 +207,7 @@ namespace TELDERIA.Server.Wim
                 // Each response pushes the scheduled AppData.OnSuspend call 15 seconds further
                 // out, so it runs only once polling has been quiet that long.
                 Scheduler.Instance.Unschedule(AppData.Instance.Profiles);
-                Scheduler.Instance.Schedule(15000, () => { AppData.OnSuspend(); }, AppData.Instance.Profiles);
+                Scheduler.Instance.Schedule(15000, () => { AppData.SaveAppState(); }, AppData.Instance.Profiles);
 
                 // After a SessionEnded event no further poll is scheduled.
                 if (response.Data.Events.FirstOrDefault(a => a.Type == EventType.SessionEnded) == null)
@@ -290,6 +290,8 @@ namespace TELDERIA.Server.Wim
                                     // a later Fetch can start again.
                                     Scheduler.Instance.Unschedule(this);
                                     CancelFetch = false;
+                                    Owner.startSessionMethod.Reset();
+                                    Owner.OnPropertyChanged("State");
                                     break;
 
                                 case EventType.Presence:
@@ -344,7 +346,7 @@ namespace TELDERIA.Server.Wim
                 }
             }
 
-            void OnService(IServiceConfigData configuration)
+            void OnService(IServiceData configuration)
             {
                 if (Owner.ServicesConfiguration == null)
                     Owner.ServicesConfiguration = new ServicesConfiguration();
@@ -427,7 +429,7 @@ namespace TELDERIA.Server.Wim
                 Owner.OnIncomingMessage(msg);
             }
 
-            private void OnOfflineIM(IOfflineIMData data)
+            private void OnOfflineIM(EventData data)
             {
                 ContactBase contact = Owner.GetContactById(data.AimId, true);
                 if (data.Files != null && data.Files.Length > 0)
@@ -454,7 +456,7 @@ namespace TELDERIA.Server.Wim
                 AddMessageToContact(contact, data.Message, data.Timestamp);
             }
 
-            private void OnIm(IIMData data)
+            private void OnIm(EventData data)
             {
                 var contact = Owner.GetContactById(data.Source.AimId, true);
                 
@@ -601,12 +603,12 @@ namespace TELDERIA.Server.Wim
             static readonly System.Text.RegularExpressions.Regex smilesRegEx = new System.Text.RegularExpressions.Regex("id=(\\d+) alt='([^']+)'");
         }
 
-        private partial class GetPresenceWimMethod : WimMethodBase<GetPresenceResponse>
+        private partial class GetPresenceMethod : WimMethodBase<GetPresenceResponse>
         {
             /// <summary>
             /// GetPresenceWimMethod constructor.
             /// </summary>
-            public GetPresenceWimMethod(WimProfile owner)
+            public GetPresenceMethod(WimProfile owner)
                 : base(owner)
             {
             }

@@ -289,7 +289,7 @@ namespace TELDERIA.Server.Wim
 			protected override void OnCanceled(StartSessionResponse response)
 			{
 				base.OnCanceled(response);
-				Owner.wim_events.Stop(response);
+				Owner.fetchEventsMethod.Reset();
 			}
 
 			/// <summary>
@@ -297,8 +297,8 @@ namespace TELDERIA.Server.Wim
 			/// </summary>
 			protected override void OnComplete()
 			{
-				base.OnComplete();
 				IsStarting = false;
+				base.OnComplete();
 			}
 
 			/// <summary>Сброс состояния.</summary>
@@ -495,7 +495,7 @@ namespace TELDERIA.Server.Wim
 				Stream responseStream = webResponse.GetResponseStream();
 				// The body is read as a WimGenericResponse wrapper. Any statusCode other than 200
 				// raises LoginFailed and stops the flow, and no Complete follows.
-				WimGenericResponse<LoginClientResponse> loginResponse = (WimGenericResponse<LoginClientResponse>)kp.eye(typeof(WimGenericResponse<LoginClientResponse>), new Type[0]).ReadObject(responseStream);
+				WimGenericResponse<LoginClientResponse> loginResponse = (WimGenericResponse<LoginClientResponse>)__карта_хэшей_перечислений.получить_сериализатор(typeof(WimGenericResponse<LoginClientResponse>), new Type[0]).ReadObject(responseStream);
 				if (loginResponse.Response.statusCode != 200)
 				{
 					OnLoginFailed();

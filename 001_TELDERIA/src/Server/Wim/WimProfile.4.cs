@@ -15,7 +15,6 @@ namespace TELDERIA.Server.Wim
 {
 	#region WimProfile
 
-	[DataContract]
 	public partial class WimProfile : ProfileBase, IContactCommonInfo
 	{
 		#region Requests
@@ -24,6 +23,8 @@ namespace TELDERIA.Server.Wim
 		/// </summary>
 		private partial class SetSessionParamsRequest : WimMethodBase<WimResponseBase>
 		{
+			public SetSessionParamsRequest(WimProfile owner) : base(owner) { }
+
 			public void SetSessionParams(
 				NotificationMode? notifyMode,
 				PushNotificationMode? mpnsMode,
@@ -155,7 +156,7 @@ namespace TELDERIA.Server.Wim
 
 			protected override void OnGetResponseComplete(IAsyncResult ar)
 			{
-				// do nothing
+				base.OnGetResponseComplete(ar);
 			}
 		}
 
@@ -244,6 +245,8 @@ namespace TELDERIA.Server.Wim
 				: base(owner)
 			{
 			}
+
+			public void Execute(GetMemberDirRequestData data) { GetMemberDir(MemberDirInfoLevel.Full, Owner.Login, data.Tag); }
 
 			public void GetMemberDir(MemberDirInfoLevel infoLevel, string buddyAimId, object state)
 			{

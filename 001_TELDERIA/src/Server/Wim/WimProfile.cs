@@ -25,7 +25,7 @@ using System.Net.NetworkInformation;
 using System.Windows.Media.Animation;
 using TELDERIA.ICQ.Wim;
 using TELDERIA.ICQ.Wim.Login;
-using TELDERIA.UI.Helper;
+using static TELDERIA.UI.Helper;
 using TELDERIA.Server.TroutTeldeRia;
 using TELDERIA.Server.TroutTeldeRia.Model;
 using TELDERIA.Server.FilesTeldeRia;
@@ -121,27 +121,27 @@ namespace TELDERIA.Server.Wim
 
 		#region Service methods
 		GetExpressionMethod getExpressionMethod;
-		FetchEventsMethod fetchEventsMethod;
+		FetchEventsWimMethod fetchEventsMethod;
 		EndSessionMethod endSessionMethod;
 		GetMyInfoMethod getMyInfoMethod;
 		GetBuddyListMethod getBuddyListMethod;
-		GetMemberDirMethod getMemberDirMethod;
-		LoginClientMethod loginClientMethod;
+		GetMemberDirRequest getMemberDirMethod;
+		ClientLoginMethod loginClientMethod;
 		SearchMemberDirMethod searchMemberDirMethod;
-		SendImMethod sendImMethod;
-		SetStateMethod setStateMethod;
+		SendMessageMethod sendImMethod;
+		SetStateRequest setStateMethod;
 		StartSessionMethod startSessionMethod;
-		GetPersonalitiesMethod getPersonalitiesMethod;
+		GetPersonalitiesRequest getPersonalitiesMethod;
 		GetImTargetsMethod getImTargetsMethod;
 		AddBuddyMethod addBuddyMethod;
 		GetBuddyAttributeMethod getBuddyAttributeMethod;
-		SetBuddyAttributeMethod setBuddyAttributeMethod;
+		SetBuddyAttributeRequest setBuddyAttributeMethod;
 		GetInitialImMethod getInitialImMethod;
 		GetClientLoginUrlMethod getClientLoginUrlMethod;
 		IntInvite_UserAddRequestMethod intInvite_UserAddRequestMethod;
 		GetBuddyListTSMethod getBuddyListTSMethod;
 		GetPresenceMethod getPresenceMethod;
-		UpdateMemberDirMethod updateMemberDirMethod;
+		UpdateMemberDirRequest updateMemberDirMethod;
 		Search_UserSearchMethod search_UserSearchMethod;
 		GetApplicationSettingsMethod getApplicationSettingsMethod;
 		Notifications_NotifierMethod notifications_NotifierMethod;
@@ -169,40 +169,40 @@ namespace TELDERIA.Server.Wim
             OurApiBaseUrl = "api.login.icq.net";
             ApiBaseUrl = "http://api.icq.net/";
             RequestQueue = new LinkedList<HttpWebRequest>();
-			fetchEventsMethod = new FetchEventsMethod(this);
+			fetchEventsMethod = new FetchEventsWimMethod(this);
 			endSessionMethod = new EndSessionMethod(this);
 			endSessionMethod.ResponseReceived += new EventHandler<DataEventArgs<WimResponseBase>>(MethodResponse);
 			getMyInfoMethod = new GetMyInfoMethod(this);
 			getBuddyListMethod = new GetBuddyListMethod(this);
 			getBuddyListMethod.ResponseReceived += new EventHandler<DataEventArgs<GetBuddyListResponse>>(GetBuddyListMethod_ResponseReceived);
-			getMemberDirMethod = new GetMemberDirMethod(this);
+			getMemberDirMethod = new GetMemberDirRequest(this);
 			getMemberDirMethod.ResponseReceived += new EventHandler<DataEventArgs<GetMemberDirResponse>>(GetMemberDirMethod_ResponseReceived);
-			loginClientMethod = new LoginClientMethod(this);
+			loginClientMethod = new ClientLoginMethod(this);
 			searchMemberDirMethod = new SearchMemberDirMethod(this);
 			searchMemberDirMethod.ResponseReceived += new EventHandler<DataEventArgs<SearchMemberDirResultData>>(SearchMemberDirMethod_ResponseReceived);
-			sendImMethod = new SendImMethod(this);
+			sendImMethod = new SendMessageMethod(this);
 			sendImMethod.Complete += new EventHandler(SendImMethod_Complete);
-			setStateMethod = new SetStateMethod(this);
+			setStateMethod = new SetStateRequest(this);
 			setStateMethod.ResponseReceived += new EventHandler<DataEventArgs<SetStateResponse>>(SetStateMethod_ResponseReceived);
 			startSessionMethod = new StartSessionMethod(this);
 			startSessionMethod.Complete += new EventHandler(StartSessionMethod_Complete);
 			getExpressionMethod = new GetExpressionMethod(this);
 			getExpressionMethod.ResponseReceived += new EventHandler<DataEventArgs<GetExpressionResponse>>(GetExpressionMethod_ResponseReceived);
-			getPersonalitiesMethod = new GetPersonalitiesMethod(this);
+			getPersonalitiesMethod = new GetPersonalitiesRequest(this);
 			getPersonalitiesMethod.ResponseReceived += new EventHandler<DataEventArgs<GetPersonalitiesResponse>>(getPersonalitiesMethod_ResponseReceived);
 			getImTargetsMethod = new GetImTargetsMethod(this);
 			addBuddyMethod = new AddBuddyMethod(this);
 			addBuddyMethod.ResponseReceived += new EventHandler<DataEventArgs<AddBuddyResponse>>(addBuddyMethod_ResponseReceived);
 			getBuddyAttributeMethod = new GetBuddyAttributeMethod(this);
 			getBuddyAttributeMethod.ResponseReceived += new EventHandler<DataEventArgs<GetBuddyAttributeResponse>>(getBuddyAttributeMethod_ResponseReceived);
-			setBuddyAttributeMethod = new SetBuddyAttributeMethod(this);
+			setBuddyAttributeMethod = new SetBuddyAttributeRequest(this);
 			getInitialImMethod = new GetInitialImMethod(this);
 			getClientLoginUrlMethod = new GetClientLoginUrlMethod(this);
 			intInvite_UserAddRequestMethod = new IntInvite_UserAddRequestMethod(this);
 			getBuddyListTSMethod = new GetBuddyListTSMethod(this);
 			getPresenceMethod = new GetPresenceMethod(this);
 			getPresenceMethod.ResponseReceived += new EventHandler<DataEventArgs<GetPresenceResponse>>(GetPresenceMethod_ResponseReceived);
-			updateMemberDirMethod = new UpdateMemberDirMethod(this);
+			updateMemberDirMethod = new UpdateMemberDirRequest(this);
 			updateMemberDirMethod.ResponseReceived += new EventHandler<DataEventArgs<UpdateMemberDirResponse>>(UpdateMemberDirMethod_ResponseReceived);
 			search_UserSearchMethod = new Search_UserSearchMethod(this);
 			getApplicationSettingsMethod = new GetApplicationSettingsMethod(this);
@@ -301,7 +301,7 @@ namespace TELDERIA.Server.Wim
 					else if (!(string.IsNullOrEmpty(profile.FirstName) && string.IsNullOrEmpty(profile.LastName)))
 						DisplayName = string.Format("{0} {1}", profile.FirstName, profile.LastName);
 					else
-						Navigate.MyProfile(null, this);
+						Navigate.Profile(null, this, Login, true, 0);
 				}
 			}
 			else {
@@ -354,7 +354,8 @@ namespace TELDERIA.Server.Wim
 			SoundPlayer.PlayChangeStatus();
 
 			getMyInfoMethod.Execute();
-			getPresenceMethod.Execute();
+			getPresenceMethod.GetPresence();
+			fetchEventsMethod.Fetch();
 
 			UpdatePushNotificationToken(PushService.Token);
 		}
@@ -385,7 +386,7 @@ namespace TELDERIA.Server.Wim
 					Deployment.Current.Dispatcher.BeginInvoke(
 						delegate()
 						{	  
-							String link = e.Data.data.expressions[0].url;
+							String link = e.Data.data.expressions[0].Url;
 
 							BitmapImage image = new BitmapImage();
 							image.UriSource = new Uri(link, UriKind.Absolute);		
@@ -675,7 +676,7 @@ namespace TELDERIA.Server.Wim
 			if (dst as WimContact == null)
 				throw new Exception();
 
-			sendImMethod.Execute((WimContact)dst, message);
+			sendImMethod.Send((WimContact)dst, message);
             // After sending, the typing indicator is cleared for the recipient.
             setTypingMethod.Execute(TypingStatus.None, dst.Id);
 
@@ -693,7 +694,7 @@ namespace TELDERIA.Server.Wim
 			if (dst as WimContact == null)
 				throw new Exception();
 
-			sendImMethod.Execute((WimContact)dst, upload);
+			sendImMethod.SendFile((WimContact)dst, upload);
             setTypingMethod.Execute(TypingStatus.None, dst.Id);
 
 			// For file sends, the message text is the upload's link id, flagged as a file
@@ -756,7 +757,7 @@ namespace TELDERIA.Server.Wim
 						if (_status != value)
 						{
 							_status = value;
-							setStateMethod.Execute((PresenceStatus)_status);
+							setStateMethod.SetState((PresenceStatus)_status);
 
 							//Play changing status
 							SoundPlayer.PlayChangeStatus();
@@ -800,7 +801,7 @@ namespace TELDERIA.Server.Wim
 					if (SessionState != null)
 						return ClientState.Online;
 					else
-					if (startSessionMethod.IsBusy)
+					if (startSessionMethod.IsBusy || startSessionMethod.IsStarting)
 						return ClientState.Connecting;
 				}
 				return ClientState.Offline;
@@ -811,13 +812,13 @@ namespace TELDERIA.Server.Wim
 		{
 			// Null arguments leave the other buddy attributes untouched; only the friendly name is
 			// sent.
-			setBuddyAttributeMethod.Execute(contact.Id, newfriendlyname, null, null, null, null, null);
+			setBuddyAttributeMethod.SetBuddyAttribute(contact.Id, newfriendlyname, null, null, null, null, null);
 		}
 
 		internal void SetNote(ContactBase contact, string note)
 		{
 			// Only the note is set; all other attributes are passed as null.
-			setBuddyAttributeMethod.Execute(contact.Id, null, note, null, null, null, null);
+			setBuddyAttributeMethod.SetBuddyAttribute(contact.Id, null, null, null, null, null, note);
 		}
 	}
 }

@@ -17,6 +17,20 @@ namespace TELDERIA.Server.Wim
         Toast,
         ToastAndTile
     }
+
+    /// <summary>
+    /// What the own member-directory lookup asks for; the request sends the tag back with the reply.
+    /// </summary>
+    internal class GetMemberDirRequestData
+    {
+        public string AimSids { get; set; }
+        public bool Location { get; set; }
+        public bool WorkInformation { get; set; }
+        public bool PersonalInformation { get; set; }
+        public string UserHost { get; set; }
+        public bool AllowUnknown { get; set; }
+        public object Tag { get; set; }
+    }
 }
 
 // Named in using directives only; nothing is taken from them.
@@ -33,5 +47,21 @@ namespace TELDERIA.Communicator.Server
 }
 
 namespace TELDERIA.Data.Json
+{
+}
+
+namespace TELDERIA.ICQ.Wim.Login
+{
+}
+
+namespace TELDERIA.Server.TroutTeldeRia.Model
+{
+}
+
+namespace TELDERIA.Server.FilesTeldeRia.Jobs
+{
+}
+
+namespace TELDERIA.Utils.Delegates
 {
 }

@@ -3,7 +3,7 @@ using System.IO;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
-using TELDERIA.Client.Service.UpdateService;
+using TELDERIA;
 using TELDERIA.UI.Controls;
 
 
@@ -26,7 +26,7 @@ namespace TELDERIA.UI.Controls
 			InitializeComponent();
 
 			// Создаем с пустыми данными
-			FileDownloadInfo = new FileDownloadStatus();
+			FileDownloadInfo = new FileTransferCellViewModel();
 
 			// Runs the zero-progress path once so the controls start in a defined state before any
 			// real event arrives.
@@ -55,9 +55,9 @@ namespace TELDERIA.UI.Controls
 			return result;
 		}
 
-		private FileDownloadStatus _filedownloadinfo;
+		private FileTransferCellViewModel _filedownloadinfo;
 
-		internal FileDownloadStatus FileDownloadInfo
+		internal FileTransferCellViewModel FileDownloadInfo
 		{
 			get { return _filedownloadinfo; }
 			set
@@ -66,16 +66,16 @@ namespace TELDERIA.UI.Controls
 				// this panel.
 				if (_filedownloadinfo != null)
 				{
-					_filedownloadinfo.StatusChanged -= StatusChanged;
-					_filedownloadinfo.DisabledChanged -= DisabledChanged;
-					_filedownloadinfo.ProgressChanged -= ProgressChanged;
+					_filedownloadinfo.IconChanged -= StatusChanged;
+					_filedownloadinfo.ImageChanged -= DisabledChanged;
+					_filedownloadinfo.ImageProgress -= ProgressChanged;
 				}
 				_filedownloadinfo = value;
 				if (_filedownloadinfo != null)
 				{
-					_filedownloadinfo.StatusChanged += StatusChanged;
-					_filedownloadinfo.DisabledChanged += DisabledChanged;
-					_filedownloadinfo.ProgressChanged += ProgressChanged;
+					_filedownloadinfo.IconChanged += StatusChanged;
+					_filedownloadinfo.ImageChanged += DisabledChanged;
+					_filedownloadinfo.ImageProgress += ProgressChanged;
 					UpdateControlsToState();
 				}
 			}
@@ -105,7 +105,7 @@ namespace TELDERIA.UI.Controls
 		public void UpdateControlsToState()
 		{
 			Visibility = Visibility.Visible;
-			if (_filedownloadinfo.IsDisabled)
+			if (_filedownloadinfo.CreateStarted)
 			{
 				DownloadProgressBarPanel.Visibility = Visibility.Visible;
 				DownloadActionsButton.IsEnabled = true;
@@ -114,18 +114,18 @@ namespace TELDERIA.UI.Controls
 			else
 			{
 				DownloadStatusIcon.Source = DownloadIcon;
-				if (_filedownloadinfo.InProcess == false
-					|| _filedownloadinfo.IsDownloaded != true
-					|| _filedownloadinfo.IsFileExists != true)
+				if (_filedownloadinfo.CreateStarted == false
+					|| _filedownloadinfo.FileLoaded != true
+					|| _filedownloadinfo.FileLoaded != true)
 					Visibility = Visibility.Collapsed;
 				DownloadProgressBarPanel.Visibility = Visibility.Collapsed;
 				DownloadProgressText.Text = "";
 				DownloadProgressBar.SetValue(0, 0);
-				DownloadActionsButton.IsEnabled = !_filedownloadinfo.IsDisabled;
+				DownloadActionsButton.IsEnabled = !_filedownloadinfo.CreateStarted;
 			}
-			if (_filedownloadinfo.IsFileExists == true)
+			if (_filedownloadinfo.FileLoaded == true)
 				Visibility = Visibility.Collapsed;
-			if (_filedownloadinfo.IsDownloaded == true)
+			if (_filedownloadinfo.FileLoaded == true)
 				Visibility = Visibility.Collapsed;
 		}
 
@@ -134,10 +134,10 @@ namespace TELDERIA.UI.Controls
 			if (_filedownloadinfo != null)
 			{
 				// When IsDisabled is true the button starts the download, otherwise it stops it.
-				if (_filedownloadinfo.IsDisabled)
-					_filedownloadinfo.StartDownload();
+				if (_filedownloadinfo.CreateStarted)
+					_filedownloadinfo.RequestDownload(true);
 				else
-					_filedownloadinfo.StopDownload(true);
+					_filedownloadinfo.Cancel();
 			}
 		}
 
@@ -145,7 +145,7 @@ namespace TELDERIA.UI.Controls
 		{
 			UpdateControlsToState();
 
-			if (_filedownloadinfo.IsDisabled)
+			if (_filedownloadinfo.CreateStarted)
 			{
 				// Progress is a fraction of FileSize: 0.5 of 2097152 bytes shows "1.0 MB / 2.0
 				// MB".

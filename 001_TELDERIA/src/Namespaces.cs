@@ -1,0 +1,16 @@
+// Namespaces that files name in using directives only; nothing is taken from them.
+namespace TELDERIA.Access
+{
+}
+
+namespace TELDERIA.Data.Adaptors
+{
+}
+
+namespace TELDERIA.Mobilization
+{
+}
+
+namespace TELDERIA.Resources
+{
+}

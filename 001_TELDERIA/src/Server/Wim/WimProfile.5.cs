@@ -1,0 +1,317 @@
+// WimProfile members that the other parts call but no part declared (names joined to the values that exist, the missing requests), and the small types its event handlers use.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Windows.Media.Imaging;
+using TELDERIA.Data;
+using TELDERIA.Tools;
+
+namespace TELDERIA.Server.Wim
+{
+    public partial class WimProfile : ProfileBase, IContactCommonInfo
+    {
+        #region One value, the names the parts read it under
+        internal static string btx { get { return DevId; } }
+        internal static string developerId { get { return DevId; } }
+        internal static string DevKey { get { return DevId; } }
+        internal static string ClientKey { get { return DevId; } }
+        internal static string btz { get { return RequestDataType; } }
+        internal static string deviceId { get { return RequestDataType; } }
+        internal static string ResponseFormat { get { return RequestDataType; } }
+        internal static string bty { get { return ClientName; } }
+        internal static string bua { get { return AppData.AppVersion.ToString(); } }
+        internal static string bub { get { return FetchEvents; } }
+        internal static string buc { get { return DefaultService; } }
+        internal static string bud { get { return RequestFilteredEvents; } }
+        internal static string bue { get { return FetchMethodStateValues; } }
+        internal static readonly string bug = string.Empty;
+        internal static readonly string buh = "0";
+
+        /// <summary>
+        /// Milliseconds added to the server's timeToNextFetch before the next fetch.
+        /// </summary>
+        internal const int FetchDelayInMs = 500;
+
+        internal string AuthNHost { get { return OurApiBaseUrl; } }
+        internal string bun { get { return ApiBaseUrl; } set { ApiBaseUrl = value; } }
+        internal string WIM_URL { get { return ApiBaseUrl; } }
+        internal string WhoUrl { get { return ApiBaseUrl; } }
+        internal ICollection<HttpWebRequest> bup { get { return RequestQueue; } }
+        internal ICollection<HttpWebRequest> InternalPendingRequests { get { return RequestQueue; } }
+        internal Statuses.ClientStatusGeneral bvv { get { return Status; } }
+        private ClientLoginMethod WimProfileHelperM { get { return loginClientMethod; } }
+        private BitmapImage MyStateIcon { set { StateIcon = value; } }
+        private GroupBase FavoriteGroup { get { return NotInList; } }
+
+        public ServicesConfiguration ServicesConfiguration
+        {
+            get { return _servicesConfiguration; }
+            set { _servicesConfiguration = value; }
+        }
+
+        internal static string GenerateSignature(string key, string data) { return BinaryToBase64EncryptedString(key, data); }
+        internal static string GetSigmature(string key, string data) { return BinaryToBase64EncryptedString(key, data); }
+        internal static string ComputeSignature(string key, string data) { return BinaryToBase64EncryptedString(key, data); }
+        internal static string bxj(string key, string data) { return BinaryToBase64EncryptedString(key, data); }
+        #endregion
+
+        #region Session
+        /// <summary>
+        /// Signs in and starts a session when there is none, otherwise keeps the events poll going.
+        /// </summary>
+        void StartPollingThread()
+        {
+            if (SessionState == null)
+                startSessionMethod.Start();
+            else
+                fetchEventsMethod.Fetch();
+        }
+
+        /// <summary>
+        /// Stops the events poll and ends the session on the server; the profile is then offline.
+        /// </summary>
+        void StopPollingThread()
+        {
+            fetchEventsMethod.Reset();
+            endSessionMethod.End();
+            startSessionMethod.Reset();
+            OnPropertyChanged("State");
+        }
+
+        /// <summary>
+        /// Tells the server where to push notices for this session.
+        /// </summary>
+        void UpdatePushNotificationToken(string token)
+        {
+            if (SessionState == null || token == null)
+                return;
+            bool on = AppData.Instance == null || AppData.Instance.Settings == null || AppData.Instance.Settings.PushNotificationsOn;
+            new SetSessionParamsRequest(this).SetSessionParams(on ? NotificationMode.MicrosoftPushNotification : NotificationMode.Disabled,
+                PushNotificationMode.ToastAndTile, token, HasUnreadTileImage, HasUnreadTileImageBackContent, null, null, null, null, null, null, null, null);
+        }
+        #endregion
+
+        #region Raising the profile's events
+        void OnContactFullInfoReceived(DataEventArgs<GetMemberDirResponse> e)
+        {
+            var handler = ContactFullInfoReceived;
+            if (handler != null)
+                handler(this, e);
+        }
+
+        void OnSearchComplete(SearchMemberDirResultData data)
+        {
+            var handler = SearchCompleted;
+            if (handler != null)
+                handler(this, new DataEventArgs<SearchMemberDirResultData>(data));
+        }
+
+        /// <summary>
+        /// The list has changed: each contact shows its last message or status line again.
+        /// </summary>
+        void OnContactsLastMessage()
+        {
+            foreach (var contact in Groups.SelectMany(g => g.Contacts))
+                contact.UpdateInfo();
+        }
+        #endregion
+
+        #region Contact list operations
+        internal GroupBase CreateVirtualGroup(WimContact contact) { return MoveToNotInList(contact); }
+        internal override void AddContact(GroupBase group, string id, string friendlyName, string authMessage) { addBuddyMethod.AddBuddy(id, group.Name, friendlyName, authMessage); }
+        internal override void RemoveContact(ContactBase contact) { new RemoveBuddyRequest(this).RemoveBuddy(contact.Id); }
+        internal override void MoveToGroup(ContactBase contact, GroupBase group) { new MoveBuddyFromOneGroupToOtherRequest(this).MoveBuddyFromOneGroupToOther(contact.Id, contact.GetGroup(false).Name, group.Name, null, null); }
+        internal override void AddGroup(string name) { new AddGroupMethod(this).AddGroup(name); }
+        internal override void RemoveGroup(GroupBase group) { new RemoveGroupMethod(this).RemoveGroup(group.Name); }
+        internal override void RenameGroup(GroupBase group, string name) { new RenameGroupMethod(this).Rename(group.Name, name); }
+        internal override void AuthReply(ContactBase contact, bool accept) { new AuthorizeUserMethod(this).Authorize(contact.Id, accept); }
+        internal override void AuthRequest(ContactBase contact, string message) { new RequestAuthorizationRequest(this).RequestAuthorization(contact.Id, message); }
+        internal override void SetContactPhone(ContactBase contact, string phones) { setBuddyAttributeMethod.SetBuddyAttribute(contact.Id, null, null, null, null, phones, null); }
+        internal override void RequestContactInfo(string id, string tag) { getPresenceMethod.Get(id, tag); }
+        #endregion
+
+        /// <summary>
+        /// Asks for a contact's expression (avatar) of the given type; the callback gets the expressions, null when there are none.
+        /// </summary>
+        internal void RequestBigBuddyIcon(string aimId, ExpressionType type, Action<Expression[]> callback)
+        {
+            var method = new GetExpressionMethod(this);
+            method.ResponseReceived += (s, e) => callback(e.Data.data == null ? null : e.Data.data.expressions);
+            method.Get(aimId, type, null);
+        }
+
+        internal void RequestExpression(string aimId, ExpressionType type, Action<Expression[]> callback) { RequestBigBuddyIcon(aimId, type, callback); }
+
+        #region Requests the tree gives no class for
+        // Paths follow the neighbours: {api base}<area>/<verb>?f=&aimsid=...
+        private class EndSessionMethod : WimMethodBase<WimResponseBase>
+        {
+            public EndSessionMethod(WimProfile owner) : base(owner) { }
+
+            public void End()
+            {
+                if (Owner.SessionState == null)
+                {
+                    OnComplete();
+                    return;
+                }
+                InvokeGet(string.Format("{0}aim/endSession?f={1}&aimsid={2}", Owner.bun, btz, Owner.SessionState.data.aimsid), null);
+            }
+        }
+
+        private class GetExpressionMethod : WimMethodBase<GetExpressionResponse>
+        {
+            public GetExpressionMethod(WimProfile owner) : base(owner) { }
+
+            public void Get(string aimId, ExpressionType type, object tag)
+            {
+                if (Owner.SessionState == null)
+                {
+                    OnComplete();
+                    return;
+                }
+                InvokeGet(string.Format("{0}expressions/get?f={1}&aimsid={2}&t={3}&type={4}",
+                    Owner.bun, btz, Owner.SessionState.data.aimsid, Uri.EscapeDataString(aimId), EnumProcessor.EnumToString(type)), tag);
+            }
+        }
+
+        private class GetMyInfoMethod : WimMethodBase<SetStateResponse>
+        {
+            public GetMyInfoMethod(WimProfile owner) : base(owner) { }
+
+            public void Execute()
+            {
+                if (Owner.SessionState == null)
+                {
+                    OnComplete();
+                    return;
+                }
+                InvokeGet(string.Format("{0}aim/getMyInfo?f={1}&aimsid={2}", Owner.bun, btz, Owner.SessionState.data.aimsid), null);
+            }
+        }
+
+        private class GetBuddyListMethod : WimMethodBase<GetBuddyListResponse>
+        {
+            public GetBuddyListMethod(WimProfile owner) : base(owner) { }
+
+            public void Execute()
+            {
+                if (Owner.SessionState == null)
+                {
+                    OnComplete();
+                    return;
+                }
+                InvokeGet(string.Format("{0}buddylist/getBuddyList?f={1}&aimsid={2}", Owner.bun, btz, Owner.SessionState.data.aimsid), null);
+            }
+        }
+
+        private class SetTypingMethod : WimMethodBase<WimResponseBase>
+        {
+            public SetTypingMethod(WimProfile owner) : base(owner) { }
+
+            public void Execute(TypingStatus status, string aimId)
+            {
+                if (Owner.SessionState == null)
+                {
+                    OnComplete();
+                    return;
+                }
+                InvokeGet(string.Format("{0}im/setTyping?f={1}&aimsid={2}&t={3}&typingStatus={4}",
+                    Owner.bun, btz, Owner.SessionState.data.aimsid, Uri.EscapeDataString(aimId), EnumProcessor.EnumToString(status)), null);
+            }
+        }
+
+        private class AddBuddyMethod : WimMethodBase<AddBuddyResponse>
+        {
+            public AddBuddyMethod(WimProfile owner) : base(owner) { }
+
+            public void AddBuddy(string aimId, string group, string friendly, string authorizationMsg)
+            {
+                if (Owner.SessionState == null)
+                {
+                    OnComplete();
+                    return;
+                }
+                string url = string.Format("{0}buddylist/addBuddy?f={1}&aimsid={2}&buddy={3}&group={4}",
+                    Owner.bun, btz, Owner.SessionState.data.aimsid, Uri.EscapeDataString(aimId), Uri.EscapeDataString(group));
+                if (!string.IsNullOrEmpty(friendly))
+                    url += "&friendly=" + Uri.EscapeDataString(friendly);
+                if (!string.IsNullOrEmpty(authorizationMsg))
+                    url += "&authorizationMsg=" + Uri.EscapeDataString(authorizationMsg);
+                InvokeGet(url, null);
+            }
+        }
+
+        private class RemoveGroupMethod : WimMethodBase<WimResponseBase>
+        {
+            public RemoveGroupMethod(WimProfile owner) : base(owner) { }
+
+            public void RemoveGroup(string group)
+            {
+                if (Owner.SessionState == null)
+                {
+                    OnComplete();
+                    return;
+                }
+                InvokeGet(string.Format("{0}buddylist/removeGroup?f={1}&aimsid={2}&group={3}",
+                    Owner.bun, btz, Owner.SessionState.data.aimsid, Uri.EscapeDataString(group)), null);
+            }
+        }
+
+        // Constructed and reset by the profile; nothing sends them.
+        private class SearchMemberDirMethod : WimMethodBase<SearchMemberDirResultData> { public SearchMemberDirMethod(WimProfile owner) : base(owner) { } }
+        private class GetBuddyAttributeMethod : WimMethodBase<GetBuddyAttributeResponse> { public GetBuddyAttributeMethod(WimProfile owner) : base(owner) { } }
+        private class GetImTargetsMethod : WimMethodBase<WimResponseBase> { public GetImTargetsMethod(WimProfile owner) : base(owner) { } }
+        private class GetInitialImMethod : WimMethodBase<WimResponseBase> { public GetInitialImMethod(WimProfile owner) : base(owner) { } }
+        private class GetClientLoginUrlMethod : WimMethodBase<WimResponseBase> { public GetClientLoginUrlMethod(WimProfile owner) : base(owner) { } }
+        private class IntInvite_UserAddRequestMethod : WimMethodBase<WimResponseBase> { public IntInvite_UserAddRequestMethod(WimProfile owner) : base(owner) { } }
+        private class GetBuddyListTSMethod : WimMethodBase<WimResponseBase> { public GetBuddyListTSMethod(WimProfile owner) : base(owner) { } }
+        private class Search_UserSearchMethod : WimMethodBase<WimResponseBase> { public Search_UserSearchMethod(WimProfile owner) : base(owner) { } }
+        private class GetApplicationSettingsMethod : WimMethodBase<WimResponseBase> { public GetApplicationSettingsMethod(WimProfile owner) : base(owner) { } }
+        private class Notifications_NotifierMethod : WimMethodBase<WimResponseBase> { public Notifications_NotifierMethod(WimProfile owner) : base(owner) { } }
+        private class StatsMethod : WimMethodBase<WimResponseBase> { public StatsMethod(WimProfile owner) : base(owner) { } }
+        private class RemoveSelfMethod : WimMethodBase<WimResponseBase> { public RemoveSelfMethod(WimProfile owner) : base(owner) { } }
+        private class SyncCheckMethod : WimMethodBase<WimResponseBase> { public SyncCheckMethod(WimProfile owner) : base(owner) { } }
+        private class CanAddMethod : WimMethodBase<WimResponseBase> { public CanAddMethod(WimProfile owner) : base(owner) { } }
+        #endregion
+    }
+
+    /// <summary>
+    /// Event data that carries a changed contact list (the buddylist event).
+    /// </summary>
+    internal interface IContactListData
+    {
+        WimGroup[] Groups { get; }
+    }
+
+    /// <summary>
+    /// Draws the user's attention to an incoming message: a short vibration when the settings allow it.
+    /// </summary>
+    internal static class AttentionManager
+    {
+        internal static void TryIMNotification()
+        {
+            if (AppData.Instance != null && AppData.Instance.Settings != null && AppData.Instance.Settings.VibrationOn)
+                РегистрДанныхВибрации.вибрировать_очень_короткое();
+        }
+    }
+
+    /// <summary>
+    /// Puts a received file into the contact's chat as a file-transfer line; the chat cell fetches it by its URL.
+    /// </summary>
+    internal static class StatusPoster
+    {
+        internal static void PostUrlMessage(ProfileBase profile, ContactBase contact, ContactBase sender, string url)
+        {
+            contact.History.Add(new InstantMessage(contact, sender, DateTime.Now, url,
+                InstantMessageFlags.Incoming | InstantMessageFlags.Delivered | InstantMessageFlags.FileTransfer));
+        }
+
+        internal static void PostFileMessage(ProfileBase profile, ContactBase contact, ContactBase sender, string thumbUrl, string url,
+            string name, int size, string id, string mimeType)
+        {
+            PostUrlMessage(profile, contact, sender, url);
+        }
+    }
+}

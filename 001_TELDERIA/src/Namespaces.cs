@@ -7,6 +7,10 @@ namespace TELDERIA.Data.Adaptors
 {
 }
 
+namespace TELDERIA.Management
+{
+}
+
 namespace TELDERIA.Mobilization
 {
 }

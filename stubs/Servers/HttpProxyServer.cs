@@ -85,6 +85,7 @@ namespace TELDERIA.Stubs.Servers
         public int Status = 200;
         public string ContentType = "application/json; charset=utf-8";
         public byte[] Body = new byte[0];
+        public string SetCookie;
 
         public static HttpResponse Json(string json)
         {
@@ -198,6 +199,8 @@ namespace TELDERIA.Stubs.Servers
                         StringBuilder head = new StringBuilder();
                         head.Append("HTTP/1.1 ").Append(response.Status).Append(response.Status == 200 ? " OK" : " Status").Append("\r\n");
                         head.Append("Content-Type: ").Append(response.ContentType).Append("\r\n");
+                        if (response.SetCookie != null)
+                            head.Append("Set-Cookie: ").Append(response.SetCookie).Append("\r\n");
                         head.Append("Content-Length: ").Append(response.Body.Length).Append("\r\n");
                         head.Append("Cache-Control: no-cache\r\n");
                         head.Append(keepAlive ? "Connection: keep-alive\r\n\r\n" : "Connection: close\r\n\r\n");

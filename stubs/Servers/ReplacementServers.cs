@@ -69,6 +69,7 @@ namespace TELDERIA.Stubs.Servers
             servers.Wim = new WimServer();
             servers.http = new HttpProxyServer(httpPort, servers.Certificate) { Log = log };
             servers.http.AddHandler(servers.Wim.HandleAsync);
+            servers.http.AddHandler(new CookieServer(servers).HandleAsync);
             servers.http.Start();
 
             // ---- Torvono port: the TorvonoServer class of this project (ctor(int port), Start(), Stop(), Port) is started here when it exists. ----

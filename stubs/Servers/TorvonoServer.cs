@@ -84,6 +84,16 @@ namespace TELDERIA.Stubs.Servers
         }
 
         // Seeding: puts contact on owner's list in group (made when missing; null = the first group), authorised.
+        // The password an account signed up with (the cookie service checks it); null for an unknown one.
+        public string PasswordOf(string login)
+        {
+            lock (gate)
+            {
+                Account a;
+                return accounts.TryGetValue(login, out a) ? a.Password : null;
+            }
+        }
+
         public void AddContact(string owner, string contact, string group)
         {
             lock (gate)

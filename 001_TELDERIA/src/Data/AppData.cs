@@ -153,10 +153,10 @@ namespace TELDERIA.Data
                     }
                 }
 
-                // The agent URL is worked out only when there are profiles and none of them is a
-                // Torvono profile.
+                // Statistics go out through their own login only when there are profiles and none of
+                // them is a Torvono profile (a Torvono login carries them otherwise).
                 if (Profiles.Count > 0 && Profiles.OfType<TorvonoProfile>().FirstOrDefault() == null)
-                    AppStatistics.CalculateAgentUrl();
+                    AppStatistics.Save();
 
                 // The job is unscheduled before it is scheduled again, so repeated calls leave one
                 // job of each kind. Both jobs run after 15000 ms.

@@ -72,6 +72,11 @@ namespace TELDERIA.Server
             }
         }
 
+        /// <summary>
+        /// Присутствие, которое задает читатель версии 1 (StateReader); оно не сохраняется, поэтому всегда Offline.
+        /// </summary>
+        internal Statuses.ClientStatusGeneral afc { set { State = value; } }
+
         public abstract BitmapImage AvatarIcon { get; }
 
         public abstract BitmapImage StateIcon { get; }

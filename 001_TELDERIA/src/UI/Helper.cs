@@ -389,7 +389,7 @@ namespace TELDERIA.UI
 
             wimprofile.AddressBookSynchronizationAllowed = true;
 
-            if (!wimprofile.PhoneNumberAttached)
+            if (!wimprofile.IsPhoneNumberAttached)
             {
                 Helper.Navigate.AttachPhoneNumber(sending, profile);
                 return;
@@ -494,7 +494,7 @@ namespace TELDERIA.UI
 
 				if (contact.AuthRequest != null)
 				{
-					Helper.Navigate.IncomingAuthRequest(sending, contact, contact.AuthRequest.Message, contact.AuthRequest.IsSpam);
+					Helper.Navigate.IncomingAuthRequest(sending, contact, contact.AuthRequest.Message, contact.AuthRequest.respond);
 					return;
 				}
 				
@@ -518,7 +518,7 @@ namespace TELDERIA.UI
 
             public static void AddProfile(PhoneApplicationPage sending, bool IsFirstRun = false)
             {
-                SelectProfileTypePage.isFirstRun = IsFirstRun;
+                SelectProfileTypePage.isDebugModeEnabled = IsFirstRun;
 				NavigateTo(sending, PAGE_ADDPROFILE);
             }
 
@@ -544,7 +544,7 @@ namespace TELDERIA.UI
 				
 				if (profile is WimProfile)
 				{
-					WimPhoneAuthStep1Page.phone = (WimProfile)profile;
+					WimPhoneAuthStep1Page.wimProfile = (WimProfile)profile;
 					NavigateTo(sending, PAGE_ICQ_AUTH);
 				}
             }
@@ -621,7 +621,7 @@ namespace TELDERIA.UI
                     if (profile.Login == uin)
                     {
                         AgentContactProfilePage.Contact = null;
-                        AgentContactProfilePage.ProfileLogin = uin;
+                        AgentContactProfilePage.Wim_Id = uin;
                     }
                     else
                     {
@@ -629,10 +629,10 @@ namespace TELDERIA.UI
                                                               .FirstOrDefault((contact) => contact.Id == uin);
 
                         if (AgentContactProfilePage.Contact == null)
-                            AgentContactProfilePage.ProfileLogin = uin;
+                            AgentContactProfilePage.Wim_Id = uin;
                     }
 
-                    AgentContactProfilePage.SelfProfile = selfprofile;
+                    AgentContactProfilePage.isChat = selfprofile;
                     AgentContactProfilePage.Profile = (TorvonoProfile)profile;
                     NavigateTo(sending, PAGE_REVIEWPROFILE);
                 }
@@ -681,9 +681,9 @@ namespace TELDERIA.UI
                 if (mrcontact != null)
                 {
                     AgentContactProfilePage.Contact = (torvonoContact)contact;
-                    AgentContactProfilePage.ProfileLogin = null;
+                    AgentContactProfilePage.Wim_Id = null;
                     AgentContactProfilePage.Profile = (TorvonoProfile)contact.Profile;
-                    AgentContactProfilePage.SelfProfile = false;
+                    AgentContactProfilePage.isChat = false;
                     NavigateTo(sending, PAGE_REVIEWPROFILE);
                     return;
                 }
@@ -812,8 +812,8 @@ namespace TELDERIA.UI
             internal static void IncomingAuthRequest(PhoneApplicationPage sending, ContactBase contact, string message, bool isspam)
             {
                 IncomingAuthRequestPage.Contact = contact;
-                IncomingAuthRequestPage.Message = message;
-                IncomingAuthRequestPage.IsSpam = isspam;
+                IncomingAuthRequestPage.IntroduceText = message;
+                IncomingAuthRequestPage.OpenChatOnCreated = isspam;
                 NavigateTo(sending, PAGE_INCOMINGAUTHORIZATIONREQUEST);
             }
 
@@ -942,9 +942,9 @@ namespace TELDERIA.UI
                 if (contact == null)
                     return;
 
-                // Only acts when item is a contact; matching is by the notification's Profile
+                // Only acts when item is a contact; matching is by the notification's RelatedContact
                 // against that contact.
-                foreach (var notification in AppData.Instance.Notifications.OfType<T>().Where((notification) => item.Equals(notification.Profile)).ToArray())
+                foreach (var notification in AppData.Instance.Notifications.OfType<T>().Where((notification) => item.Equals(notification.RelatedContact)).ToArray())
                     AppData.Instance.Notifications.Remove(notification);
             }
 

@@ -6,6 +6,7 @@ namespace TELDERIA.UI
     {
         [IgnoreDataMember]
         internal bool respond = false;
+        internal bool dmd;
         public IncomingAuthorizationNotification() { }
         string message;
         internal IncomingAuthorizationNotification(string message, bool respond) { this.Message = message; this.respond = respond; }

@@ -11,12 +11,14 @@ namespace System.Windows.Media.Imaging
     {
         public int PixelWidth { get; protected set; }
         public int PixelHeight { get; protected set; }
+        internal byte[] SourceBytes;
 
         public virtual void SetSource(Stream streamSource)
         {
             MemoryStream m = new MemoryStream();
             streamSource.CopyTo(m);
-            ReadSize(m.ToArray());
+            SourceBytes = m.ToArray();
+            ReadSize(SourceBytes);
         }
 
         internal bool ReadSize(byte[] b)
@@ -114,6 +116,22 @@ namespace System.Windows.Media.Imaging
         {
             PixelWidth = pixelWidth;
             PixelHeight = pixelHeight;
+        }
+
+        public WriteableBitmap(BitmapSource source)
+        {
+            PixelWidth = source.PixelWidth;
+            PixelHeight = source.PixelHeight;
+            SourceBytes = source.SourceBytes;
+        }
+    }
+
+    public static class Extensions
+    {
+        // No encoder here: the bytes the bitmap was set from are written unchanged, whatever size and quality are asked.
+        public static void SaveJpeg(this WriteableBitmap bitmap, Stream targetStream, int targetWidth, int targetHeight, int orientation, int quality)
+        {
+            if (bitmap.SourceBytes != null) targetStream.Write(bitmap.SourceBytes, 0, bitmap.SourceBytes.Length);
         }
     }
 }

@@ -113,7 +113,7 @@ namespace TELDERIA.Server.FilesTeldeRia
                 select upload;
             foreach (var upload in list)
             {
-                Flurry.ResumeUpload(upload);
+                Flurry.FileTransferResumed(upload);
                 upload.Resumed = true;
             }
 
@@ -365,7 +365,7 @@ namespace TELDERIA.Server.FilesTeldeRia
                 return;
             }
 
-            FileStream fileStream = upload.FileStream;
+            var fileStream = upload.FileStream;
             var data = chunk.GetData(fileStream);
 
             // смещение куска в файле
@@ -725,7 +725,7 @@ namespace TELDERIA.Server.FilesTeldeRia
 
             ChangeState(upload, FileUploadState.MessageSent);
             upload.RaiseMessageSent();
-            Flurry.SendUploadMessage(upload);
+            Flurry.FileTransferUploadSucceded(upload);
         }
 
         #endregion Публичные методы

@@ -65,7 +65,7 @@ namespace TELDERIA.Server.Helpers
 
 
 			WebClient webClient = new WebClient();
-			webClient.Headers[HttpRequestHeader.UserAgent] = Agent.ViewAgent;
+			webClient.Headers[HttpRequestHeader.UserAgent] = FilesTeldeRia.FileUploader.Agent;
 			webClient.Headers[HttpRequestHeader.AcceptCharset] = "windows-1251";
 			webClient.DownloadStringCompleted += (sender, e) =>
 				{
@@ -166,7 +166,7 @@ namespace TELDERIA.Server.Helpers
 		private void Send2NdRequest(string crypt)
 		{
 			WebClient webClient = new WebClient();
-			webClient.Headers[HttpRequestHeader.UserAgent] = Agent.ViewAgent;
+			webClient.Headers[HttpRequestHeader.UserAgent] = FilesTeldeRia.FileUploader.Agent;
 			//Если первый заход на авторизацию успешный, ествественно в ответе будут куки
 			if (cookie != null)
 				webClient.Headers[HttpRequestHeader.Cookie] = cookie.ToString();

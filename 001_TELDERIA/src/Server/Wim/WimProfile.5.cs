@@ -143,6 +143,20 @@ namespace TELDERIA.Server.Wim
 
         internal void RequestExpression(string aimId, ExpressionType type, Action<Expression[]> callback) { RequestBigBuddyIcon(aimId, type, callback); }
 
+        /// <summary>
+        /// True once the session's own info carries an attached phone number.
+        /// </summary>
+        internal bool IsPhoneNumberAttached
+        {
+            get { return SessionState != null && SessionState.data != null && SessionState.data.myInfo != null && !string.IsNullOrEmpty(SessionState.data.myInfo.AttachedPhoneNumber); }
+        }
+
+        /// <summary>
+        /// The tree has no address-book upload request and the platform stand-in no contact store,
+        /// so this only announces the AddressBookSynchronizationAllowed the caller has just set.
+        /// </summary>
+        internal void StartAddressBookSynchronization() { OnPropertyChanged("AddressBookSynchronizationAllowed"); }
+
         #region Requests the tree gives no class for
         // Paths follow the neighbours: {api base}<area>/<verb>?f=&aimsid=...
         private class EndSessionMethod : WimMethodBase<WimResponseBase>

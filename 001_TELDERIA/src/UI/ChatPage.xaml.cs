@@ -1,0 +1,169 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Navigation;
+using Microsoft.Phone.Controls;
+using TELDERIA.Data;
+using TELDERIA.Server;
+
+namespace TELDERIA.UI
+{
+    /// <summary>
+    /// Open chats, one pivot item per contact of AppData.Instance.OpenChats, in the same order.
+    /// Query: type, src (contact id), dst (login of the contact's profile).
+    /// </summary>
+    public partial class ChatPage : PhoneApplicationPage
+    {
+        public ChatPage()
+        {
+            InitializeComponent();
+
+            ApplicationBar.BackgroundColor = Data.AppResources.UiScheme.AppBarBackgroundColor;
+            ApplicationBar.ForegroundColor = Data.AppResources.UiScheme.AppBarForegroundColor;
+        }
+
+        /// <summary>
+        /// The pivot item shown; its DataContext is the contact.
+        /// </summary>
+        public PivotItem CurrentPage
+        {
+            get { return PivotContainer.SelectedItem as PivotItem; }
+        }
+
+        public ContactBase CurrentContact
+        {
+            get { return CurrentPage == null ? null : CurrentPage.DataContext as ContactBase; }
+        }
+
+        protected override void OnNavigatedTo(NavigationEventArgs e)
+        {
+            base.OnNavigatedTo(e);
+
+            ContactBase contact = null;
+            if (e.NavigationMode == NavigationMode.Back)
+            {
+                contact = CurrentContact;
+            }
+            else
+            {
+                string src, dst;
+                if (NavigationContext.QueryString.TryGetValue("src", out src) && NavigationContext.QueryString.TryGetValue("dst", out dst))
+                {
+                    ProfileBase profile = AppData.Instance.Profiles.FirstOrDefault(p => p.Login == dst);
+                    if (profile != null)
+                        contact = profile.GetContactById(src, true);
+                }
+                if (contact != null && !AppData.Instance.OpenChats.Contains(contact))
+                    AppData.Instance.OpenChats.Add(contact);
+            }
+
+            FillPivot(contact);
+            AppData.Instance.OpenChats.CollectionChanged += OpenChats_CollectionChanged;
+
+            // Nothing to show: the page leaves.
+            if (PivotContainer.Items.Count == 0)
+            {
+                if (this.NavigationService.CanGoBack)
+                    this.NavigationService.GoBack();
+                else
+                    Helper.Navigate.MainPage(this);
+            }
+        }
+
+        protected override void OnNavigatedFrom(NavigationEventArgs e)
+        {
+            AppData.Instance.OpenChats.CollectionChanged -= OpenChats_CollectionChanged;
+            base.OnNavigatedFrom(e);
+        }
+
+        void OpenChats_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            FillPivot(CurrentContact);
+        }
+
+        /// <summary>
+        /// Rebuilds the pivot from OpenChats and selects the given contact when it is open.
+        /// </summary>
+        void FillPivot(ContactBase selected)
+        {
+            PivotContainer.Items.Clear();
+            foreach (ContactBase contact in AppData.Instance.OpenChats)
+            {
+                var history = new ListBox { ItemsSource = contact.History, ItemTemplate = (DataTemplate)Resources["MessageGroupTemplate"] };
+                PivotContainer.Items.Add(new PivotItem { Header = contact.DisplayName, DataContext = contact, Content = history });
+            }
+            int index = selected == null ? -1 : AppData.Instance.OpenChats.IndexOf(selected);
+            if (index >= 0)
+                PivotContainer.SelectedIndex = index;
+            OnChatShown();
+        }
+
+        private void PivotContainer_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            OnChatShown();
+        }
+
+        /// <summary>
+        /// The unread counter follows the contact's message notifications, so they are removed.
+        /// </summary>
+        void OnChatShown()
+        {
+            ContactBase contact = CurrentContact;
+            if (contact == null)
+                return;
+            foreach (ImNotification n in AppData.Instance.Notifications.OfType<ImNotification>().Where(a => contact.Equals(a.Contact)).ToList())
+                AppData.Instance.Notifications.Remove(n);
+            if (contact.UnreadMessagesCounter != 0)
+            {
+                contact.UnreadMessagesCounter = 0;
+                contact.UpdateUnreadMessagesCounter();
+            }
+            Track();
+        }
+
+        /// <summary>
+        /// Scrolls the shown chat to its last message group.
+        /// </summary>
+        public void Track()
+        {
+            ContactBase contact = CurrentContact;
+            ListBox history = CurrentPage == null ? null : CurrentPage.Content as ListBox;
+            if (contact == null || history == null || contact.History.Count == 0)
+                return;
+            history.ScrollIntoView(contact.History[contact.History.Count - 1]);
+        }
+
+        /// <summary>
+        /// A message changed its height.
+        /// </summary>
+        public void RelayoutPage()
+        {
+            LayoutRoot.UpdateLayout();
+            Track();
+        }
+
+        /// <summary>
+        /// Files picked on CollectTransferFilesPage go to the shown contact.
+        /// </summary>
+        public void OnFilesSelected(List<CollectTransferFilesPage.FTItem> files)
+        {
+            ContactBase contact = CurrentContact;
+            if (contact == null || files == null || files.Count == 0)
+                return;
+            AppData.SendFiles(contact, files.Select(a => a.Name).ToArray(), files.Select(a => a.stream).ToArray());
+        }
+
+        private void SendButton_Click(object sender, EventArgs e)
+        {
+            ContactBase contact = CurrentContact;
+            string text = MessageText.Text;
+            if (contact == null || string.IsNullOrEmpty(text) || text.Trim().Length == 0)
+                return;
+            AppData.SendMessage(contact, text);
+            MessageText.Text = string.Empty;
+        }
+    }
+}

@@ -18,3 +18,11 @@ namespace TELDERIA.Mobilization
 namespace TELDERIA.Resources
 {
 }
+
+namespace TELDERIA.Server.Protocol
+{
+}
+
+namespace TELDERIA.Server.Web
+{
+}

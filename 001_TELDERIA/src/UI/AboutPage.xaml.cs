@@ -27,7 +27,7 @@ namespace TELDERIA.UI
 
         private void textSupport_Tap(object sender, System.Windows.Input.GestureEventArgs e)
         {
-            Helper.Navigate.OpenUrl(this, "http://support.example/agent_support/mobileagent/general_mobile");
+            Helper.Navigate.OpenBrowser(this, "http://support.example/agent_support/mobileagent/general_mobile");
         }
 
         private void buttonRate_Tap(object sender, System.Windows.Input.GestureEventArgs e)
@@ -44,7 +44,7 @@ namespace TELDERIA.UI
 
         private void buttonTutorial_Click(object sender, RoutedEventArgs e)
         {
-            Helper.Navigate.OpenTutorial(this);
+            Helper.Navigate.ShowTutorial(this);
         }
     }
 }

@@ -36,11 +36,11 @@ namespace TELDERIA.UI
             Data.AppData.Instance.Resources.PropertyChanged += (a, d) => {
                 if (d.PropertyName == "Scheme")
                 {
-                    Helper.OnLostFocus(FriendlyName);
-                    Helper.OnLostFocus(AuthRequest);
+                    Helper.RefreshControlToOldTheme(FriendlyName);
+                    Helper.RefreshControlToOldTheme(AuthRequest);
                 }
             };
-            checkMy.Loaded += Helper.LoadedHandler;
+            checkMy.Loaded += Helper.RefreshUIComponentsStyle;
         }
 
         protected override void OnNavigatedTo(NavigationEventArgs e)
@@ -190,7 +190,7 @@ namespace TELDERIA.UI
             }
         }
 
-        void profile_BuddyAdded(object sender, Data.DataEventArgs<bool> e)
+        void profile_BuddyAdded(object sender, DataEventArgs<bool> e)
         {
             // The static event fires for every profile, so only replies for this page's profile
             // are handled.
@@ -262,17 +262,17 @@ namespace TELDERIA.UI
 
         void textbox_GotFocus(object sender, RoutedEventArgs e)
         {
-            Helper.OnGotFocus(sender as Control);
+            Helper.RefreshControlToNewTheme(sender as Control);
         }
 
         void textbox_LostFocus(object sender, RoutedEventArgs e)
         {
-            Helper.OnLostFocus(sender as Control);
+            Helper.RefreshControlToOldTheme(sender as Control);
         }
 
         private void ScrollViewer_Loaded(object sender, RoutedEventArgs e)
         {
-            Helper.HideScrollbars(sender as ScrollViewer);
+            Helper.AutoStyleApplicationBarForScrollviewer(sender as ScrollViewer);
         }
     }
 }

@@ -285,7 +285,7 @@ namespace TELDERIA.UI
                 Avatar.Source = AppResources.UiScheme.Avatars.DefaultLarge;
             }
 
-            var request = WebRequest.CreateHttp(torvonoContact.GetAvatarUrl(id, torvonoContact.AvatarSize.Size_180));
+            var request = WebRequest.CreateHttp(torvonoContact.BuildAvatarUri(id, torvonoContact.AvatarSize.Size_180));
             request.BeginGetResponse(AnimatingAvatarGettingCompleted, request);
         }
 
@@ -1036,17 +1036,17 @@ namespace TELDERIA.UI
 
         private void MouseDownDefaultAnimation(object sender, MouseButtonEventArgs e)
         {
-            Helper.MouseDownDefaultAnimation(sender as FrameworkElement);
+            Helper.PlayTilePressStoryboard(sender as FrameworkElement);
         }
 
         private void MouseUpDefaultAnimation(object sender, MouseButtonEventArgs e)
         {
-            Helper.MouseUpDefaultAnimation(sender as FrameworkElement);
+            Helper.PlayTileReleaseStoryboard(sender as FrameworkElement);
         }
 
         private void MouseLeaveDefaultAnimation(object sender, MouseEventArgs e)
         {
-            Helper.MouseUpDefaultAnimation(sender as FrameworkElement);
+            Helper.PlayTileReleaseStoryboard(sender as FrameworkElement);
         }
 
         private void Rename_Tap(object sender, System.Windows.Input.GestureEventArgs e)
@@ -1083,7 +1083,7 @@ namespace TELDERIA.UI
         #region ProgresssBar & ScrollViewer
         private void ScrollViewer_Loaded(object sender, RoutedEventArgs e)
         {
-            Helper.ChangeScrollViewerMargin(sender as System.Windows.Controls.ScrollViewer);
+            Helper.AutoStyleApplicationBarForScrollviewer(sender as System.Windows.Controls.ScrollViewer);
         }
         #endregion
     }

@@ -257,7 +257,7 @@ namespace TELDERIA.UI
                 case ClientState.Offline:
                     MessageBox.Show(string.Format(TELDERIA.Localization.UI.NotEnableIfOffline, TELDERIA.Localization.UI.ClientState_Offline));
                     break;
-                case ClientState.Connected:
+                case ClientState.Online:
                     {
                         TorvonoProfile torvono = Profile as TorvonoProfile;
                         AgentSearchResultsPage.Profile = torvono;

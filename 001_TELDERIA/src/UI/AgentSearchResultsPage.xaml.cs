@@ -220,17 +220,17 @@ namespace TELDERIA.UI
         // Animation of the pressing
         private void MouseDownDefaultAnimation(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
-            Helper.DefaultMouseDownAnim(sender as FrameworkElement);
+            Helper.PlayTilePressStoryboard(sender as FrameworkElement);
         }
 
         private void MouseUpDefaultAnimation(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
-            Helper.DefaultMouseUpAnim(sender as FrameworkElement);
+            Helper.PlayTileReleaseStoryboard(sender as FrameworkElement);
         }
 
         private void MouseLeaveDefaultAnimation(object sender, System.Windows.Input.MouseEventArgs e)
         {
-            Helper.DefaultMouseUpAnim(sender as FrameworkElement);
+            Helper.PlayTileReleaseStoryboard(sender as FrameworkElement);
         }
 
         /// <summary>
@@ -290,7 +290,7 @@ namespace TELDERIA.UI
 
         private void ResultContainer_Loaded(object sender, RoutedEventArgs e)
         {
-            Helper.DefaultLogicAnimation(ResultContainer);
+            Helper.AutoStyleApplicationBarForScrollviewer(ResultContainer);
         }
     }
 }

@@ -52,12 +52,12 @@ namespace TELDERIA.UI
         // Animation of the entering
         private void textBox2_GotFocus(object sender, RoutedEventArgs e)
         {
-            Helper.ScaleIn(sender as Control);
+            Helper.RefreshControlToNewTheme(sender as Control);
         }
         // Animation of the leaving
         private void textBox2_LostFocus(object sender, RoutedEventArgs e)
         {
-            Helper.ScaleOut(sender as Control);
+            Helper.RefreshControlToOldTheme(sender as Control);
         }
 
         private void textBox1_KeyUp(object sender, KeyEventArgs e)

@@ -150,7 +150,7 @@ namespace TELDERIA.UI
         /// <param name="e">The event data</param>
         private void textbox_GotFocus(object sender, RoutedEventArgs e)
         {
-            Helper.TextboxGotFocus(sender as Control);
+            Helper.RefreshControlToNewTheme(sender as Control);
         }
 
         /// <summary>
@@ -160,7 +160,7 @@ namespace TELDERIA.UI
         /// <param name="e">The event data</param>
         private void textbox_Lostfocus(object sender, RoutedEventArgs e)
         {
-            Helper.TextboxLostFocus(sender as Control);
+            Helper.RefreshControlToOldTheme(sender as Control);
         }
 
         /// <summary>
@@ -183,7 +183,7 @@ namespace TELDERIA.UI
         /// <param name="e">e</param>
         private void MouseDownDefaultAnimation(object sender, MouseButtonEventArgs e)
         {
-            Helper.ClickAnimation(sender as FrameworkElement);
+            Helper.PlayTilePressStoryboard(sender as FrameworkElement);
         }
 
         /// <summary>
@@ -193,7 +193,7 @@ namespace TELDERIA.UI
         /// <param name="e">e</param>
         private void MouseUpDefaultAnimation(object sender, MouseButtonEventArgs e)
         {
-            Helper.ClickCancelAnimation(sender as FrameworkElement);
+            Helper.PlayTileReleaseStoryboard(sender as FrameworkElement);
         }
 
         /// <summary>
@@ -203,7 +203,7 @@ namespace TELDERIA.UI
         /// <param name="e">e</param>
         private void MouseLeaveDefaultAnimation(object sender, MouseEventArgs e)
         {
-            Helper.ClickCancelAnimation(sender as FrameworkElement);
+            Helper.PlayTileReleaseStoryboard(sender as FrameworkElement);
         }
 
         /// <summary>
@@ -216,7 +216,7 @@ namespace TELDERIA.UI
             // Marks that the next back navigation comes from the country picker, so OnNavigatedTo
             // applies its selection.
             this.countrySelecting = true;
-            Helper.Navigate.SelectCountryPage(this, this.Country.DataContext as Country, true);
+            Helper.Navigate.SelectCountry(this, this.Country.DataContext as Country, true);
         }
 
         /// <summary>

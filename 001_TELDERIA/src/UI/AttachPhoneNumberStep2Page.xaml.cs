@@ -258,7 +258,7 @@ namespace TELDERIA.UI
         /// <param name="e">The event data</param>
         private void textbox_GotFocus(object sender, RoutedEventArgs e)
         {
-            Helper.TextboxGotFocus(sender as Control);
+            Helper.RefreshControlToNewTheme(sender as Control);
         }
 
         /// <summary>
@@ -268,7 +268,7 @@ namespace TELDERIA.UI
         /// <param name="e">The event data</param>
         private void textbox_Lostfocus(object sender, RoutedEventArgs e)
         {
-            Helper.TextboxLostFocus(sender as Control);
+            Helper.RefreshControlToOldTheme(sender as Control);
         }
     }
 }

@@ -357,7 +357,7 @@ namespace TELDERIA.UI
                 ShowSuggests();
             }
 
-            Helper.OnGotFocus(c);
+            Helper.RefreshControlToNewTheme(c);
         }
 
         private void textbox_Lostfocus(object sender, RoutedEventArgs e)
@@ -403,7 +403,7 @@ namespace TELDERIA.UI
                 HideSuggests();
             }
 
-            Helper.OnLostFocus(c);
+            Helper.RefreshControlToOldTheme(c);
         }
 
         private void Suggest_Tap(object sender, System.Windows.Input.GestureEventArgs e)

@@ -111,9 +111,9 @@ namespace TELDERIA.UI
                               VerticalAlignment = VerticalAlignment.Top
                           };
             AppData.Instance.Settings.PropertyChanged += OnSettingsPropertyChanged;
-            MouseLeftButtonDown += (sender, e) => Helper.SetPressed(this);
-            MouseLeftButtonUp += (sender, e) => Helper.ClearPressed(this);
-            MouseLeave += (sender, e) => Helper.ClearPressed(this);
+            MouseLeftButtonDown += (sender, e) => Helper.PlayTilePressStoryboard(this);
+            MouseLeftButtonUp += (sender, e) => Helper.PlayTileReleaseStoryboard(this);
+            MouseLeave += (sender, e) => Helper.PlayTileReleaseStoryboard(this);
             Tap += OnTap;
             AppResources.Instance.PropertyChanged += OnResourcesPropertyChanged;
         }

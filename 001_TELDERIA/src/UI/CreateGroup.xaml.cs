@@ -64,12 +64,12 @@ namespace TELDERIA.UI
         /// </summary>
         private void textBox1_GotFocus(object sender, System.Windows.RoutedEventArgs e)
         {
-            Helper.EnableKbWorkaround(sender as Control);
+            Helper.RefreshControlToNewTheme(sender as Control);
         }
 
         private void textBox1_LostFocus(object sender, System.Windows.RoutedEventArgs e)
         {
-            Helper.DisableKbWorkaround(sender as Control);
+            Helper.RefreshControlToOldTheme(sender as Control);
         }
     }
 }

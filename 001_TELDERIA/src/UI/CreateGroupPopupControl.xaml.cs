@@ -27,13 +27,13 @@ namespace TELDERIA.UI
         private void textBox1_GotFocus( object sender, RoutedEventArgs e )
         {
             var control = sender as Control;
-            Helper.Focus( control );
+            Helper.RefreshControlToNewTheme( control );
         }
 
         private void textBox1_LostFocus( object sender, RoutedEventArgs e )
         {
             var control = sender as Control;
-            Helper.UnFocus( control );
+            Helper.RefreshControlToOldTheme( control );
         }
 
         private void textBox1_KeyDown( object sender, System.Windows.Input.KeyEventArgs e )
@@ -98,7 +98,7 @@ namespace TELDERIA.UI
         {
             // A scheme change drops the focused styling from the text box.
             if( e.PropertyName == "Scheme" )
-                Helper.UnFocus( this.textBox1 );
+                Helper.RefreshControlToOldTheme( this.textBox1 );
         }
     }
 }

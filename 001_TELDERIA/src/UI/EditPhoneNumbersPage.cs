@@ -162,11 +162,11 @@ namespace TELDERIA.UI
 
         private void TextBox_GotFocus(object sender, RoutedEventArgs e)
         {
-            Helper.SelectTextOnFocus(sender as Control);
+            Helper.RefreshControlToNewTheme(sender as Control);
         }
         private void TextBox_LostFocus(object sender, RoutedEventArgs e)
         {
-            Helper.SelectNullTextOnLeave(sender as Control);
+            Helper.RefreshControlToOldTheme(sender as Control);
         }
 
         private void TextBox_TextChanged(object sender, TextChangedEventArgs e)

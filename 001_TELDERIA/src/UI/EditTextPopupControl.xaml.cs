@@ -67,14 +67,14 @@ namespace TELDERIA.UI
         {
             var eControl = sender as Control;
 
-            Helper.EnableKbWorkaround(eControl);
+            Helper.RefreshControlToNewTheme(eControl);
         }
 
         private void textbox_LostFocus(object sender, System.Windows.RoutedEventArgs e)
         {
             var eControl = sender as Control;
 
-            Helper.DisableKbWorkaround(eControl);
+            Helper.RefreshControlToOldTheme(eControl);
         }
 
         /// <summary>

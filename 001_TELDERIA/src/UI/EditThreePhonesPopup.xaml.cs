@@ -151,12 +151,12 @@ namespace TELDERIA.UI
 
 		private void textbox_GotFocus(object sender, RoutedEventArgs e)
 		{
-			Helper.SetFocus(sender as Control);
+			Helper.RefreshControlToNewTheme(sender as Control);
 		}
 
 		private void textbox_Lostfocus(object sender, RoutedEventArgs e)
 		{
-			Helper.UnFocus(sender as Control);
+			Helper.RefreshControlToOldTheme(sender as Control);
 		}
 
 		FrameworkElement changeContryObject;
@@ -171,7 +171,7 @@ namespace TELDERIA.UI
 				// Subscribed before navigating so the back navigation to this page is seen; it
 				// unsubscribes itself there.
 				this.Page.NavigationService.Navigated += Page_Navigated;
-				Helper.Navigate.NavigateRelative(this.Page, select, true);
+				Helper.Navigate.SelectCountry(this.Page, select, true);
 			}
 			catch (InvalidCastException)
 			{								
@@ -243,17 +243,17 @@ namespace TELDERIA.UI
 
 		private void MouseDownDefaultAnimation(object sender, System.Windows.Input.MouseButtonEventArgs e)
 		{
-			Helper.SetDefaultMouseDownAnimation(sender as FrameworkElement);
+			Helper.PlayTilePressStoryboard(sender as FrameworkElement);
 		}
 
 		private void MouseUpDefaultAnimation(object sender, System.Windows.Input.MouseButtonEventArgs e)
 		{
-			Helper.SetDefaultMouseUpAnimation(sender as FrameworkElement);
+			Helper.PlayTileReleaseStoryboard(sender as FrameworkElement);
 		}
 
 		private void MouseLeaveDefaultAnimation(object sender, MouseEventArgs e)
 		{
-			Helper.SetDefaultMouseUpAnimation(sender as FrameworkElement);
+			Helper.PlayTileReleaseStoryboard(sender as FrameworkElement);
 		}
 		#endregion
 	}

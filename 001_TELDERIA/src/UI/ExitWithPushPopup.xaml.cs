@@ -1,6 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using Helper;
+using static TELDERIA.UI.Helper;
 using Microsoft.Phone.Controls;
 
 namespace TELDERIA.UI

@@ -34,7 +34,7 @@ namespace TELDERIA.UI
 		private void CloseButton_Click(object sender, RoutedEventArgs e)
 		{
 			Hide();
-			Helper.Navigate.CloseApp();
+			Helper.Navigate.Exit();
 		}
 
 		private void PushOnButton_Click(object sender, RoutedEventArgs e)
@@ -82,7 +82,7 @@ namespace TELDERIA.UI
 						showTimer.Stop();
 						SubscribingToPushStoryboard.SkipToFill();
 						SubscribingToPushStoryboard.Stop();
-						Helper.Navigate.CloseApp();
+						Helper.Navigate.Exit();
 					}
 				};
 				UpdateTimer();
@@ -93,7 +93,7 @@ namespace TELDERIA.UI
 			else
 			{
 				this.Hide();
-				Helper.Navigate.CloseApp();
+				Helper.Navigate.Exit();
 			}
 		}
 

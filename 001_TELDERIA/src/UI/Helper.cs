@@ -319,6 +319,12 @@ namespace TELDERIA.UI
             }
         }
 
+        // The search page wires its focus, check-box and scroll-viewer handlers under these names.
+        internal static void day(Control control) { RefreshControlToNewTheme(control); }
+        internal static void daz(Control control) { RefreshControlToOldTheme(control); }
+        internal static void dba(object sender, RoutedEventArgs args) { RefreshUIComponentsStyle(sender, args); }
+        internal static void dbd(ScrollViewer sender) { AutoStyleApplicationBarForScrollviewer(sender); }
+
         internal static void AutoStyleApplicationBarForScrollviewer(FrameworkElement sender)
         {
             var scrollviewer = (ScrollViewer)Descendants(sender, (item) => item is ScrollViewer).FirstOrDefault();
@@ -612,7 +618,7 @@ namespace TELDERIA.UI
 				NavigateTo(sending, PAGE_MAIN);
             }
 
-            public static void Profile(PhoneApplicationPage sending, ProfileBase profile, string uin, bool selfprofile, int page)
+            public static void Profile(PhoneApplicationPage sending, ProfileBase profile, string uin, bool selfprofile, int page = 0)
             {
                 if (profile is TorvonoProfile)
                 {
@@ -837,6 +843,14 @@ namespace TELDERIA.UI
             internal static void AttachPhoneNumber(PhoneApplicationPage sending, ProfileBase profile)
             {
                 NavigateTo(sending, new Uri("/Core;component/UI/IcqUI/AttachPhoneNumberStep1Page.xaml?profile=" + Uri.EscapeDataString(profile.Login), UriKind.Relative));
+            }
+
+            internal static void GoBack()
+            {
+                PhoneApplicationFrame frame = Application.Current.RootVisual as PhoneApplicationFrame;
+
+                if (frame != null && frame.CanGoBack)
+                    frame.GoBack();
             }
 
             internal static void Exit()

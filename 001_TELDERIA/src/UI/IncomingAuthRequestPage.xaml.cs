@@ -335,7 +335,7 @@ namespace TELDERIA.UI
         /// <param name="e"></param>
         private void MouseDownDefaultAnimation(object sender, MouseButtonEventArgs e)
         {
-            Helper.StartMouseDownAnimation(sender as FrameworkElement);
+            Helper.PlayTilePressStoryboard(sender as FrameworkElement);
         }
 
         /// <summary>
@@ -345,7 +345,7 @@ namespace TELDERIA.UI
         /// <param name="e"></param>
         private void MouseUpDefaultAnimation(object sender, MouseButtonEventArgs e)
         {
-            Helper.StartMouseUpAnimation(sender as FrameworkElement);
+            Helper.PlayTileReleaseStoryboard(sender as FrameworkElement);
         }
 
         /// <summary>
@@ -355,18 +355,18 @@ namespace TELDERIA.UI
         /// <param name="e"></param>
         private void MouseLeaveDefaultAnimation(object sender, MouseEventArgs e)
         {
-            Helper.StartMouseUpAnimation(sender as FrameworkElement);
+            Helper.PlayTileReleaseStoryboard(sender as FrameworkElement);
         }
 
         #region действия для контролов по фокусировке
         private void FriendlyName_GotFocus(object sender, RoutedEventArgs e)
         {
-            Helper.StartGotFocusAnimation(sender as Control);
+            Helper.RefreshControlToNewTheme(sender as Control);
         }
 
         private void FriendlyName_LostFocus(object sender, RoutedEventArgs e)
         {
-            Helper.StartLostFocusAnimation(sender as Control);
+            Helper.RefreshControlToOldTheme(sender as Control);
         }
         #endregion
         #endregion

@@ -47,7 +47,7 @@ namespace TELDERIA.UI
             // load.
             Loaded -= IcqSearchContactsPage_Loaded;
             // First() throws if the ListBox template holds no ScrollViewer.
-            ScrollViewer scrollViewer = (ScrollViewer)Helper.GetVisualDescendants(ResultContainer, a => a is ScrollViewer).First();
+            ScrollViewer scrollViewer = (ScrollViewer)Helper.Descendants(ResultContainer, a => a is ScrollViewer).First();
             scrollViewer.Style = Application.Current.Resources["ListBoxScrollViewer_ScrollViewer"] as Style;
         }
 
@@ -394,27 +394,27 @@ namespace TELDERIA.UI
 
 		private void Keyword_LostFocus(object sender, RoutedEventArgs e)
 		{
-            Helper.TextBox_LostFocus(sender as Control);
+            Helper.RefreshControlToOldTheme(sender as Control);
 		}
 
 		private void Keyword_GotFocus(object sender, RoutedEventArgs e)
 		{
-            Helper.TextBox_GotFocus(sender as Control);
+            Helper.RefreshControlToNewTheme(sender as Control);
 		}
 
 		private void MouseDownDefaultAnimation(object sender, MouseButtonEventArgs e)
 		{
-            Helper.MouseDown_DefaultAnimation(sender as FrameworkElement);
+            Helper.PlayTilePressStoryboard(sender as FrameworkElement);
 		}
 
 		private void MouseUpDefaultAnimation(object sender, MouseButtonEventArgs e)
 		{
-            Helper.MouseUp_DefaultAnimation(sender as FrameworkElement);
+            Helper.PlayTileReleaseStoryboard(sender as FrameworkElement);
 		}
 
 		private void MouseLeaveDefaultAnimation(object sender, MouseEventArgs e)
 		{
-            Helper.MouseUp_DefaultAnimation(sender as FrameworkElement);
+            Helper.PlayTileReleaseStoryboard(sender as FrameworkElement);
 		}
 
 		private void grid1_Tap(object sender, System.Windows.Input.GestureEventArgs e)
@@ -475,7 +475,7 @@ namespace TELDERIA.UI
                     {
                         AppStatistics.Flurry.LogTopBarPhoneContactsSyncButtonClick(true);
 
-                        Helper.NavigateSyncABPage(this, _currentProfile);
+                        Helper.AllowAddressBookSynchronization(this, _currentProfile);
                         SyncAB.Visibility = Visibility.Collapsed;
                     }
 					break;
@@ -487,7 +487,7 @@ namespace TELDERIA.UI
 
 		private void ResultContainer_Loaded(object sender, RoutedEventArgs e)
 		{
-            Helper.ListBox_DisableZoom(ResultContainer);
+            Helper.AutoStyleApplicationBarForScrollviewer(ResultContainer);
 		}
 	}
 }

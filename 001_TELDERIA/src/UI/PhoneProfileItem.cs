@@ -40,7 +40,7 @@ namespace TELDERIA.UI
 				var phoneCallTask = new PhoneCallTask();
 				// The stored value is cleaned before dialing; any exception from the call task is
 				// swallowed so a bad number does nothing.
-				phoneCallTask.PhoneNumber = Helper.CleanPhoneNumber(Value);
+				phoneCallTask.PhoneNumber = Helper.NormalizePhoneNumber(Value);
 				phoneCallTask.Show();
 			}
 			catch

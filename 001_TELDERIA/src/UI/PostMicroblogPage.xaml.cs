@@ -83,7 +83,7 @@ namespace TELDERIA.UI
 		{
 			Profile.PostMicroblogComplete -= profile_PostMicroblogComplete;
 			this.Dispatcher.BeginInvoke(new Action(BarIndeterminateCancel));
-			if (e.Data == TorvonoProfile.PostMicroblogResult.Completed)
+			if (e.Data == TorvonoProfile.PostMicroblogResult.Success)
 				this.Dispatcher.BeginInvoke(new Action(Microblog));
 			else
 				if (e.Data == TorvonoProfile.PostMicroblogResult.WrongPass)

@@ -896,17 +896,17 @@ namespace TELDERIA.UI
 
 		private void MouseDownDefaultAnimation(object sender, MouseButtonEventArgs e)
 		{
-			TELDERIA.UI.Helper.AnimateContentPresenter(sender as FrameworkElement);
+			TELDERIA.UI.Helper.PlayTilePressStoryboard(sender as FrameworkElement);
 		}
 
 		private void MouseUpDefaultAnimation(object sender, MouseButtonEventArgs e)
 		{
-			TELDERIA.UI.Helper.AnimateContentPresenterBack(sender as FrameworkElement);
+			TELDERIA.UI.Helper.PlayTileReleaseStoryboard(sender as FrameworkElement);
 		}
 
 		private void MouseLeaveDefaultAnimation(object sender, MouseEventArgs e)
 		{
-			TELDERIA.UI.Helper.AnimateContentPresenterBack(sender as FrameworkElement);
+			TELDERIA.UI.Helper.PlayTileReleaseStoryboard(sender as FrameworkElement);
 		}
 
 		private void Rename_Tap(object sender, GestureEventArgs e)
@@ -968,7 +968,7 @@ namespace TELDERIA.UI
 		}
 		void ScrollViewer_Loaded(object sender, RoutedEventArgs e)
 		{
-			UI.Helper.SetGestureListener((ScrollViewer)sender);
+			UI.Helper.AutoStyleApplicationBarForScrollviewer((ScrollViewer)sender);
 		}
 
 		#endregion Methods

@@ -97,13 +97,13 @@ namespace TELDERIA.UI
         private void textbox_GotFocus(object sender, RoutedEventArgs e)
         {
             Control textbox = sender as Control;
-            Helper.ShowSIP(textbox);
+            Helper.RefreshControlToNewTheme(textbox);
         }
 
         private void textbox_LostFocus(object sender, RoutedEventArgs e)
         {
             Control textbox = sender as Control;
-            Helper.HideSIP(textbox);
+            Helper.RefreshControlToOldTheme(textbox);
         }
 
         private void RenameText_TextChanged(object sender, System.Windows.Controls.TextChangedEventArgs e)

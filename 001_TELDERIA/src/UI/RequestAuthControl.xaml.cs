@@ -47,13 +47,13 @@ namespace TELDERIA.UI
         {
             // Shows the on-screen keyboard for the focused box and hides it again on lost focus.
             Control textbox = sender as Control;
-            Helper.ShowSIP(textbox);
+            Helper.RefreshControlToNewTheme(textbox);
         }
 
         private void textbox_LostFocus(object sender, RoutedEventArgs e)
         {
             Control textbox = sender as Control;
-            Helper.HideSIP(textbox);
+            Helper.RefreshControlToOldTheme(textbox);
         }
     }
 }

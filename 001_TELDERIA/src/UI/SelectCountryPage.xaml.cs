@@ -30,7 +30,7 @@ namespace TELDERIA.UI
 			InitializeComponent();
 			// Resets the search prompt when the localized resources change so its text follows the
 			// new language.
-			AppData.Instance.Resources.PropertyChanged += (a, e) => Helper.ResetPrompt(SearchText);
+			AppData.Instance.Resources.PropertyChanged += (a, e) => Helper.RefreshControlToOldTheme(SearchText);
 		}
 
 		public Visibility ShowCodes
@@ -89,12 +89,12 @@ namespace TELDERIA.UI
 
 		private void textbox_GotFocus(object sender, RoutedEventArgs e)
 		{
-			Helper.HideDefaultPrompt(sender as Control);
+			Helper.RefreshControlToNewTheme(sender as Control);
 		}
 
 		private void SearchText_LostFocus(object sender, RoutedEventArgs e)
 		{
-			Helper.ResetPrompt(sender as Control);
+			Helper.RefreshControlToOldTheme(sender as Control);
 		}
 
 		private void CountryCodesList_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -116,17 +116,17 @@ namespace TELDERIA.UI
 
 		private void MouseDownDefaultAnimation(object sender, System.Windows.Input.MouseButtonEventArgs e)
 		{
-			Helper.MouseDownDefaultAnimation(sender as FrameworkElement);
+			Helper.PlayTilePressStoryboard(sender as FrameworkElement);
 		}
 
 		private void MouseUpDefaultAnimation(object sender, System.Windows.Input.MouseButtonEventArgs e)
 		{
-			Helper.MouseUpDefaultAnimation(sender as FrameworkElement);
+			Helper.PlayTileReleaseStoryboard(sender as FrameworkElement);
 		}
 
 		private void MouseLeaveDefaultAnimation(object sender, System.Windows.Input.MouseEventArgs e)
 		{
-			Helper.MouseUpDefaultAnimation(sender as FrameworkElement);
+			Helper.PlayTileReleaseStoryboard(sender as FrameworkElement);
 		}
 	}
 }

@@ -50,17 +50,17 @@ namespace TELDERIA.UI
         {
             // Toggles the first check box found under the tapped row, so tapping anywhere on the
             // row changes the selection.
-            var src = Helper.FindDescendants(sender as FrameworkElement, a => a is CheckBox).OfType<CheckBox>().FirstOrDefault();
+            var src = Helper.Descendants(sender as FrameworkElement, a => a is CheckBox).OfType<CheckBox>().FirstOrDefault();
             if (src == null) return;
             // A tap that lands inside the check box is left to the check box itself; toggling here
             // as well would flip it twice and undo the tap.
-            if (Helper.FindDescendants(src, a => a.Equals(e.OriginalSource)).FirstOrDefault() != null) return;
+            if (Helper.Descendants(src, a => a.Equals(e.OriginalSource)).FirstOrDefault() != null) return;
             src.IsChecked = !src.IsChecked;
         }
 
         private void CheckBox_Loaded(object sender, RoutedEventArgs e)
         {
-            Helper.LocalizeToolkitControls(sender, e);
+            Helper.RefreshUIComponentsStyle(sender, e);
         }
     }
 

@@ -123,17 +123,17 @@ namespace TELDERIA.UI
         }
         private void MouseDownDefaultAnimation(object sender, MouseButtonEventArgs e)
         {
-            Helper.DefaultMouseDownAnimation(sender as FrameworkElement);
+            Helper.PlayTilePressStoryboard(sender as FrameworkElement);
         }
 
         private void MouseUpDefaultAnimation(object sender, MouseButtonEventArgs e)
         {
-            Helper.DefaultMouseUpAnimation(sender as FrameworkElement);
+            Helper.PlayTileReleaseStoryboard(sender as FrameworkElement);
         }
 
         private void MouseLeaveDefaultAnimation(object sender, MouseEventArgs e)
         {
-            Helper.DefaultMouseUpAnimation(sender as FrameworkElement);
+            Helper.PlayTileReleaseStoryboard(sender as FrameworkElement);
         }
 
         /// <summary>

@@ -157,17 +157,17 @@ namespace TELDERIA.UI
 
         private void MouseDownDefaultAnimation(object sender, MouseButtonEventArgs e)
         {
-            Helper.MouseDownDefaultAnimation(sender as FrameworkElement);
+            Helper.PlayTilePressStoryboard(sender as FrameworkElement);
         }
 
         private void MouseUpDefaultAnimation(object sender, MouseButtonEventArgs e)
         {
-            Helper.MouseUpDefaultAnimation(sender as FrameworkElement);
+            Helper.PlayTileReleaseStoryboard(sender as FrameworkElement);
         }
 
         private void MouseLeaveDefaultAnimation(object sender, MouseEventArgs e)
         {
-            Helper.MouseUpDefaultAnimation(sender as FrameworkElement);
+            Helper.PlayTileReleaseStoryboard(sender as FrameworkElement);
         }
 
         [DebuggerNonUserCode]

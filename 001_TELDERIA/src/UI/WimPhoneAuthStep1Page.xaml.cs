@@ -17,6 +17,7 @@ using TELDERIA.Data;
 using TELDERIA.Server;
 using static TELDERIA.Server.Statuses;
 using TELDERIA.Server.Wim;
+using IcqProvider = PhoneRegistrationController;
 
 namespace TELDERIA.UI
 {
@@ -185,8 +186,8 @@ namespace TELDERIA.UI
 				{
 					// Unsubscribing here keeps a late server reply from moving on to step two
 					// after the user cancelled.
-					IcqProvider.SetProfileValue_Success -= new EventHandler<DataEventArgs<string>>(SetProfileValue_Success);
-					IcqProvider.PhoneRegistrationInitializeRequest_Success -= new EventHandler<DataEventArgs<PhoneRegistrationState>>(PhoneRegistrationInitializeRequest_Success);
+					IcqProvider.Failed -= new EventHandler<DataEventArgs<string>>(SetProfileValue_Success);
+					IcqProvider.SmsRequested -= new EventHandler<DataEventArgs<PhoneRegistrationState>>(PhoneRegistrationInitializeRequest_Success);
 
 					this.SendingPanel.Visibility = Visibility.Collapsed;
 					this.ProgressBar.IsIndeterminate = false;
@@ -282,12 +283,12 @@ namespace TELDERIA.UI
 
 					// Both handlers are attached for one request; whichever fires first detaches
 					// both, so only one outcome is handled.
-					IcqProvider.SetProfileValue_Success += new EventHandler<DataEventArgs<string>>(SetProfileValue_Success);
-					IcqProvider.PhoneRegistrationInitializeRequest_Success += new EventHandler<DataEventArgs<PhoneRegistrationState>>(PhoneRegistrationInitializeRequest_Success);
+					IcqProvider.Failed += new EventHandler<DataEventArgs<string>>(SetProfileValue_Success);
+					IcqProvider.SmsRequested += new EventHandler<DataEventArgs<PhoneRegistrationState>>(PhoneRegistrationInitializeRequest_Success);
 
 					// The cast assumes Country.DataContext holds a Localization.Country; a null
 					// context throws here.
-					IcqProvider.SendIcqRegSetValue(((Localization.Country)Country.DataContext).CountryCode, this.PhoneNumber.Text);
+					IcqProvider.RegisterPhone(((Localization.Country)Country.DataContext).CountryCode, this.PhoneNumber.Text);
 				}
 			}
 			#endregion
@@ -363,16 +364,16 @@ namespace TELDERIA.UI
 		{
 			// SetProfileValue_Success is treated as failure of the phone request; handlers come
 			// off before marshalling to the UI thread.
-			IcqProvider.SetProfileValue_Success -= new EventHandler<DataEventArgs<string>>(SetProfileValue_Success);
-			IcqProvider.PhoneRegistrationInitializeRequest_Success -= new EventHandler<DataEventArgs<PhoneRegistrationState>>(PhoneRegistrationInitializeRequest_Success);
+			IcqProvider.Failed -= new EventHandler<DataEventArgs<string>>(SetProfileValue_Success);
+			IcqProvider.SmsRequested -= new EventHandler<DataEventArgs<PhoneRegistrationState>>(PhoneRegistrationInitializeRequest_Success);
 
 			this.Dispatcher.BeginInvoke(InvalidPhone);
 		}
 
 		void PhoneRegistrationInitializeRequest_Success(object sender, DataEventArgs<PhoneRegistrationState> e)
 		{
-			IcqProvider.PhoneRegistrationInitializeRequest_Success -= new EventHandler<DataEventArgs<PhoneRegistrationState>>(PhoneRegistrationInitializeRequest_Success);
-			IcqProvider.SetProfileValue_Success -= new EventHandler<DataEventArgs<string>>(SetProfileValue_Success);
+			IcqProvider.SmsRequested -= new EventHandler<DataEventArgs<PhoneRegistrationState>>(PhoneRegistrationInitializeRequest_Success);
+			IcqProvider.Failed -= new EventHandler<DataEventArgs<string>>(SetProfileValue_Success);
 
 			// Stored before BeginInvoke because GoToSecondStep reads it later on the UI thread.
 			_phoneRegistrationState = e.Data;
@@ -457,12 +458,12 @@ namespace TELDERIA.UI
 
 		private void textbox_GotFocus(object sender, RoutedEventArgs e)
 		{
-			Helper.Focus(sender as Control);
+			Helper.RefreshControlToNewTheme(sender as Control);
 		}
 
 		private void textbox_Lostfocus(object sender, RoutedEventArgs e)
 		{
-			Helper.Lostfocus(sender as Control);
+			Helper.RefreshControlToOldTheme(sender as Control);
 		}
 
 		#endregion
@@ -475,7 +476,7 @@ namespace TELDERIA.UI
 		private void Grid_Tap(object sender, System.Windows.Input.GestureEventArgs e)
 		{
 			this._naivigaNewCoutryPage = true;
-			Helper.Navigate.SelectCountryPage(this, Country.DataContext as Localization.Country, true);
+			Helper.Navigate.SelectCountry(this, Country.DataContext as Localization.Country, true);
 		}
 
 		private void PanoramaContainer_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -488,17 +489,17 @@ namespace TELDERIA.UI
 
 		private void MouseDownDefaultAnimation(object sender, MouseButtonEventArgs e)
 		{
-			Helper.MouseButton_Down(sender as FrameworkElement);
+			Helper.PlayTilePressStoryboard(sender as FrameworkElement);
 		}
 
 		private void MouseUpDefaultAnimation(object sender, MouseButtonEventArgs e)
 		{
-			Helper.MouseButton_Up(sender as FrameworkElement);
+			Helper.PlayTileReleaseStoryboard(sender as FrameworkElement);
 		}
 
 		private void MouseLeaveDefaultAnimation(object sender, MouseEventArgs e)
 		{
-			Helper.MouseButton_Up(sender as FrameworkElement);
+			Helper.PlayTileReleaseStoryboard(sender as FrameworkElement);
 		}
 
 		#endregion

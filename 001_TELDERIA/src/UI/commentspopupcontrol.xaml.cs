@@ -39,13 +39,13 @@ namespace TELDERIA.UI
         private void textbox_GotFocus(object sender, RoutedEventArgs e)
         {
             var textBox = sender as Control;
-            Helper.OnFocusControl(textBox);
+            Helper.RefreshControlToNewTheme(textBox);
         }
 
         private void textbox_LostFocus(object sender, RoutedEventArgs e)
         {
             var textBox = sender as Control;
-            Helper.OnUnfocusControl(textBox);
+            Helper.RefreshControlToOldTheme(textBox);
         }
     }
 }

@@ -156,6 +156,8 @@ namespace TELDERIA.Server.Wim
         /// so this only announces the AddressBookSynchronizationAllowed the caller has just set.
         /// </summary>
         internal void StartAddressBookSynchronization() { OnPropertyChanged("AddressBookSynchronizationAllowed"); }
+        /// <summary>Updates the own member-directory profile (first and last name, ...).</summary>
+        public void UpdateProfile(Dictionary<string, string> values) { updateMemberDirMethod.UpdateMemberDir(values); }
 
         #region Requests the tree gives no class for
         // Paths follow the neighbours: {api base}<area>/<verb>?f=&aimsid=...

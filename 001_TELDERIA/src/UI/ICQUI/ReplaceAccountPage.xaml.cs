@@ -163,12 +163,12 @@ namespace TELDERIA.UI.ICQUI
         /// </summary>
         private void textbox_GotFocus(object sender, RoutedEventArgs e)
         {
-            Helper.Control_GotFocus(sender as Control);
+            Helper.RefreshControlToNewTheme(sender as Control);
         }
 
         private void textbox_Lostfocus(object sender, RoutedEventArgs e)
         {
-            Helper.Control_LostFocus(sender as Control);
+            Helper.RefreshControlToOldTheme(sender as Control);
         }
 
         /// <summary>

@@ -95,7 +95,7 @@ namespace TELDERIA.UI.Settings
                     MessageBox.Show(String.Format(TELDERIA.Localization.UI.NotEnableIfOffline, TELDERIA.Localization.UI.ClientState_Offline));
                     return;
                 }
-                Helper.Navigate.Profile(this, profile, profile.Login);
+                Helper.Navigate.Profile(this, profile, profile.Login, true);
             }
         }
 
@@ -141,17 +141,17 @@ namespace TELDERIA.UI.Settings
 
         private void MouseDownDefaultAnimation(object sender, MouseButtonEventArgs e)
         {
-            Helper.DefaultMouseDownAnimation(sender as FrameworkElement);
+            Helper.PlayTilePressStoryboard(sender as FrameworkElement);
         }
 
         private void MouseUpDefaultAnimation(object sender, MouseButtonEventArgs e)
         {
-            Helper.DefaultMouseUpAnimation(sender as FrameworkElement);
+            Helper.PlayTileReleaseStoryboard(sender as FrameworkElement);
         }
 
         private void MouseLeaveDefaultAnimation(object sender, MouseEventArgs e)
         {
-            Helper.DefaultMouseUpAnimation(sender as FrameworkElement);
+            Helper.PlayTileReleaseStoryboard(sender as FrameworkElement);
         }
 
         public class ProfileItem

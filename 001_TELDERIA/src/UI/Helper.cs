@@ -793,6 +793,17 @@ namespace TELDERIA.UI
                 OpenBrowser(sending, target);
             }
 
+            // The contact profile page's show-my-info link: the web page without, or with, the signed-in session.
+            internal static void SelectUserInfo(PhoneApplicationPage sending, Uri target)
+            {
+                OpenBrowser(sending, target);
+            }
+
+            internal static void ShowMyInfo(PhoneApplicationPage sending, string target)
+            {
+                OpenBrowser(sending, target);
+            }
+
             internal static void OpenBrowser(PhoneApplicationPage sending, string target)
             {
                 OpenBrowser(sending, new Uri(target));

@@ -20,6 +20,20 @@ namespace TELDERIA.Server.Torvono
         internal event EventHandler<DataEventArgs<string>> UserInfoReceived;
 
         /// <summary>
+        /// The own profile's web page: the inbox of the mailbox's mobile pages (see Uri_pda).
+        /// </summary>
+        internal const string DEFAULT_PHONES = "http://pda.mail.service.example/cgi-bin/msglist?folder=0";
+
+        /// <summary>
+        /// A web page address with the login and the session of UserInfoReceived added, so that
+        /// the browser opens it signed in.
+        /// </summary>
+        internal static string UpdatedPhones(string url, string login, string info)
+        {
+            return url + (url.Contains("?") ? "&" : "?") + "login=" + Uri.EscapeDataString(login) + "&Mpop=" + Uri.EscapeDataString(info);
+        }
+
+        /// <summary>
         /// The tree names WP_REQUEST and ANKETA_INFO but not their fields, so no request is sent:
         /// 0 tells the caller that nothing was started.
         /// </summary>

@@ -13,6 +13,19 @@ namespace TELDERIA.Server.Torvono
         internal event EventHandler<DataEventArgs<PostMicroblogResult>> PostMicroblogComplete;
 
         /// <summary>
+        /// A reply to SearchEmailDataGet (a contact's extended info), matched by the contact's id.
+        /// </summary>
+        internal event EventHandler<DataEventArgs<SearchResult>> SearchHandler;
+
+        /// <summary>
+        /// The tree names WP_REQUEST but not its fields, so no request is sent: 0 is "no request".
+        /// </summary>
+        internal uint SearchEmailDataGet(ContactBase contact)
+        {
+            return 0;
+        }
+
+        /// <summary>
         /// The tree names WP_REQUEST and ANKETA_INFO but not their fields, so no search can be
         /// sent: this throws, and the results page shows that nobody was found.
         /// </summary>

@@ -657,6 +657,9 @@ namespace TELDERIA.Server.Torvono
         // The names the profile's parsers call for IsIcqId and Create.
         internal static bool alx(string uin) { return IsIcqId(uin); }
         internal static torvonoContact alw(TorvonoProfile profile, string id, string name, ContactType type) { return Create(profile, id, name, type); }
+        // The profile page's names: ICQ ids and ids BuildProfileUri cannot split have no web profile; else its address.
+        internal static bool isAgentContact(string uin) { return IsIcqId(uin) || BuildProfileUri(uin) == null; }
+        internal static Uri isAgentContactAt(string uin) { return BuildProfileUri(uin); }
 
 
 		public override string StateMessageEx

@@ -40,6 +40,7 @@ namespace TELDERIA.Server.Wim
         internal ICollection<HttpWebRequest> bup { get { return RequestQueue; } }
         internal ICollection<HttpWebRequest> InternalPendingRequests { get { return RequestQueue; } }
         internal Statuses.ClientStatusGeneral bvv { get { return Status; } }
+        internal LoginClientResponseData fkp { get { return UserLoginData; } }
         private ClientLoginMethod WimProfileHelperM { get { return loginClientMethod; } }
         private BitmapImage MyStateIcon { set { StateIcon = value; } }
         private GroupBase FavoriteGroup { get { return NotInList; } }

@@ -1,0 +1,22 @@
+using System.Runtime.CompilerServices;
+using System.Windows;
+using Microsoft.Phone.Controls;
+using Xunit;
+
+// The UI-thread queue, isolated storage and the servers' settings are shared by the whole run.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    static class Phone
+    {
+        // As on the phone, the application (with its theme resources) exists before any of the app's code runs, a page
+        // is shown in its frame, and the app reads its saved profiles at start (App's constructor).
+        [ModuleInitializer]
+        internal static void Start()
+        {
+            new Application().RootVisual = new PhoneApplicationFrame { Content = new PhoneApplicationPage() };
+            TELDERIA.Data.AppData.Instance.AfterLoading();
+        }
+    }
+}

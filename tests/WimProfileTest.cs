@@ -1,0 +1,92 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Windows;
+using TELDERIA.Server;
+using TELDERIA.Server.Wim;
+using TELDERIA.Stubs.Servers;
+using Xunit;
+
+namespace Tests
+{
+    public class WimProfileTest : IDisposable
+    {
+        readonly ReplacementServers servers = ReplacementServers.Start();
+
+        public WimProfileTest()
+        {
+            // The app's hosts stay as the code names them; the requests reach the servers through their proxy.
+            WebRequest.DefaultWebProxy = servers.Proxy;
+            ServicePointManager.ServerCertificateValidationCallback = (o, c, ch, e) => servers.IsOwnCertificate(c);
+            servers.Wim.MaxHoldMilliseconds = 1000;
+        }
+
+        public void Dispose()
+        {
+            servers.Dispose();
+        }
+
+        static void WaitFor(Func<bool> done)
+        {
+            Assert.True(Deployment.Current.Dispatcher.RunUntil(done, TimeSpan.FromSeconds(20)));
+        }
+
+        static WimProfile SignIn(string login, string password)
+        {
+            var profile = new WimProfile { Login = login, Password = password };
+            profile.Status = Statuses.ClientStatusGeneral.Online;
+            return profile;
+        }
+
+        static string LastText(ContactBase contact)
+        {
+            var group = contact.History.LastOrDefault();
+            return group == null ? null : group.Last().Text;
+        }
+
+        [Fact]
+        public void SignsInGetsItsBuddyListAndExchangesMessagesStatusAndTyping()
+        {
+            servers.Wim.AddBuddy("alice@mail.test", "bob@mail.test");
+            servers.Wim.AddBuddy("bob@mail.test", "alice@mail.test");
+            WimProfile alice = SignIn("alice@mail.test", "a-pass");
+            WaitFor(() => alice.State == ClientState.Online && alice.GetContactById("bob@mail.test") != null);
+            ContactBase bob1 = alice.GetContactById("bob@mail.test");
+
+            // A message to an offline buddy is held and delivered at its sign-in.
+            alice.SendMessage(bob1, "while you were away");
+            WimProfile bob = SignIn("bob@mail.test", "b-pass");
+            WaitFor(() => bob.State == ClientState.Online && bob.GetContactById("alice@mail.test") != null);
+            ContactBase alice1 = bob.GetContactById("alice@mail.test");
+            WaitFor(() => LastText(alice1) == "while you were away");
+            WaitFor(() => bob1.State > Statuses.ClientStatusGeneral.Offline);
+
+            bob.SendMessage(alice1, "hello alice");
+            WaitFor(() => LastText(bob1) == "hello alice");
+            Assert.True(bob1.UnreadMessagesCounter > 0);
+
+            bob.Status = Statuses.ClientStatusGeneral.Away;
+            WaitFor(() => bob1.State == Statuses.ClientStatusGeneral.Away);
+
+            bob.Status = Statuses.ClientStatusGeneral.Offline;
+            WaitFor(() => bob1.State == Statuses.ClientStatusGeneral.Offline);
+            Assert.Equal("offline", servers.Wim.GetState("bob@mail.test"));
+            alice.Status = Statuses.ClientStatusGeneral.Offline;
+            WaitFor(() => alice.State == ClientState.Offline);
+        }
+
+        [Fact]
+        public void WrongPasswordIsRefused()
+        {
+            WimProfile first = SignIn("carol@mail.test", "right");
+            WaitFor(() => first.State == ClientState.Online);
+            first.Status = Statuses.ClientStatusGeneral.Offline;
+            WaitFor(() => first.State == ClientState.Offline);
+
+            WimProfile second = SignIn("carol@mail.test", "wrong");
+            Assert.Equal(ClientState.Connecting, second.State);
+            WaitFor(() => second.State == ClientState.Offline);
+        }
+    }
+}

@@ -66,6 +66,11 @@ namespace Tests
             WaitFor(() => LastText(bob1) == "hello alice");
             Assert.True(bob1.UnreadMessagesCounter > 0);
 
+            // Typing from the buddy's session reaches the contact.
+            var typing = WebRequest.Create(bob.ApiBaseUrl + "im/setTyping?f=json&aimsid=" + bob.SessionState.data.aimsid + "&t=alice@mail.test&typingStatus=typing");
+            typing.GetResponse().Dispose();
+            WaitFor(() => ((WimContact)bob1).IsTyping);
+
             bob.Status = Statuses.ClientStatusGeneral.Away;
             WaitFor(() => bob1.State == Statuses.ClientStatusGeneral.Away);
 

@@ -82,6 +82,22 @@ namespace Tests
         }
 
         [Fact]
+        public void MessageFromSomeoneNotInTheListArrivesInTheNotInListGroup()
+        {
+            servers.Wim.AddBuddy("gina@mail.test", "finn@mail.test");
+            WimProfile finn = SignIn("finn@mail.test", "f-pass");
+            WimProfile gina = SignIn("gina@mail.test", "g-pass");
+            WaitFor(() => finn.State == ClientState.Online && gina.State == ClientState.Online && gina.GetContactById("finn@mail.test") != null);
+
+            gina.SendMessage(gina.GetContactById("finn@mail.test"), "who am I?");
+            WaitFor(() => finn.GetContactById("gina@mail.test") != null && LastText(finn.GetContactById("gina@mail.test")) == "who am I?");
+            Assert.Contains(finn.GetContactById("gina@mail.test"), finn.NotInList.Contacts);
+
+            finn.Status = gina.Status = Statuses.ClientStatusGeneral.Offline;
+            WaitFor(() => finn.State == ClientState.Offline && gina.State == ClientState.Offline);
+        }
+
+        [Fact]
         public void WrongPasswordIsRefused()
         {
             WimProfile first = SignIn("carol@mail.test", "right");

@@ -120,6 +120,19 @@ namespace TELDERIA.Server.Wim
 
         #region Contact list operations
         internal GroupBase CreateVirtualGroup(WimContact contact) { return MoveToNotInList(contact); }
+
+        /// <summary>
+        /// With create, an unknown id (a message from someone not in the list) gets a new contact in the "not in list" group.
+        /// </summary>
+        public override ContactBase GetContactById(string id, bool create = false)
+        {
+            ContactBase contact = base.GetContactById(id, create);
+            if (contact != null || !create || string.IsNullOrEmpty(id))
+                return contact;
+            contact = new WimContact(this) { Id = id, DisplayName = id };
+            MoveToNotInList(contact);
+            return contact;
+        }
         internal override void AddContact(GroupBase group, string id, string friendlyName, string authMessage) { addBuddyMethod.AddBuddy(id, group.Name, friendlyName, authMessage); }
         internal override void RemoveContact(ContactBase contact) { new RemoveBuddyRequest(this).RemoveBuddy(contact.Id); }
         internal override void MoveToGroup(ContactBase contact, GroupBase group) { new MoveBuddyFromOneGroupToOtherRequest(this).MoveBuddyFromOneGroupToOther(contact.Id, contact.GetGroup(false).Name, group.Name, null, null); }

@@ -1,6 +1,9 @@
+using System;
+using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using Microsoft.Phone.Controls;
+using TELDERIA.Server;
 using Xunit;
 
 // The UI-thread queue, isolated storage and the servers' settings are shared by the whole run.
@@ -17,6 +20,19 @@ namespace Tests
         {
             new Application().RootVisual = new PhoneApplicationFrame { Content = new PhoneApplicationPage() };
             TELDERIA.Data.AppData.Instance.AfterLoading();
+        }
+
+        // Runs the UI thread until the condition holds (fails after 20 s).
+        internal static void WaitFor(Func<bool> done)
+        {
+            Assert.True(Deployment.Current.Dispatcher.RunUntil(done, TimeSpan.FromSeconds(20)));
+        }
+
+        // The text of a contact's newest message.
+        internal static string LastText(ContactBase contact)
+        {
+            var group = contact.History.LastOrDefault();
+            return group == null ? null : group.Last().Text;
         }
     }
 }

@@ -5,6 +5,7 @@ using TELDERIA.Server;
 using TELDERIA.Server.Torvono;
 using TELDERIA.Stubs.Servers;
 using Xunit;
+using static Tests.Phone;
 
 namespace Tests
 {
@@ -23,23 +24,12 @@ namespace Tests
             server.Stop();
         }
 
-        static void WaitFor(Func<bool> done)
-        {
-            Assert.True(Deployment.Current.Dispatcher.RunUntil(done, TimeSpan.FromSeconds(15)));
-        }
-
         // AuthPage's path: login with its domain, password, then Status = Online.
         static TorvonoProfile SignIn(string login, string password)
         {
             var profile = new TorvonoProfile { Login = login, Password = password };
             profile.Status = Statuses.ClientStatusGeneral.Online;
             return profile;
-        }
-
-        static string LastText(ContactBase contact)
-        {
-            var group = contact.History.LastOrDefault();
-            return group == null ? null : group.Last().Text;
         }
 
         [Fact]

@@ -7,6 +7,7 @@ using TELDERIA.Server;
 using TELDERIA.Server.Wim;
 using TELDERIA.Stubs.Servers;
 using Xunit;
+using static Tests.Phone;
 
 namespace Tests
 {
@@ -27,22 +28,11 @@ namespace Tests
             servers.Dispose();
         }
 
-        static void WaitFor(Func<bool> done)
-        {
-            Assert.True(Deployment.Current.Dispatcher.RunUntil(done, TimeSpan.FromSeconds(20)));
-        }
-
         static WimProfile SignIn(string login, string password)
         {
             var profile = new WimProfile { Login = login, Password = password };
             profile.Status = Statuses.ClientStatusGeneral.Online;
             return profile;
-        }
-
-        static string LastText(ContactBase contact)
-        {
-            var group = contact.History.LastOrDefault();
-            return group == null ? null : group.Last().Text;
         }
 
         [Fact]

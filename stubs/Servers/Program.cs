@@ -19,6 +19,8 @@ namespace TELDERIA.Stubs.Servers
             using (ReplacementServers servers = ReplacementServers.Start(httpPort, torvonoPort, log))
             {
                 servers.Wim.Log = log;
+                // The device stand-in (stubs/PhoneHost) trusts the certificate it finds here.
+                File.WriteAllBytes(Path.Combine(Path.GetTempPath(), "replacement-servers.cer"), servers.Certificate.Export(System.Security.Cryptography.X509Certificates.X509ContentType.Cert));
                 Console.WriteLine("HTTP and proxy: 127.0.0.1:{0} (set http_proxy and https_proxy to {1})", servers.HttpPort, servers.ProxyUrl);
                 Console.WriteLine(servers.TorvonoPort != 0 ? "Torvono: 127.0.0.1:" + servers.TorvonoPort + " (TORVONO_SERVER=127.0.0.1:" + servers.TorvonoPort + ")" : "Torvono: not built in");
                 Console.WriteLine("Certificate thumbprint: {0}", servers.CertificateThumbprint);

@@ -445,7 +445,7 @@ namespace TELDERIA.UI
                 new Uri("/Core;component/UI/Settings/SettingsMailPage.xaml", UriKind.Relative),
                 new Uri("/Core;component/UI/Settings/SettingsMapsPage.xaml", UriKind.Relative),
                 new Uri("/Core;component/UI/Settings/SettingsAntispamPage.xaml", UriKind.Relative),
-                new Uri("/Core;component/UI/Settings/AboutPage.xaml", UriKind.Relative),
+                new Uri("/Core;component/UI/AboutPage.xaml", UriKind.Relative),
                 new Uri("/Core;component/UI/Settings/SettingsThemesPage.xaml", UriKind.Relative),
 
 			};
@@ -675,7 +675,7 @@ namespace TELDERIA.UI
             static Uri AttachPhoneNumberSTep1Uri(WimProfile profile)
             {
                 return new Uri(
-                    string.Format("/Core;component/UI/IcqUI/AttachePhoneNumberPage.xaml?profile={0}",
+                    string.Format("/Core;component/UI/IcqUI/AttachPhoneNumberStep1Page.xaml?profile={0}",
                                     Uri.EscapeDataString(profile.Login)),
                     UriKind.Relative);
             }

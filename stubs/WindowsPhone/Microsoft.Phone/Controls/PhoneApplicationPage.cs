@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Media;
 using System.Windows.Navigation;
 using Microsoft.Phone.Shell;
 
@@ -66,7 +67,14 @@ namespace Microsoft.Phone.Controls
     {
         readonly NavigationService navigation;
 
-        public PhoneApplicationFrame() { navigation = new NavigationService(this); }
+        /// <summary>As on the phone, the frame's transform is a group whose first child shifts the page (for the keyboard).</summary>
+        public PhoneApplicationFrame()
+        {
+            navigation = new NavigationService(this);
+            TransformGroup shift = new TransformGroup();
+            shift.Children.Add(new TranslateTransform());
+            RenderTransform = shift;
+        }
 
         public Uri CurrentSource { get { return navigation.CurrentSource; } }
         public bool CanGoBack { get { return navigation.CanGoBack; } }

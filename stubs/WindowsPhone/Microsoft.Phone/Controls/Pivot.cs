@@ -59,8 +59,22 @@ namespace Microsoft.Phone.Controls
         public Pivot() { selection = new ItemSelection(this); }
 
         public object Title { get; set; }
+        public DataTemplate HeaderTemplate { get; set; }
         public int SelectedIndex { get { return selection.Index; } set { Select(value); } }
         public object SelectedItem { get { return selection.Item; } set { Select(selection.Items.IndexOf(value)); } }
+
+        /// <summary>A data item gets a PivotItem: its content from ItemTemplate, its header from HeaderTemplate.</summary>
+        protected override DependencyObject GetContainerForItemOverride() { return new PivotItem(); }
+
+        protected override void PrepareContainerForItemOverride(DependencyObject element, object item)
+        {
+            base.PrepareContainerForItemOverride(element, item);
+            PivotItem pi = element as PivotItem;
+            if (pi == null || pi == item) return;
+            FrameworkElement header = HeaderTemplate != null ? HeaderTemplate.LoadContent() as FrameworkElement : null;
+            if (header != null) header.DataContext = item;
+            pi.Header = (object)header ?? item;
+        }
 
         public event EventHandler<PivotItemEventArgs> LoadingPivotItem;
         public event SelectionChangedEventHandler SelectionChanged;
@@ -69,7 +83,7 @@ namespace Microsoft.Phone.Controls
         {
             SelectionChangedEventArgs e = selection.Select(index);
             if (e == null) return;
-            PivotItem item = selection.Item as PivotItem;
+            PivotItem item = ContainerFromItem(selection.Item) as PivotItem;
             if (item != null && LoadingPivotItem != null) LoadingPivotItem(this, new PivotItemEventArgs(item));
             if (SelectionChanged != null) SelectionChanged(this, e);
         }

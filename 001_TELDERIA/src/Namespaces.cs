@@ -26,3 +26,27 @@ namespace TELDERIA.Server.Protocol
 namespace TELDERIA.Server.Web
 {
 }
+
+namespace TELDERIA.Properties
+{
+}
+
+namespace TELDERIA.Data.Roster
+{
+}
+
+namespace TELDERIA.UI.AgentUI
+{
+}
+
+namespace TELDERIA.Server.Aspects
+{
+}
+
+namespace TELDERIA.Server.ICQ
+{
+}
+
+namespace TELDERIA.Server.Torvono.Packets
+{
+}

@@ -154,6 +154,7 @@ namespace TELDERIA.Stubs.PhoneHost
             public int Depth;
             public string Line, Text, Name;
             public Action Tap;
+            public bool Menu;
         }
 
         List<Target> Targets()
@@ -312,11 +313,14 @@ namespace TELDERIA.Stubs.PhoneHost
                     }
                     List<Target> inner = new List<Target>();
                     Walk(row, 0, inner, seen);
-                    string text = string.Join(" | ", inner.Where(x => x.Line != null).Select(x => x.Line.Trim()));
+                    List<Target> shown = inner.Where(x => x.Line != null && x.Tap != null).ToList();
+                    string text = string.Join(" | ", shown.Select(x => x.Line.Trim()));
+                    string hold = string.Concat(inner.Where(x => x.Line != null && x.Tap == null).Select(x => "   " + x.Line.Trim()));
                     if (text.Length == 0 && inner.Count == 0) continue;
-                    Target first = inner.FirstOrDefault(x => x.Line != null);
-                    all.Add(new Target { Depth = depth, Text = text, Line = "- " + text, Tap = first != null ? first.Tap : row.RaiseTap });
-                    all.AddRange(inner.Select(x => new Target { Text = x.Text, Name = x.Name, Tap = x.Tap }));
+                    all.Add(new Target { Depth = depth, Text = text, Line = "- " + text + hold, Tap = shown.Count > 0 ? shown[0].Tap : row.RaiseTap });
+                    all.AddRange(inner.Select(x => new Target { Text = x.Text, Name = x.Name, Tap = x.Tap, Menu = x.Menu }));
+                    // "tap <menu item> <row>" picks the menu item of this row.
+                    all.AddRange(inner.Where(x => x.Menu).Select(x => new Target { Text = x.Text + " " + text, Tap = x.Tap }));
                 }
                 return;
             }
@@ -356,7 +360,7 @@ namespace TELDERIA.Stubs.PhoneHost
             foreach (Microsoft.Phone.Controls.MenuItem m in items)
             {
                 Microsoft.Phone.Controls.MenuItem item = m;
-                all.Add(new Target { Text = TextOf(m.Header), Tap = () => { menu.IsOpen = true; item.RaiseClick(); } });
+                all.Add(new Target { Text = TextOf(m.Header), Menu = true, Tap = () => { menu.IsOpen = true; item.RaiseClick(); } });
             }
         }
 

@@ -8,7 +8,7 @@ using System.Collections.Generic;
 using System.IO.IsolatedStorage;
 using System.Linq;
 
-namespace TELDERIA.Debug
+namespace TELDERIA.Logger
 {
 	public class Logger
 	{

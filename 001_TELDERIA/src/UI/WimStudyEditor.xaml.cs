@@ -4,7 +4,6 @@ using System.Windows.Ink;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 using Microsoft.Phone.Controls;
-using TELDERIA.Storage;
 
 namespace TELDERIA.UI
 {

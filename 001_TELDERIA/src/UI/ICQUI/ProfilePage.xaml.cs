@@ -10,7 +10,6 @@ using System.Windows;
 using System.Windows.Controls;
 using TELDERIA.Data;
 using TELDERIA.Data.Roster;
-using TELDERIA.Data.UI;
 using TELDERIA.Logger;
 using TELDERIA.Localization;
 using TELDERIA.Server;

@@ -33,7 +33,7 @@ namespace TELDERIA.UI.Settings
             /// </summary>
             public static readonly ThemeDercriptor[] Themes = new[]
                     {
-                        new ThemeDercriptor(AppScheme.Schemes.Logic, Localization.UI.UI_Settings_ColorScheme_Default, new ImageBrush(){ ImageSource=new BitmapImage(new Uri("/Images/Skins/Default/bg.png", UriKind.Relative))}, new Uri("/Images/Logos/White/agent.png", UriKind.Relative)),
+                        new ThemeDercriptor(AppScheme.Schemes.Default, Localization.UI.UI_Settings_ColorScheme_Default, new ImageBrush(){ ImageSource=new BitmapImage(new Uri("/Images/Skins/Default/bg.png", UriKind.Relative))}, new Uri("/Images/Logos/White/agent.png", UriKind.Relative)),
                         new ThemeDercriptor(AppScheme.Schemes.System, Localization.UI.UI_Settings_ColorScheme_System, (Brush)Application.Current.Resources["PhoneAccentBrush"], new Uri("/Images/Logos/wp7_logo.png", UriKind.Relative)),
                         new ThemeDercriptor(AppScheme.Schemes.Pink, Localization.UI.UI_Settings_ColorScheme_Pink, new ImageBrush(){  ImageSource=new BitmapImage(new Uri("/Images/Skins/Pink/bg.jpg", UriKind.Relative)), Stretch=Stretch.None}),
                         new ThemeDercriptor(AppScheme.Schemes.Dark, Localization.UI.UI_Settings_ColorScheme_Dark, new ImageBrush(){ ImageSource=new BitmapImage(new Uri("/Images/Skins/Dark/bg.jpg", UriKind.Relative)), Stretch=Stretch.None}),

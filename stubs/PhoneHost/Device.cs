@@ -135,6 +135,7 @@ namespace TELDERIA.Stubs.PhoneHost
         // ---- the screen ----
         public string Screen()
         {
+            Layout();
             List<string> lines = new List<string> { "== " + (frame.CurrentSource != null ? frame.CurrentSource.OriginalString : "(no page)") };
             List<Target> targets = Targets();
             foreach (Target t in targets.Where(t => t.Line != null)) lines.Add(new string(' ', 2 * t.Depth) + t.Line);
@@ -146,6 +147,25 @@ namespace TELDERIA.Stubs.PhoneHost
                 if (bar.IsMenuEnabled && bar.MenuItems.Count > 0) lines.Add("menu: " + string.Join(" ", bar.MenuItems.OfType<ApplicationBarMenuItem>().Select(b => "(" + b.Text + ")")));
             }
             return string.Join(Environment.NewLine, lines);
+        }
+
+        // A layout pass over the page and the open popups, as the phone makes before it draws (panels that build their children when measured fill them here).
+        void Layout()
+        {
+            try
+            {
+                frame.Measure(new Size(480, 800));
+                frame.Arrange(new Rect(0, 0, 480, 800));
+                foreach (Popup p in Popup.Open.ToList())
+                {
+                    p.Measure(new Size(480, 800));
+                    p.Arrange(new Rect(0, 0, 480, 800));
+                }
+            }
+            catch (Exception ex)
+            {
+                output.WriteLine("[error] layout: " + (Environment.GetEnvironmentVariable("PHONEHOST_TRACE") != null ? ex.ToString() : ex.Message));
+            }
         }
 
         // What is on the screen: each visible thing with its line (or none) and what a tap on it does.
@@ -163,11 +183,7 @@ namespace TELDERIA.Stubs.PhoneHost
             HashSet<UIElement> seen = new HashSet<UIElement>();
             if (frame.Content is UIElement) Walk((UIElement)frame.Content, 0, all, seen);
             foreach (Popup p in Popup.Open.ToList())
-                if (!seen.Contains(p) && p.Child != null)
-                {
-                    all.Add(new Target { Line = "popup:" });
-                    Walk(p.Child, 1, all, seen);
-                }
+                if (!seen.Contains(p)) WalkPopup(p, 0, all, seen);
             PhoneApplicationPage page = frame.Content as PhoneApplicationPage;
             IApplicationBar bar = page != null ? page.ApplicationBar : null;
             if (bar != null && bar.IsVisible)
@@ -177,6 +193,17 @@ namespace TELDERIA.Stubs.PhoneHost
                     all.Add(new Target { Text = b.Text, Tap = item.RaiseClick });
                 }
             return all;
+        }
+
+        // An open popup, shown when something in it is.
+        static void WalkPopup(Popup popup, int depth, List<Target> all, HashSet<UIElement> seen)
+        {
+            seen.Add(popup);
+            List<Target> inner = new List<Target>();
+            if (popup.Child != null) Walk(popup.Child, depth + 1, inner, seen);
+            if (!inner.Any(x => x.Line != null)) return;
+            all.Add(new Target { Depth = depth, Line = "popup:" });
+            all.AddRange(inner);
         }
 
         static string TextOf(object content)
@@ -205,9 +232,14 @@ namespace TELDERIA.Stubs.PhoneHost
             Popup popup = e as Popup;
             if (popup != null)
             {
-                if (!popup.IsOpen) return;
-                all.Add(new Target { Depth = depth, Line = "popup:" });
-                Walk(popup.Child, depth + 1, all, seen);
+                if (popup.IsOpen) WalkPopup(popup, depth, all, seen);
+                return;
+            }
+            TELDERIA.UI.SmileElement smile = e as TELDERIA.UI.SmileElement;
+            if (smile != null && smile.SmileData != null)
+            {
+                t.Text = t.Line = "(smile " + smile.SmileData.Alt + ")";
+                all.Add(t);
                 return;
             }
             TextBlock tb = e as TextBlock;
@@ -215,7 +247,7 @@ namespace TELDERIA.Stubs.PhoneHost
             {
                 t.Text = tb.Inlines.Count > 0 ? InlineText(tb.Inlines) : tb.Text;
                 if (t.Text.Trim().Length == 0) return;
-                t.Line = t.Text;
+                t.Line = tb.TextDecorations == TextDecorations.Underline ? "[link: " + t.Text + "]" : t.Text;
                 all.Add(t);
                 foreach (Hyperlink h in tb.Inlines.OfType<Hyperlink>())
                 {
@@ -354,6 +386,12 @@ namespace TELDERIA.Stubs.PhoneHost
         {
             ContextMenu menu = ContextMenuService.GetContextMenu(e);
             if (menu == null) return;
+            if (menu.Items.Count == 0)
+            {
+                // Menus that fill their items when they open: a hold opens and closes it once.
+                menu.IsOpen = true;
+                menu.IsOpen = false;
+            }
             List<Microsoft.Phone.Controls.MenuItem> items = menu.Items.OfType<Microsoft.Phone.Controls.MenuItem>().Where(m => m.Visibility == Visibility.Visible).ToList();
             if (items.Count == 0) return;
             all.Add(new Target { Depth = depth + 1, Line = "hold: " + string.Join(" ", items.Select(m => "(" + TextOf(m.Header) + ")")) });

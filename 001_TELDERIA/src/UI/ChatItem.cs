@@ -11,8 +11,8 @@ using TELDERIA.Server.FilesTeldeRia;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Tasks;
 using TELDERIA.Data;
-using TELDERIA.Data.AppScheme;
-using TELDERIA.Data.AppScheme.ChatItemScheme;
+using static TELDERIA.Data.AppScheme;
+using static TELDERIA.Data.AppScheme.ChatItemScheme;
 using TELDERIA.Server;
 using TELDERIA.UI.Controls;
 using Environment = System.Environment;
@@ -413,7 +413,7 @@ namespace TELDERIA.UI
 		private bool tryAddOutgoingFileMessage(Size availableSize, ref double y, int txy)
 		{
 			availableSize = new Size(192, availableSize.Height);
-			FileUpload upload = ContactList.GetFileUpload(txy);
+			FileUpload upload = FileUploader.Find(txy);
 
 			if (upload != null)
 			{
@@ -491,7 +491,7 @@ namespace TELDERIA.UI
 
 				EventHandler<EventArgs> retryClicked = (retryObj, retryEa) =>
 					{
-						ContactList.RetryFileUpload(upload);
+						FileUploader.Retry(upload);
 						pnlFailed.Visibility = Visibility.Collapsed;
 						pnlCancelled.Visibility = Visibility.Collapsed;
 						pnl.Visibility = Visibility.Visible;
@@ -936,7 +936,7 @@ namespace TELDERIA.UI
 			if ((Messages[0].IsOutgoing)
 				&& (int.TryParse(Messages[0].Text, out txy)))
 			{
-				FileUpload upload = ContactList.GetFileUpload(txy);
+				FileUpload upload = FileUploader.Find(txy);
 
 				if (upload == null || upload.State != FileUploadState.MessageSent)
 					itemCopy.IsEnabled = false;

@@ -92,8 +92,8 @@ namespace TELDERIA.UI
             PivotContainer.Items.Clear();
             foreach (ContactBase contact in AppData.Instance.OpenChats)
             {
-                var history = new ListBox { ItemsSource = contact.History, ItemTemplate = (DataTemplate)Resources["MessageGroupTemplate"] };
-                PivotContainer.Items.Add(new PivotItem { Header = contact.DisplayName, DataContext = contact, Content = history });
+                var chat = (FrameworkElement)((DataTemplate)Resources["ChatTemplate"]).LoadContent();
+                PivotContainer.Items.Add(new PivotItem { Header = contact.DisplayName, DataContext = contact, Content = chat });
             }
             int index = selected == null ? -1 : AppData.Instance.OpenChats.IndexOf(selected);
             if (index >= 0)
@@ -130,7 +130,7 @@ namespace TELDERIA.UI
         public void Track()
         {
             ContactBase contact = CurrentContact;
-            ListBox history = CurrentPage == null ? null : CurrentPage.Content as ListBox;
+            ListBox history = CurrentPage == null ? null : Helper.FindChild<ListBox>(CurrentPage);
             if (contact == null || history == null || contact.History.Count == 0)
                 return;
             history.ScrollIntoView(contact.History[contact.History.Count - 1]);

@@ -19,6 +19,14 @@ namespace TELDERIA.UI
       #region IValueConverter Members
 
       /// <summary>
+      /// The value is the avatars setting: true gives the template with avatars.
+      /// </summary>
+      public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+      {
+         return true.Equals(value) ? ContactItemTemplate : ContactItemTemplateNoAvatars;
+      }
+
+      /// <summary>
       /// One-way binding only: any attempt to turn a template back into a value throws
       /// NotSupportedException.
       /// </summary>

@@ -13,6 +13,7 @@ using TELDERIA.Server.Torvono;
 using Microsoft.Phone.Controls;
 using TELDERIA.Data;
 using TELDERIA.Server.Wim;
+using TELDERIA.Server.FilesTeldeRia;
 using Microsoft.Phone.Shell;
 using static TELDERIA.Data.AppResources;
 
@@ -324,6 +325,12 @@ namespace TELDERIA.UI
         internal static void daz(Control control) { RefreshControlToOldTheme(control); }
         internal static void dba(object sender, RoutedEventArgs args) { RefreshUIComponentsStyle(sender, args); }
         internal static void dbd(ScrollViewer sender) { AutoStyleApplicationBarForScrollviewer(sender); }
+        // The contact list control walks its tree, presses its group headers and restyles its scroll bar under these names.
+        internal static IEnumerable<DependencyObject> dau(DependencyObject root) { return AllDescendants(root); }
+        internal static IEnumerable<DependencyObject> dav(DependencyObject root, Func<DependencyObject, bool> predicate) { return Descendants(root, predicate); }
+        internal static void dbh(FrameworkElement element) { PlayTilePressStoryboard(element); }
+        internal static void dbi(FrameworkElement element) { PlayTileReleaseStoryboard(element); }
+        internal static void dbb(FrameworkElement sender) { AutoStyleApplicationBarForScrollviewer(sender); }
 
         internal static void AutoStyleApplicationBarForScrollviewer(FrameworkElement sender)
         {
@@ -824,6 +831,18 @@ namespace TELDERIA.UI
                 {
                     // ignoring exception
                 }
+            }
+
+            /// <summary>
+            /// A picture of the chat: a sent one opens in the image viewer, one on the web in the browser.
+            /// </summary>
+            internal static void ToImageViewer(Uri preview, Uri image)
+            {
+                FileUpload upload = FileUploader.Find(image.OriginalString);
+                if (upload != null)
+                    NavigateTo(null, new Uri("/Core;component/UI/ImageViewerPage.xaml?UploadID=" + upload.ID, UriKind.Relative));
+                else if (image.IsAbsoluteUri)
+                    OpenBrowser(null, image);
             }
 
             internal static void IncomingAuthRequest(PhoneApplicationPage sending, ContactBase contact, string message, bool isspam)

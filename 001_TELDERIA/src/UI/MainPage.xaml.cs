@@ -1,19 +1,18 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 using System.Windows;
-using System.Windows.Controls;
 using System.Windows.Navigation;
 using Microsoft.Phone.Controls;
 using TELDERIA.Data;
 using TELDERIA.Server;
-using GestureEventArgs = System.Windows.Input.GestureEventArgs;
 
 namespace TELDERIA.UI
 {
     /// <summary>
-    /// Contact lists of the accounts, one pivot item per profile of AppData.Instance.Profiles, in the
-    /// same order. Without profiles the page goes on to adding one.
+    /// Contact lists of the accounts, one pivot item with a ContactList per profile of
+    /// AppData.Instance.Profiles, in the same order. Without profiles the page goes on to adding one.
     /// </summary>
     public partial class MainPage : PhoneApplicationPage
     {
@@ -37,6 +36,11 @@ namespace TELDERIA.UI
             ApplicationBar.ForegroundColor = Data.AppResources.UiScheme.AppBarForegroundColor;
         }
 
+        ProfileBase CurrentProfile
+        {
+            get { return PivotContainer.SelectedItem is PivotItem ? ((PivotItem)PivotContainer.SelectedItem).DataContext as ProfileBase : null; }
+        }
+
         protected override void OnNavigatedTo(NavigationEventArgs e)
         {
             base.OnNavigatedTo(e);
@@ -50,17 +54,21 @@ namespace TELDERIA.UI
             int index = ShowProfile >= 0 ? ShowProfile : StartProfileSelectedIndex >= 0 ? StartProfileSelectedIndex : PivotContainer.SelectedIndex;
             ShowProfile = StartProfileSelectedIndex = -1;
             FillPivot(index);
-            ProfileBase.OnListUpdated += Profile_OnListUpdated;
+            ProfileBase.OnListUpdated += Profile_ListChanged;
+            AppData.Instance.Settings.PropertyChanged += Settings_PropertyChanged;
 
             // Back from a chat: the tapped contact is brought into view.
-            ListBox list = PivotContainer.SelectedItem is PivotItem ? ((PivotItem)PivotContainer.SelectedItem).Content as ListBox : null;
+            ContactList list = PivotContainer.SelectedItem is PivotItem ? ((PivotItem)PivotContainer.SelectedItem).Content as ContactList : null;
             if (e.NavigationMode == NavigationMode.Back && list != null && LastTappedContact != null && list.Items.Contains(LastTappedContact))
                 list.ScrollIntoView(LastTappedContact);
         }
 
         protected override void OnNavigatedFrom(NavigationEventArgs e)
         {
-            ProfileBase.OnListUpdated -= Profile_OnListUpdated;
+            ProfileBase.OnListUpdated -= Profile_ListChanged;
+            AppData.Instance.Settings.PropertyChanged -= Settings_PropertyChanged;
+            foreach (ProfileBase profile in AppData.Instance.Profiles)
+                profile.PropertyChanged -= Profile_PropertyChanged;
             base.OnNavigatedFrom(e);
         }
 
@@ -72,7 +80,9 @@ namespace TELDERIA.UI
             PivotContainer.Items.Clear();
             foreach (ProfileBase profile in AppData.Instance.Profiles)
             {
-                var list = new ListBox { ItemsSource = GetContacts(profile), ItemTemplate = (DataTemplate)Resources["ContactTemplate"] };
+                profile.PropertyChanged -= Profile_PropertyChanged;
+                profile.PropertyChanged += Profile_PropertyChanged;
+                var list = new ContactList { ItemsSource = ListItems(profile) };
                 PivotContainer.Items.Add(new PivotItem { Header = string.IsNullOrEmpty(profile.DisplayName) ? profile.Login : profile.DisplayName, DataContext = profile, Content = list });
             }
             if (index >= 0 && index < PivotContainer.Items.Count)
@@ -80,38 +90,71 @@ namespace TELDERIA.UI
         }
 
         /// <summary>
-        /// Contacts of all groups of the profile; a snapshot, as the server thread replaces the lists.
+        /// What the contact list of a profile shows: with groups on, each group's header followed by
+        /// its contacts; with groups off, the contacts alone. Contacts that their Filter hides (offline
+        /// ones, unless shown) are left out, and the rest go in the app's contact order. The list is a
+        /// snapshot, as the server thread replaces the groups.
         /// </summary>
-        static List<ContactBase> GetContacts(ProfileBase profile)
+        internal static List<object> ListItems(ProfileBase profile)
         {
+            var items = new List<object>();
             lock (profile.InternalSync)
             {
-                return profile.Groups.SelectMany(g => g.Contacts).Distinct().ToList();
+                if (!AppData.Instance.Settings.ShowGroups)
+                {
+                    items.AddRange(profile.Groups.SelectMany(g => g.Contacts).Distinct().Where(c => c.Filter(null)).OrderBy(c => c, AppData.Instance.ContactComparer));
+                    return items;
+                }
+                foreach (GroupBase group in profile.Groups)
+                {
+                    items.Add(new UiGroup(profile, group));
+                    items.AddRange(group.Contacts.Where(c => c.Filter(null)).OrderBy(c => c, AppData.Instance.ContactComparer));
+                }
             }
+            return items;
+        }
+
+        void Refresh(ProfileBase profile)
+        {
+            Dispatcher.BeginInvoke(() =>
+            {
+                foreach (PivotItem item in PivotContainer.Items.OfType<PivotItem>().Where(i => profile == null || i.DataContext == profile))
+                    ((ContactList)item.Content).ItemsSource = ListItems((ProfileBase)item.DataContext);
+            });
         }
 
         /// <summary>
         /// Raised by the profile (the sender) off the UI thread when its contact list changes.
         /// </summary>
-        void Profile_OnListUpdated(object sender, EventArgs e)
+        void Profile_ListChanged(object sender, EventArgs e)
         {
-            var profile = sender as ProfileBase;
-            if (profile == null)
-                return;
-            Dispatcher.BeginInvoke(() =>
-            {
-                foreach (PivotItem item in PivotContainer.Items.OfType<PivotItem>().Where(i => i.DataContext == profile))
-                    ((ListBox)item.Content).ItemsSource = GetContacts(profile);
-            });
+            if (sender is ProfileBase)
+                Refresh((ProfileBase)sender);
         }
 
-        private void Contact_Tap(object sender, GestureEventArgs e)
+        /// <summary>
+        /// Presence changes what the list shows or its order ("Groups").
+        /// </summary>
+        void Profile_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            var contact = ((FrameworkElement)sender).DataContext as ContactBase;
-            if (contact == null)
-                return;
-            LastTappedContact = contact;
-            Helper.Navigate.Chat(this, contact);
+            if (e.PropertyName == "Groups")
+                Refresh((ProfileBase)sender);
+        }
+
+        void Settings_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == "ShowOffline" || e.PropertyName == "ShowGroups")
+                Refresh(null);
+        }
+
+        private void Status_Click(object sender, EventArgs e)
+        {
+            Helper.Navigate.SelectStatus(this, CurrentProfile);
+        }
+
+        private void Search_Click(object sender, EventArgs e)
+        {
+            Helper.Navigate.Search(this, CurrentProfile);
         }
 
         private void AddProfile_Click(object sender, EventArgs e)
@@ -122,6 +165,16 @@ namespace TELDERIA.UI
         private void Settings_Click(object sender, EventArgs e)
         {
             Helper.Navigate.Settings(this, Helper.Navigate.SettingsGroup.List);
+        }
+
+        private void Notifications_Click(object sender, EventArgs e)
+        {
+            Helper.Navigate.Notifications(this);
+        }
+
+        private void About_Click(object sender, EventArgs e)
+        {
+            Helper.Navigate.ICQAbout(this);
         }
     }
 }

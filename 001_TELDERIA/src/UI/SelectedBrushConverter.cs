@@ -27,6 +27,14 @@ namespace TELDERIA.UI
 
         #region IValueConverter Members
 
+		/// <summary>
+		/// The value tells whether the item is the selected one.
+		/// </summary>
+		public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+		{
+			return true.Equals(value) ? SelectedBrush : NormalBrush;
+		}
+
 		public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
             // Binding back is unsupported, so any TwoWay binding through this converter throws

@@ -28,6 +28,14 @@ namespace TELDERIA.UI
 
         #region IValueConverter Members
 
+        /// <summary>
+        /// The value tells whether the profile is the selected one.
+        /// </summary>
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            return true.Equals(value) ? SelectedStyle : NormalStyle;
+        }
+
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
             // Throws on any reverse conversion, so bindings using this converter must be one-way.

@@ -223,6 +223,14 @@ namespace TELDERIA.Server.FilesTeldeRia
         }
 
         /// <summary>
+        /// Заливка по пути файла или его превьюшки в хранилище
+        /// </summary>
+        public static FileUpload Find(string location)
+        {
+            return upList.Union(upList2).FirstOrDefault(a => a.Location == location || a.ThumbLocation == location);
+        }
+
+        /// <summary>
         /// Запросить мпоп-куку для аккаунта почты, если её ещё нет
         /// </summary>
         /// <param name="upload">файлик</param>

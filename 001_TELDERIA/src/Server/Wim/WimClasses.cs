@@ -1409,6 +1409,7 @@ namespace TELDERIA.Server
 		Unread = 2,
 		Delivered = 4,
 		EOF = 8,
+		StickersOnly = 16,
 		PlainText = 0,
 		/// <summary>
 		/// FileTransfer sits at 256, which leaves bits 16 to 128 free. It can be combined with the

@@ -317,7 +317,7 @@ namespace TELDERIA.UI.Controls
             // Cancelling does not change the panel itself; that happens when the Cancelled event
             // arrives.
             if (_FileUpload != null)
-                TeldeRia.CancelUpload(_FileUpload);
+                FileUploader.Cancel(_FileUpload);
         }
 
         #endregion

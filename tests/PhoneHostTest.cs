@@ -1,15 +1,22 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Security.Cryptography.X509Certificates;
+using System.Text;
+using System.Threading;
+using TELDERIA.Stubs.Servers;
 using Xunit;
 
 namespace Tests
 {
-    // The app as the device stand-in (stubs/PhoneHost) runs it: its own process, its own empty storage.
-    public class PhoneHostTest
+    // The app as the device stand-in (stubs/PhoneHost) runs it: its own process and storage, against the given servers.
+    sealed class Device : IDisposable
     {
-        // Starts the device with the commands on its input and returns what its screen printed.
-        internal static string Run(params string[] commands)
+        readonly Process process;
+        readonly StringBuilder output = new StringBuilder();
+        int read;
+
+        internal Device(ReplacementServers servers = null, string storage = null)
         {
             var start = new ProcessStartInfo("dotnet", "PhoneHost.dll")
             {
@@ -18,28 +25,90 @@ namespace Tests
                 RedirectStandardOutput = true,
                 UseShellExecute = false,
             };
-            start.Environment["XDG_DATA_HOME"] = Directory.CreateTempSubdirectory().FullName;
-            using (var device = Process.Start(start))
+            Storage = storage ?? Directory.CreateTempSubdirectory().FullName;
+            start.Environment["XDG_DATA_HOME"] = Storage;
+            if (servers != null)
             {
-                device.StandardInput.WriteLine(string.Join("\n", commands));
-                device.StandardInput.Close();
-                var output = device.StandardOutput.ReadToEndAsync();
-                Assert.True(device.WaitForExit(60000));
-                return output.Result;
+                // As a phone trusts its store, the device trusts the certificate the servers leave for it.
+                string certificate = Path.Combine(Storage, "servers.cer");
+                File.WriteAllBytes(certificate, servers.Certificate.Export(X509ContentType.Cert));
+                start.Environment["REPLACEMENT_SERVERS_CERTIFICATE"] = certificate;
+                start.Environment["http_proxy"] = start.Environment["https_proxy"] = servers.ProxyUrl;
+                start.Environment["TORVONO_SERVER"] = "127.0.0.1:" + servers.TorvonoPort;
             }
+            process = Process.Start(start);
+            process.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
+            process.BeginOutputReadLine();
         }
 
+        internal string Storage { get; private set; }
+
+        internal void Send(params string[] commands)
+        {
+            foreach (string command in commands)
+                process.StandardInput.WriteLine(command);
+        }
+
+        // Waits until the screen prints the text (after what was read before) and returns what it printed up to there.
+        internal string Expect(string text)
+        {
+            for (int i = 0; i < 300; i++)
+            {
+                lock (output)
+                {
+                    int at = output.ToString().IndexOf(text, read, StringComparison.Ordinal);
+                    if (at >= 0)
+                    {
+                        string shown = output.ToString(read, at + text.Length - read);
+                        read = at + text.Length;
+                        return shown;
+                    }
+                }
+                Thread.Sleep(100);
+            }
+            lock (output) Assert.Fail("the screen did not show \"" + text + "\":\n" + output.ToString());
+            return null;
+        }
+
+        // Ends the app (Closing) and returns the rest of what it printed.
+        internal string Quit()
+        {
+            process.StandardInput.Close();
+            Assert.True(process.WaitForExit(60000));
+            process.WaitForExit();
+            lock (output) return output.ToString(read, output.Length - read);
+        }
+
+        internal void SignInWim(string login, string password)
+        {
+            Send("tap ICQ", "tap by login", "type textBox1 " + login, "type passwordBox1 " + password, "tap Continue");
+            Expect("== /Core;component/UI/MainPage.xaml");
+        }
+
+        public void Dispose()
+        {
+            if (!process.HasExited)
+                process.Kill(true);
+            process.Dispose();
+        }
+    }
+
+    public class PhoneHostTest
+    {
         [Fact]
         public void FirstRunGoesToTheAccountTypeChoiceWhoseChoicesOpenTheSignInPages()
         {
-            string screen = Run("tap Agent", "back", "tap ICQ");
-
-            int choice = screen.IndexOf("== /Core;component/UI/SelectProfileTypePage.xaml");
-            int torvono = screen.IndexOf("== /Core;component/UI/AuthPage.xaml");
-            int back = screen.IndexOf("== /Core;component/UI/SelectProfileTypePage.xaml", torvono);
-            int wim = screen.IndexOf("== /Core;component/UI/ICQUI/WimPhoneAuthStep1Page.xaml");
-            Assert.True(choice >= 0 && choice < torvono && torvono < back && back < wim, screen);
-            Assert.Contains("[app closed]", screen);
+            using (var device = new Device())
+            {
+                device.Expect("== /Core;component/UI/SelectProfileTypePage.xaml");
+                device.Send("tap Agent");
+                device.Expect("== /Core;component/UI/AuthPage.xaml");
+                device.Send("back");
+                device.Expect("== /Core;component/UI/SelectProfileTypePage.xaml");
+                device.Send("tap ICQ");
+                device.Expect("== /Core;component/UI/ICQUI/WimPhoneAuthStep1Page.xaml");
+                Assert.Contains("[app closed]", device.Quit());
+            }
         }
     }
 }

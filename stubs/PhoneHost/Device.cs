@@ -19,8 +19,9 @@ namespace TELDERIA.Stubs.PhoneHost
 {
     public sealed class Device
     {
-        // The replacement servers write their certificate here (stubs/Servers/Program.cs); the device trusts it as a phone trusts its store.
-        public static readonly string CertificateFile = Path.Combine(Path.GetTempPath(), "replacement-servers.cer");
+        // The replacement servers write their certificate here (stubs/Servers/Program.cs), or where REPLACEMENT_SERVERS_CERTIFICATE
+        // names; the device trusts it as a phone trusts its store.
+        public static readonly string CertificateFile = Environment.GetEnvironmentVariable("REPLACEMENT_SERVERS_CERTIFICATE") ?? Path.Combine(Path.GetTempPath(), "replacement-servers.cer");
 
         readonly TextWriter output;
         readonly Dispatcher dispatcher = Deployment.Current.Dispatcher;
@@ -28,6 +29,8 @@ namespace TELDERIA.Stubs.PhoneHost
         PhoneApplicationService service;
         int errorsShown;
         bool navigated, exitRequested;
+        string lastScreen;
+        DateTime lastLook;
 
         public Device(TextWriter output)
         {
@@ -75,6 +78,13 @@ namespace TELDERIA.Stubs.PhoneHost
             PrintErrors();
             if (exitRequested) Exit();
             else if (navigated) Settle();
+            else if (DateTime.UtcNow - lastLook > TimeSpan.FromMilliseconds(500))
+            {
+                // What the app changed by itself (a message, presence, a banner) shows as the phone's screen would.
+                lastLook = DateTime.UtcNow;
+                string screen = Screen();
+                if (screen != lastScreen) output.WriteLine(lastScreen = screen);
+            }
         }
 
         void Settle()
@@ -87,7 +97,7 @@ namespace TELDERIA.Stubs.PhoneHost
             while (navigated);
             PrintErrors();
             if (exitRequested) Exit();
-            else output.WriteLine(Screen());
+            else output.WriteLine(lastScreen = Screen());
         }
 
         void PrintErrors()
@@ -245,7 +255,7 @@ namespace TELDERIA.Stubs.PhoneHost
             TextBlock tb = e as TextBlock;
             if (tb != null)
             {
-                t.Text = tb.Inlines.Count > 0 ? InlineText(tb.Inlines) : tb.Text;
+                t.Text = (tb.Inlines.Count > 0 ? InlineText(tb.Inlines) : tb.Text) ?? "";
                 if (t.Text.Trim().Length == 0) return;
                 t.Line = tb.TextDecorations == TextDecorations.Underline ? "[link: " + t.Text + "]" : t.Text;
                 all.Add(t);

@@ -278,12 +278,9 @@ namespace TELDERIA.Stubs.Servers
                 {
                     Session s;
                     sessions.TryGetValue(r["aimsid"] ?? "", out s);
+                    // An unknown or forgotten session (ended, or from before a restart) is refused as on the other calls.
                     if (s == null)
-                    {
-                        // An unknown or forgotten session ends the client's polling.
-                        JsonObject ended = new JsonObject { ["type"] = "sessionEnded", ["seqNum"] = seq, ["eventData"] = new JsonObject() };
-                        return Ok(new JsonObject { ["events"] = new JsonArray(ended), ["fetchBaseURL"] = r.BaseUrl + "aim/fetchEvents?aimsid=" + Uri.EscapeDataString(r["aimsid"] ?? "") + "&seqNum=" + seq, ["timeToNextFetch"] = 500, ["ts"] = Now() });
-                    }
+                        return Json(Reply(460, "Missing or invalid aimsid"));
                     // seqNum acknowledges every earlier event.
                     s.Events.RemoveAll(e => (int)e["seqNum"] < seq);
                     left = deadline - DateTime.UtcNow;

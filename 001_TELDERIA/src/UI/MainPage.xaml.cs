@@ -102,13 +102,13 @@ namespace TELDERIA.UI
             {
                 if (!AppData.Instance.Settings.ShowGroups)
                 {
-                    items.AddRange(profile.Groups.SelectMany(g => g.Contacts).Distinct().Where(c => c.Filter(null)).OrderBy(c => c, AppData.Instance.ContactComparer));
+                    items.AddRange(profile.Groups.SelectMany(g => g.Contacts).Distinct().Where(c => c.Filter(string.Empty)).OrderBy(c => c, AppData.Instance.ContactComparer));
                     return items;
                 }
                 foreach (GroupBase group in profile.Groups)
                 {
                     items.Add(new UiGroup(profile, group));
-                    items.AddRange(group.Contacts.Where(c => c.Filter(null)).OrderBy(c => c, AppData.Instance.ContactComparer));
+                    items.AddRange(group.Contacts.Where(c => c.Filter(string.Empty)).OrderBy(c => c, AppData.Instance.ContactComparer));
                 }
             }
             return items;

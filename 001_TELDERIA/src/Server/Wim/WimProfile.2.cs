@@ -236,6 +236,19 @@ namespace TELDERIA.Server.Wim
             }
 
             /// <summary>
+            /// The server no longer knows the session (ended or expired, statusCode 460): a new one
+            /// is started, and polling goes on with it.
+            /// </summary>
+            protected override void OnError(FetchEventsResponse response)
+            {
+                base.OnError(response);
+                if (response.statusCode != 460)
+                    return;
+                Owner.startSessionMethod.Reset();
+                Owner.startSessionMethod.Start();
+            }
+
+            /// <summary>
             /// Called when operation has been completed.
             /// </summary>
             protected override void OnComplete()

@@ -26,6 +26,7 @@ namespace Tests
             servers.Wim.AddBuddy("ann@mail.test", "bob@mail.test");
             servers.Wim.AddBuddy("bob@mail.test", "ann@mail.test");
             device = new Device(servers);
+            device.SkipTutorial();
         }
 
         public void Dispose()
@@ -130,7 +131,7 @@ namespace Tests
             var torvono = (TorvonoServer)servers.Torvono;
             torvono.AddContact("ann@mbox.example", "bob@mbox.example", null);
             torvono.AddContact("bob@mbox.example", "ann@mbox.example", null);
-            device.Send("tap Agent", "type textBox1 ann@mbox.example", "type passwordBox1 a-pass", "tap Done");
+            device.SignIn("Agent", "ann@mbox.example", "a-pass");
             device.Expect("  - bob | Offline");
 
             var bob = new TorvonoProfile { Login = "bob@mbox.example", Password = "b-pass" };

@@ -79,10 +79,30 @@ namespace Tests
             lock (output) return output.ToString(read, output.Length - read);
         }
 
+        // A first start: the tutorial, whose last button goes on to the account-type choice.
+        internal void SkipTutorial()
+        {
+            Expect("== /Core;component/UI/TutorialPage.xaml");
+            Send("tap button3");
+            Expect("== /Core;component/UI/SelectProfileTypePage.xaml");
+        }
+
+        // Signs in from the account-type choice; the main page then invites to push notifications once, which is closed.
+        internal void SignIn(string type, string login, string password)
+        {
+            if (type == "ICQ")
+                Send("tap ICQ", "tap by login", "type textBox1 " + login, "type passwordBox1 " + password, "tap Continue");
+            else
+                Send("tap Agent", "type textBox1 " + login, "type passwordBox1 " + password, "tap Done");
+            Expect("== /Core;component/UI/MainPage.xaml");
+            Expect("(button1)");
+            Send("tap button1");
+            Expect("> tap button1");
+        }
+
         internal void SignInWim(string login, string password)
         {
-            Send("tap ICQ", "tap by login", "type textBox1 " + login, "type passwordBox1 " + password, "tap Continue");
-            Expect("== /Core;component/UI/MainPage.xaml");
+            SignIn("ICQ", login, password);
         }
 
         public void Dispose()
@@ -96,11 +116,11 @@ namespace Tests
     public class PhoneHostTest
     {
         [Fact]
-        public void FirstRunGoesToTheAccountTypeChoiceWhoseChoicesOpenTheSignInPages()
+        public void FirstRunShowsTheTutorialThenTheAccountTypeChoiceWhoseChoicesOpenTheSignInPages()
         {
             using (var device = new Device())
             {
-                device.Expect("== /Core;component/UI/SelectProfileTypePage.xaml");
+                device.SkipTutorial();
                 device.Send("tap Agent");
                 device.Expect("== /Core;component/UI/AuthPage.xaml");
                 device.Send("back");

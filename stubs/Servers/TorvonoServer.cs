@@ -25,6 +25,7 @@ namespace TELDERIA.Stubs.Servers
             public List<string> Groups = new List<string> { "General" };
             public List<KeyValuePair<string, int>> Contacts = new List<KeyValuePair<string, int>>();
             public List<byte[]> Held = new List<byte[]>();
+            public List<string> Statistics = new List<string>();
             // The ids this account has authorised to see its presence.
             public HashSet<string> Authorized = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
             public Session Session;
@@ -91,6 +92,16 @@ namespace TELDERIA.Stubs.Servers
             {
                 Account a;
                 return accounts.TryGetValue(login, out a) ? a.Password : null;
+            }
+        }
+
+        // The statistics entries the account's logins carried ("id=value").
+        public List<string> StatisticsOf(string login)
+        {
+            lock (gate)
+            {
+                Account a;
+                return accounts.TryGetValue(login, out a) ? new List<string>(a.Statistics) : new List<string>();
             }
         }
 
@@ -234,6 +245,8 @@ namespace TELDERIA.Stubs.Servers
             s.Account = a;
             ReadPresence(a, r);
             a.ClientDesc = Encoding.UTF8.GetString(Lps(r));
+            Lps(r);
+            ReadStatistics(a.Statistics, r);
             if ((a.Status & ~Invisible) == Offline)
             {
                 a.Status |= Online;
@@ -247,6 +260,21 @@ namespace TELDERIA.Stubs.Servers
             a.Held.Clear();
             Broadcast(a);
             return true;
+        }
+
+        // The statistics entries a login carries (count, then id, type and value each; a packet holds entries of its own), kept as "id=value".
+        private static void ReadStatistics(List<string> into, BinaryReader r)
+        {
+            if (r.BaseStream.Position >= r.BaseStream.Length)
+                return;
+            for (uint n = r.ReadUInt32(); n > 0; n--)
+            {
+                uint id = r.ReadUInt32(), type = r.ReadUInt32();
+                if (type == 3)
+                    ReadStatistics(into, r);
+                else
+                    into.Add(id + "=" + (type == 2 ? r.ReadUInt32().ToString() : type == 0x101 ? Encoding.Unicode.GetString(Lps(r)) : Encoding.UTF8.GetString(Lps(r))));
+            }
         }
 
         private static void ReadPresence(Account a, BinaryReader r)

@@ -40,6 +40,7 @@ namespace TELDERIA.Stubs.Servers
             public List<KeyValuePair<string, JsonObject>> Held = new List<KeyValuePair<string, JsonObject>>();
             public List<Session> Sessions = new List<Session>();
             public Dictionary<string, string> Profile = new Dictionary<string, string>();
+            public string PushUri;
         }
 
         private sealed class Group
@@ -86,6 +87,16 @@ namespace TELDERIA.Stubs.Servers
             }
         }
 
+        // The push channel the account's phone gave last (null while it wants none).
+        public string GetPushUri(string login)
+        {
+            lock (sync)
+            {
+                Account account;
+                return accounts.TryGetValue(login, out account) ? account.PushUri : null;
+            }
+        }
+
         public async Task<HttpResponse> HandleAsync(HttpRequest r)
         {
             string path = r.Path.TrimStart('/');
@@ -115,6 +126,10 @@ namespace TELDERIA.Stubs.Servers
                         EndSession(s);
                         return Ok();
                     case "aim/setSessionParam":
+                        // The push channel of the account's phone (or none when the notify mode is not push).
+                        if (r["notifyMode"] != null)
+                            me.PushUri = r["notifyMode"] == "microsoftPushNotification" ? r["mpnsURI"] : null;
+                        return Ok();
                     case "aim/removeTempBuddy":
                     case "buddylist/authorizeUser":
                         return Ok();

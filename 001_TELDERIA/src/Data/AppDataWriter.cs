@@ -141,7 +141,10 @@ namespace TELDERIA.Data
             Write(src.SchemeChangesDaily);
             Write(src.SchemeChangesWeekly);
             Write(src.SchemeChangesMonthly);
-
+            Write((int)src.AllowAuthRequest);
+            Write(src.AntispamQestion);
+            Write(src.AntispamAnswer);
+            Write(src.AntispamMessage);
          }
 
          public void Write(AppStatistics src)

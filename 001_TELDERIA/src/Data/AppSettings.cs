@@ -469,6 +469,20 @@ namespace TELDERIA.Data
             set { _autoDownloadFiles = value; }
         }
 
+        // Who may send authorization requests.
+        [DataMember]
+        public AuthRequestType AllowAuthRequest { get; set; }
+
+        // Antispam question, its answer and the message shown with the question.
+        [DataMember]
+        public string AntispamQestion { get; set; }
+
+        [DataMember]
+        public string AntispamAnswer { get; set; }
+
+        [DataMember]
+        public string AntispamMessage { get; set; }
+
         #endregion
 
         #region Delegates and Events(1)
@@ -526,7 +540,14 @@ namespace TELDERIA.Data
 
         #endregion
 
-        #region Nested Classes(1)
+        #region Nested Classes(2)
+
+        // Who may send authorization requests.
+        public enum AuthRequestType
+        {
+            All,
+            Nobody
+        }
 
         // Settings bits.
         [Flags]

@@ -160,6 +160,10 @@ namespace TELDERIA.Data
                 s.SchemeChangesDaily = ReadInt32();
                 s.SchemeChangesWeekly = ReadInt32();
                 s.SchemeChangesMonthly = ReadInt32();
+                s.AllowAuthRequest = (TELDERIA.Data.AppSettings.AuthRequestType)ReadInt32();
+                s.AntispamQestion = ReadString();
+                s.AntispamAnswer = ReadString();
+                s.AntispamMessage = ReadString();
             }
             else
                 s.ColorScheme = AppScheme.Schemes.Default;

@@ -43,10 +43,10 @@ namespace TELDERIA.Server
         public Statuses.ClientStatusGeneral _s_Status;
 
         /// <summary>
-        /// Подключаться с сохраненным статусом после загрузки.
+        /// Подключаться с сохраненным статусом после загрузки (новый профиль подключается).
         /// </summary>
         [DataMember]
-        public bool AutoConnect;
+        public bool AutoConnect = true;
 
         [DataMember]
         public bool InvisibleLogin;

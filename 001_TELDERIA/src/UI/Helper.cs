@@ -808,8 +808,11 @@ namespace TELDERIA.UI
 
             internal static void ShowMyInfo(PhoneApplicationPage sending, string target)
             {
-                OpenBrowser(sending, target);
+                NavigateTo(sending, new Uri("/Core;component/UI/BrowserPage.xaml?src=" + System.Net.HttpUtility.UrlEncode(target), UriKind.Relative));
             }
+
+            // The browser page's own button: its page in the phone's browser.
+            internal static void dco(PhoneApplicationPage sending, Uri target) { OpenBrowser(sending, target); }
 
             internal static void OpenBrowser(PhoneApplicationPage sending, string target)
             {

@@ -45,11 +45,19 @@ namespace TELDERIA.UI
         {
             base.OnNavigatedTo(e);
 
+            // A first start shows the tutorial once, then goes on to adding an account.
             if (AppData.Instance.Profiles.Count == 0)
             {
-                Helper.Navigate.AddProfile(this, true);
+                if (AppData.Instance.Settings.TutorialComplete)
+                    Helper.Navigate.AddProfile(this, true);
+                else
+                    Helper.Navigate.ShowTutorial(this);
                 return;
             }
+
+            // Push notifications are offered until the user has chosen.
+            if (!AppData.Instance.Settings.PushNotificationsHasValue)
+                Helper.PopupManager.PushNotificationsInvitation();
 
             int index = ShowProfile >= 0 ? ShowProfile : StartProfileSelectedIndex >= 0 ? StartProfileSelectedIndex : PivotContainer.SelectedIndex;
             ShowProfile = StartProfileSelectedIndex = -1;
@@ -61,6 +69,24 @@ namespace TELDERIA.UI
             ContactList list = PivotContainer.SelectedItem is PivotItem ? ((PivotItem)PivotContainer.SelectedItem).Content as ContactList : null;
             if (e.NavigationMode == NavigationMode.Back && list != null && LastTappedContact != null && list.Items.Contains(LastTappedContact))
                 list.ScrollIntoView(LastTappedContact);
+        }
+
+        /// <summary>
+        /// The back key that leaves the app tells once what happens to messages then: with push on,
+        /// that they come as notifications; with push off, it offers to turn it on.
+        /// </summary>
+        protected override void OnBackKeyPress(CancelEventArgs e)
+        {
+            base.OnBackKeyPress(e);
+            AppSettings settings = AppData.Instance.Settings;
+            if (e.Cancel || NavigationService.CanGoBack || AppData.Instance.Profiles.Count == 0 || settings.ShowPushInformation)
+                return;
+            e.Cancel = true;
+            settings.ShowPushInformation = true;
+            if (settings.PushNotificationsOn)
+                Helper.PopupManager.ExitWithPushPopup();
+            else
+                Helper.PopupManager.ExitWithoutPushPopup();
         }
 
         protected override void OnNavigatedFrom(NavigationEventArgs e)

@@ -83,6 +83,15 @@ namespace TELDERIA.Server.Wim
         /// <summary>
         /// Tells the server where to push notices for this session.
         /// </summary>
+        /// <summary>
+        /// A change of the notification settings (push on or off) is told to the server at once.
+        /// </summary>
+        internal override void OnSettingsChanged()
+        {
+            base.OnSettingsChanged();
+            UpdatePushNotificationToken(PushService.Token);
+        }
+
         void UpdatePushNotificationToken(string token)
         {
             if (SessionState == null || token == null)

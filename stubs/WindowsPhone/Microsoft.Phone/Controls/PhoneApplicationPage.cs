@@ -49,10 +49,11 @@ namespace Microsoft.Phone.Controls
         internal void InternalNavigatedFrom(NavigationEventArgs e) { OnNavigatedFrom(e); }
         internal void InternalNavigatingFrom(NavigatingCancelEventArgs e) { OnNavigatingFrom(e); }
 
+        /// <summary>The back key: the page's BackKeyPress handlers (an open popup closes there), then the page's own override.</summary>
         internal void InternalBackKeyPress(CancelEventArgs e)
         {
-            OnBackKeyPress(e);
             if (BackKeyPress != null) BackKeyPress(this, e);
+            OnBackKeyPress(e);
         }
 
         internal void InternalOrientationChanged(PageOrientation orientation)

@@ -32,11 +32,15 @@ namespace Tests
         {
             AppData.Instance.Settings.SoundOn = false;
             AppData.Instance.Settings.Language = "de-DE";
+            AppData.Instance.Settings.AllowAuthRequest = AppSettings.AuthRequestType.Nobody;
+            AppData.Instance.Settings.AntispamQestion = "two and two?";
             AppData.SaveAppState(AppDataElement.Settings);
 
             var read = (AppSettings)ReadFile("Settings.dat");
             Assert.False(read.SoundOn);
             Assert.Equal("de-DE", read.Language);
+            Assert.Equal(AppSettings.AuthRequestType.Nobody, read.AllowAuthRequest);
+            Assert.Equal("two and two?", read.AntispamQestion);
         }
 
         [Fact]

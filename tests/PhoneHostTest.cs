@@ -88,13 +88,15 @@ namespace Tests
         }
 
         // Signs in from the account-type choice; the main page then invites to push notifications once, which is closed.
-        internal void SignIn(string type, string login, string password)
+        internal void SignIn(string type, string login, string password, bool firstAccount = true)
         {
             if (type == "ICQ")
                 Send("tap ICQ", "tap by login", "type textBox1 " + login, "type passwordBox1 " + password, "tap Continue");
             else
                 Send("tap Agent", "type textBox1 " + login, "type passwordBox1 " + password, "tap Done");
             Expect("== /Core;component/UI/MainPage.xaml");
+            if (!firstAccount)
+                return;
             Expect("(button1)");
             Send("tap button1");
             Expect("> tap button1");

@@ -395,10 +395,11 @@ namespace TELDERIA.Stubs.PhoneHost
         static void AddContextMenu(UIElement e, int depth, List<Target> all)
         {
             ContextMenu menu = ContextMenuService.GetContextMenu(e);
-            if (menu == null || !menu.IsEnabled) return;
+            if (menu == null) return;
             // Menus fill their items and set which are enabled when they open: a hold opens it, here it opens and closes.
             menu.IsOpen = true;
             menu.IsOpen = false;
+            if (!menu.IsEnabled) return;
             List<Microsoft.Phone.Controls.MenuItem> items = menu.Items.OfType<Microsoft.Phone.Controls.MenuItem>().Where(m => m.Visibility == Visibility.Visible && m.IsEnabled).ToList();
             if (items.Count == 0) return;
             all.Add(new Target { Depth = depth + 1, Line = "hold: " + string.Join(" ", items.Select(m => "(" + TextOf(m.Header) + ")")) });

@@ -55,6 +55,11 @@ namespace TELDERIA.UI
                 return;
             }
 
+            // The main page is the app's root once there is an account: the sign-in pages before it
+            // are left, and the back key leaves the app from here.
+            while (NavigationService.CanGoBack)
+                NavigationService.RemoveBackEntry();
+
             // Push notifications are offered until the user has chosen.
             if (!AppData.Instance.Settings.PushNotificationsHasValue)
                 Helper.PopupManager.PushNotificationsInvitation();

@@ -74,6 +74,9 @@ namespace Microsoft.Phone.Controls
             {
                 if (isOpen == value) return;
                 isOpen = value;
+                // As the toolkit's menu does, it opens with its owner's data.
+                FrameworkElement owner = Owner as FrameworkElement;
+                if (value && owner != null) DataContext = owner.DataContext;
                 RoutedEventHandler h = value ? Opened : Closed;
                 if (h != null) h(this, new RoutedEventArgs { OriginalSource = this });
             }

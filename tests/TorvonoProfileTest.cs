@@ -75,5 +75,14 @@ namespace Tests
             WaitFor(() => second.State == ClientState.Offline);
             Assert.Equal(Statuses.ClientStatusGeneral.Offline, second.Status);
         }
+
+        // The app's statistics go to the server with the statistics login (AppStatistics.Save sends them that way).
+        [Fact]
+        public void TheStatisticsLoginCarriesTheAppsStatistics()
+        {
+            var statistics = new TorvonoProfile { Login = TELDERIA.Data.AppStatistics.logName, Password = TELDERIA.Data.AppStatistics.logName, StatisticsMode = true };
+            statistics.Status = Statuses.ClientStatusGeneral.Online;
+            WaitFor(() => server.StatisticsOf("statistics").Contains("44=" + TELDERIA.Data.AppData.Instance.Statistics.Guid));
+        }
     }
 }

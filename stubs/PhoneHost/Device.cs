@@ -432,11 +432,17 @@ namespace TELDERIA.Stubs.PhoneHost
             foreach (Popup p in Popup.Open) Find(p, name, found);
             Control field = found.OfType<Control>().FirstOrDefault(c => c is TextBox || c is PasswordBox);
             if (field == null) return "no text box named " + name;
+            // The keyboard's Enter key, typed as "{enter}" at the end, goes to the field as a key press.
+            bool enter = text.EndsWith("{enter}", StringComparison.Ordinal);
+            if (enter) text = text.Substring(0, text.Length - "{enter}".Length);
             dispatcher.BeginInvoke(() =>
             {
                 field.Focus();
                 if (field is TextBox) ((TextBox)field).Text = text;
                 else ((PasswordBox)field).Password = text;
+                if (!enter) return;
+                field.RaiseKey(true, new System.Windows.Input.KeyEventArgs(System.Windows.Input.Key.Enter, 10));
+                field.RaiseKey(false, new System.Windows.Input.KeyEventArgs(System.Windows.Input.Key.Enter, 10));
             });
             return null;
         }

@@ -16,7 +16,7 @@ namespace TELDERIA.Stubs.Servers
         private const string DefaultGroup = "General";
         private static readonly string[] Areas = { "auth", "aim", "im", "presence", "buddylist", "memberDir", "service" };
         private static readonly JsonSerializerOptions JsonOptions = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
-        private static readonly string[] ProfileKeys = { "firstName", "lastName", "friendlyName", "aboutMe", "website1" };
+        private static readonly string[] ProfileKeys = { "firstName", "lastName", "friendlyName", "aboutMe", "website1", "gender" };
 
         private readonly object sync = new object();
         private readonly Dictionary<string, Account> accounts = new Dictionary<string, Account>(StringComparer.OrdinalIgnoreCase);
@@ -213,6 +213,8 @@ namespace TELDERIA.Stubs.Servers
                         if (accounts.TryGetValue(r["t"] ?? r["s"] ?? me.Login, out target))
                             infos.Add(new JsonObject { ["profile"] = Profile(target) });
                         return Ok(new JsonObject { ["infoArray"] = infos });
+                    case "memberDir/search":
+                        return MemberDirSearch(r);
                     case "memberDir/update":
                         foreach (string set in r.All("set"))
                         {
@@ -441,6 +443,32 @@ namespace TELDERIA.Stubs.Servers
                 groups.Add(new JsonObject { ["name"] = g.Name, ["buddies"] = buddies });
             }
             return groups;
+        }
+
+        // The accounts matching the keyword (in the login or a name) and the filters given, a page of them.
+        private HttpResponse MemberDirSearch(HttpRequest r)
+        {
+            string match = r["match"] ?? "";
+            List<Account> found = new List<Account>();
+            foreach (Account a in accounts.Values)
+            {
+                string value;
+                bool fits = a.Password != null && (match.Length == 0 && (r["gender"] != null || r["online"] != null)
+                    || a.Login.IndexOf(match, StringComparison.OrdinalIgnoreCase) >= 0 && match.Length > 0
+                    || match.Length > 0 && ProfileKeys.Any(k => a.Profile.TryGetValue(k, out value) && value.IndexOf(match, StringComparison.OrdinalIgnoreCase) >= 0));
+                fits = fits && (r["gender"] == null || a.Profile.TryGetValue("gender", out value) && value == r["gender"]);
+                fits = fits && (r["online"] == null || a.Sessions.Count > 0);
+                if (fits)
+                    found.Add(a);
+            }
+            int skip, get;
+            int.TryParse(r["nToSkip"], out skip);
+            if (!int.TryParse(r["nToGet"], out get))
+                get = 20;
+            JsonArray infos = new JsonArray();
+            foreach (Account a in found.Skip(skip).Take(get))
+                infos.Add(new JsonObject { ["profile"] = Profile(a) });
+            return Ok(new JsonObject { ["results"] = new JsonObject { ["nTotal"] = found.Count, ["nSkipped"] = skip, ["nProfiles"] = infos.Count, ["infoArray"] = infos } });
         }
 
         private static JsonObject Profile(Account account)

@@ -1125,6 +1125,14 @@ namespace TELDERIA.UI
 				Show(popup);
 			}
 
+			/// <summary>
+			/// One phone number of a contact (the WIM profile page's SMS number).
+			/// </summary>
+			public static void EditThreePhones(string title, string label, string phoneNumber, Action<System.Collections.Generic.List<string>> action)
+			{
+				EditThreePhones(title, label, null, phoneNumber, null, null, 1, action);
+			}
+
             public static void SaveOnExitPopup(Action<MessageBoxResult> oncomplete)
 			{
                 SaveOnExitPopup popup = new SaveOnExitPopup { OnComplete = oncomplete };

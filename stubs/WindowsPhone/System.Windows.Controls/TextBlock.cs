@@ -49,6 +49,8 @@ namespace System.Windows.Controls
 
         void OnTextChanged()
         {
+            // As on the platform, a null text (from a binding) reads as empty.
+            if (GetValue(TextProperty) == null) { SetValue(TextProperty, ""); return; }
             if (SelectionStart > Text.Length) SelectionStart = Text.Length;
             if (TextChanged != null) TextChanged(this, new TextChangedEventArgs { OriginalSource = this });
         }

@@ -1298,6 +1298,22 @@ namespace TELDERIA.Server.Torvono
                 case TorvonoPacketType.TORVONO_CS_MESSAGE_ACK:
                     OnMessageAck(session, packet);
                     break;
+                case TorvonoPacketType.TORVONO_CS_ADD_CONTACT_ACK:
+                    OnAddContactAck(packet);
+                    break;
+                case TorvonoPacketType.TORVONO_CS_ANKETA_INFO:
+                    OnAnketaInfo(packet);
+                    break;
+                case TorvonoPacketType.TORVONO_CS_USER_BLOG_STATUS:
+                    OnUserBlogStatus(packet);
+                    break;
+                case TorvonoPacketType.TORVONO_CS_GET_MPOP_SESSION_ACK:
+                    {
+                        uint status = packet.ReadUL();
+                        string mpop = packet.ReadLPSA();
+                        OnUserInfo(status == (uint)TORVONO_CS_GET_MPOP_SESSION_ACK_STATUS.Success ? mpop : null);
+                        break;
+                    }
                 case TorvonoPacketType.TORVONO_CS_AUTHORIZE_ACK:
                     {
                         torvonoContact contact = GetContactById(packet.ReadLPSA(), false) as torvonoContact;
@@ -1492,6 +1508,7 @@ namespace TELDERIA.Server.Torvono
                 string desc = packet.ReadLPSW();
                 SetPresence(contact, status, uri, title, desc, packet.ReadUL());
                 contact.Phones = packet.ReadLPSA();
+                contact.Microblog = ReadMicroblog(packet);
                 GroupBase group = groups.FirstOrDefault(g => ((torvonoGroup)g).Id == groupId) ?? groups.FirstOrDefault();
                 if (group != null)
                     group.Contacts.Add(contact);
@@ -1684,41 +1701,56 @@ namespace TELDERIA.Server.Torvono
             Send(m_Session, new cl(contact, message, cl.cm.bia));
         }
 
-        // Contact-list editing and contact info are not written yet: these do nothing.
+        // Contact-list editing: ADD_CONTACT and MODIFY_CONTACT (see TorvonoProfile.Search.cs); the
+        // server answers with the list as it is then.
         internal override void AddContact(GroupBase group, string id, string friendlyName, string authMessage)
         {
+            torvonoGroup g = group as torvonoGroup;
+            SendAddContact(0, g == null ? 0 : g.Id, id, friendlyName, authMessage);
         }
 
         internal override void RemoveContact(ContactBase contact)
         {
+            torvonoContact c = (torvonoContact)contact;
+            ModifyContact(c, ContactFlags(c) | ContactFlagRemoved, c.GroupId, c.DisplayName, c.Phones);
         }
 
         internal override void Rename(ContactBase contact, string newfriendlyname)
         {
+            torvonoContact c = (torvonoContact)contact;
+            ModifyContact(c, ContactFlags(c), c.GroupId, newfriendlyname, c.Phones);
         }
 
         internal override void MoveToGroup(ContactBase contact, GroupBase group)
         {
+            torvonoContact c = (torvonoContact)contact;
+            ModifyContact(c, ContactFlags(c), ((torvonoGroup)group).Id, c.DisplayName, c.Phones);
         }
 
         internal override void AddGroup(string name)
         {
+            SendAddContact(ContactFlagGroup, 0, "", name, "");
         }
 
         internal override void RemoveGroup(GroupBase group)
         {
+            SendModify(ContactFlagGroup | ContactFlagRemoved, ((torvonoGroup)group).Id, "", group.Name, "");
         }
 
         internal override void RenameGroup(GroupBase group, string name)
         {
+            SendModify(ContactFlagGroup, ((torvonoGroup)group).Id, "", name, "");
         }
 
         internal override void SetContactPhone(ContactBase contact, string phones)
         {
+            torvonoContact c = (torvonoContact)contact;
+            ModifyContact(c, ContactFlags(c), c.GroupId, c.DisplayName, phones);
         }
 
         internal override void RequestContactInfo(string id, string tag)
         {
+            GetInfoOperation(id);
         }
 
         /// <summary>

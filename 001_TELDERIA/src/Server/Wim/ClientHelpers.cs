@@ -17,6 +17,14 @@ namespace TELDERIA
         }
 
         internal static int ToUnixTime(DateTime time) { return ToUnixDate(time); }
+
+        /// <summary>
+        /// Milliseconds since 1970-01-01 UTC, as a local time.
+        /// </summary>
+        internal static DateTime ReadMillisecondsUnixDate(long milliseconds)
+        {
+            return Epoch.AddMilliseconds(milliseconds).ToLocalTime();
+        }
     }
 }
 

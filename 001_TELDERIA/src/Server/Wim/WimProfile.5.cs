@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text;
 using System.Net;
 using System.Windows.Media.Imaging;
 using TELDERIA.Data;
@@ -99,6 +100,42 @@ namespace TELDERIA.Server.Wim
             bool on = AppData.Instance == null || AppData.Instance.Settings == null || AppData.Instance.Settings.PushNotificationsOn;
             new SetSessionParamsRequest(this).SetSessionParams(on ? NotificationMode.MicrosoftPushNotification : NotificationMode.Disabled,
                 PushNotificationMode.ToastAndTile, token, HasUnreadTileImage, HasUnreadTileImageBackContent, null, null, null, null, null, null, null, null);
+        }
+        #endregion
+
+        #region Member directory
+        /// <summary>
+        /// A page of the member directory search; SearchCompleted gives it with the tag.
+        /// </summary>
+        internal void SearchContacts(int count, int index, WimSearchCriteria criteria, object tag)
+        {
+            searchMemberDirMethod.Search(count, index, criteria, tag);
+        }
+
+        /// <summary>
+        /// A member's full directory entry; ContactFullInfoReceived gives it with the tag.
+        /// </summary>
+        internal void GetUserInfo(string aimId, object tag)
+        {
+            var method = new GetMemberDirRequest(this);
+            method.ResponseReceived += GetMemberDirMethod_ResponseReceived;
+            method.GetMemberDir(MemberDirInfoLevel.Full, aimId, tag);
+        }
+
+        /// <summary>
+        /// The member whose id is the search keyword itself, as GetUserInfo.
+        /// </summary>
+        internal void GetGroupId(string keyword, object tag)
+        {
+            GetUserInfo(keyword, tag);
+        }
+
+        /// <summary>
+        /// Phone contacts can be synchronised once a phone number is attached to the account.
+        /// </summary>
+        internal bool AddressBookSynchonizationAvailable
+        {
+            get { return IsPhoneNumberAttached; }
         }
         #endregion
 
@@ -299,7 +336,40 @@ namespace TELDERIA.Server.Wim
         }
 
         // Constructed and reset by the profile; nothing sends them.
-        private class SearchMemberDirMethod : WimMethodBase<SearchMemberDirResultData> { public SearchMemberDirMethod(WimProfile owner) : base(owner) { } }
+        /// <summary>
+        /// memberDir/search: a page of the member directory matching the criteria; the reply carries
+        /// the tag (the search page's result collection).
+        /// </summary>
+        private class SearchMemberDirMethod : WimMethodBase<SearchMemberDirResultData>
+        {
+            public SearchMemberDirMethod(WimProfile owner) : base(owner) { }
+
+            public void Search(int count, int index, WimSearchCriteria criteria, object tag)
+            {
+                if (Owner.SessionState == null)
+                {
+                    OnComplete();
+                    return;
+                }
+                var url = new StringBuilder(string.Format("{0}memberDir/search?f={1}&aimsid={2}&nToSkip={3}&nToGet={4}&match={5}",
+                    Owner.bun, btz, Owner.SessionState.data.aimsid, index, count, Uri.EscapeDataString(criteria.Keyword ?? "")));
+                if (criteria.AgeMin > 0)
+                    url.Append("&ageMin=").Append(criteria.AgeMin);
+                if (criteria.AgeMax > 0)
+                    url.Append("&ageMax=").Append(criteria.AgeMax);
+                if (criteria.Gender != Gender.Unknown)
+                    url.Append("&gender=").Append(EnumProcessor.EnumToString(criteria.Gender));
+                if (!string.IsNullOrEmpty(criteria.Language))
+                    url.Append("&language=").Append(Uri.EscapeDataString(criteria.Language));
+                if (criteria.Online)
+                    url.Append("&online=1");
+                if (criteria.Photo)
+                    url.Append("&photo=1");
+                if (criteria.AuthRequired)
+                    url.Append("&authRequired=1");
+                InvokeGet(url.ToString(), tag);
+            }
+        }
         private class GetBuddyAttributeMethod : WimMethodBase<GetBuddyAttributeResponse> { public GetBuddyAttributeMethod(WimProfile owner) : base(owner) { } }
         private class GetImTargetsMethod : WimMethodBase<WimResponseBase> { public GetImTargetsMethod(WimProfile owner) : base(owner) { } }
         private class GetInitialImMethod : WimMethodBase<WimResponseBase> { public GetInitialImMethod(WimProfile owner) : base(owner) { } }

@@ -85,7 +85,7 @@ namespace TELDERIA.UI
                     // SearchMemberDirResultData_SearchMemberDirResultData. The flag lets
                     // OnNavigatedTo and OnNavigatedFrom reattach or detach it across page
                     // navigation.
-                    _currentProfile.SearchMemberDirResultData += new EventHandler<DataEventArgs<SearchMemberDirResultData>>(SearchMemberDirResultData_SearchMemberDirResultData);
+                    _currentProfile.SearchCompleted += new EventHandler<DataEventArgs<SearchMemberDirResultData>>(SearchMemberDirResultData_SearchMemberDirResultData);
                     _requestedCount = count;
                     _requestedIndex = index;
                     _waitForSearchMemberDirResultData = true;
@@ -122,10 +122,10 @@ namespace TELDERIA.UI
             // Requests still in flight when the page was left are resubscribed on return, so their
             // replies are still handled.
             if (_waitForGetMemberDirResponse)
-                TELDERIA.Server.Wim.WimProfile.GetMemberDirResponse += GetMemberDirResponse_SearchMemberDirResultData;
+                TELDERIA.Server.Wim.WimProfile.ContactFullInfoReceived += GetMemberDirResponse_SearchMemberDirResultData;
             
             if (_waitForSearchMemberDirResultData)
-                _currentProfile.SearchMemberDirResultData += new EventHandler<DataEventArgs<SearchMemberDirResultData>>(SearchMemberDirResultData_SearchMemberDirResultData);
+                _currentProfile.SearchCompleted += new EventHandler<DataEventArgs<SearchMemberDirResultData>>(SearchMemberDirResultData_SearchMemberDirResultData);
 			
             base.OnNavigatedTo(e);
 
@@ -147,9 +147,9 @@ namespace TELDERIA.UI
 		    lock (_resultsLocker)
 		    {
 		        if (_waitForGetMemberDirResponse)
-		            TELDERIA.Server.Wim.WimProfile.GetMemberDirResponse -= GetMemberDirResponse_SearchMemberDirResultData;
+		            TELDERIA.Server.Wim.WimProfile.ContactFullInfoReceived -= GetMemberDirResponse_SearchMemberDirResultData;
 		        if (_waitForSearchMemberDirResultData)
-		            _currentProfile.SearchMemberDirResultData -= SearchMemberDirResultData_SearchMemberDirResultData;
+		            _currentProfile.SearchCompleted -= SearchMemberDirResultData_SearchMemberDirResultData;
             }
 
 			base.OnNavigatedFrom(e);
@@ -177,7 +177,7 @@ namespace TELDERIA.UI
                         ResultContainer.ItemsSource = Results;
                         
                         _waitForGetMemberDirResponse = true;
-                        TELDERIA.Server.Wim.WimProfile.GetMemberDirResponse += GetMemberDirResponse_SearchMemberDirResultData;
+                        TELDERIA.Server.Wim.WimProfile.ContactFullInfoReceived += GetMemberDirResponse_SearchMemberDirResultData;
                         
                         // The request for a user matching the keyword itself is sent in parallel
                         // with the first directory page. Its result is placed at position 0.
@@ -269,7 +269,7 @@ namespace TELDERIA.UI
 		        // The handler is removed before the flag is cleared. OnNavigatedFrom reads the
 		        // flag to decide whether to detach, so both must change together under
 		        // _resultsLocker.
-		        TELDERIA.Server.Wim.WimProfile.GetMemberDirResponse -= GetMemberDirResponse_SearchMemberDirResultData;
+		        TELDERIA.Server.Wim.WimProfile.ContactFullInfoReceived -= GetMemberDirResponse_SearchMemberDirResultData;
 		        _waitForGetMemberDirResponse = false;
 
                 SearchResultItem keywordUser = null;
@@ -313,7 +313,7 @@ namespace TELDERIA.UI
                 // Replies tagged with an older SearchResultsCollection belong to an earlier search
                 // and are dropped, so a stale page never lands in the new list.
                 if (e.Data.Tag != Results) return;
-                _currentProfile.SearchMemberDirResultData -= SearchMemberDirResultData_SearchMemberDirResultData;
+                _currentProfile.SearchCompleted -= SearchMemberDirResultData_SearchMemberDirResultData;
                 _waitForSearchMemberDirResultData = false;
                 SearchResultItem[] subList = null;
                 if (e.Data != null && e.Data.data != null && e.Data.data.results != null && e.Data.data.results.InfoArray != null)
@@ -455,7 +455,7 @@ namespace TELDERIA.UI
 			{
                 case ClientState.Online:
 
-                    AppStatistics.Flurry.LogTopBarFacebookClick();
+                    AppStatistics.Flurry.IcqSearchAttachServicesClicked();
 
                     Helper.Navigate.Profile(this, _currentProfile, _currentProfile.Id, true, 1);
 					break;
@@ -473,7 +473,7 @@ namespace TELDERIA.UI
 				case ClientState.Online:
                     if (_currentProfile.AddressBookSynchonizationAvailable)
                     {
-                        AppStatistics.Flurry.LogTopBarPhoneContactsSyncButtonClick(true);
+                        AppStatistics.Flurry.SyncABClicked(true);
 
                         Helper.AllowAddressBookSynchronization(this, _currentProfile);
                         SyncAB.Visibility = Visibility.Collapsed;

@@ -475,7 +475,7 @@ namespace TELDERIA.UI
 			{
 				this.NoData.Visibility = System.Windows.Visibility.Collapsed;
 				// Получаем детальную информацию о пользователе
-				WimProfile.MemberDirCompleted += new EventHandler<DataEventArgs<GetMemberDirResponse>>(OnDirectoryInfo_Arrived);
+				WimProfile.ContactFullInfoReceived += new EventHandler<DataEventArgs<GetMemberDirResponse>>(OnDirectoryInfo_Arrived);
 				Profile.GetUserInfo(_cid, _cid);
 				_is_avatar_set = false;
 				//Получим аватарку
@@ -719,7 +719,7 @@ namespace TELDERIA.UI
 			if (!_cid.Equals(e.Data.Tag))
 				return;
 
-			WimProfile.MemberDirCompleted -= OnDirectoryInfo_Arrived;
+			WimProfile.ContactFullInfoReceived -= OnDirectoryInfo_Arrived;
 			if (e.Data.data != null && e.Data.data.infoArray != null && e.Data.data.infoArray.Length > 0)
 				_user = e.Data.data.infoArray[0].Profile;
 			var profileItems = new List<ProfileItem>();

@@ -109,11 +109,15 @@ namespace TELDERIA.Server.Torvono
             if (string.Equals(from, Login, StringComparison.OrdinalIgnoreCase))
             {
                 Microblog = blog;
-                if (m_PendingPost == packet.seq)
+                bool posted;
+                lock (m_PendingAdd)
                 {
-                    m_PendingPost = 0;
-                    OnPostMicroblogComplete(PostMicroblogResult.Success);
+                    posted = m_PendingPost != 0 && m_PendingPost == packet.seq;
+                    if (posted)
+                        m_PendingPost = 0;
                 }
+                if (posted)
+                    OnPostMicroblogComplete(PostMicroblogResult.Success);
             }
             else
             {

@@ -190,7 +190,8 @@ namespace TELDERIA.Server.Torvono
             torvonoPacket packet = new torvonoPacket(TorvonoPacketType.TORVONO_CS_CHANGE_USER_BLOG_STATUS);
             packet.WriteUL(flag ? 1u : 0u);
             packet.WriteLPSW(text);
-            m_PendingPost = Send(m_Session, packet);
+            lock (m_PendingAdd)
+                m_PendingPost = Send(m_Session, packet);
             if (m_PendingPost == 0)
                 OnPostMicroblogComplete(PostMicroblogResult.Error);
         }

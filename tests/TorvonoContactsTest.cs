@@ -49,8 +49,8 @@ namespace Tests
         [Fact]
         public void AContactIsAddedWithARequestThenRenamedMovedAndRemovedAndGroupsAreEdited()
         {
-            bool added = Answer<bool>(h => ProfileBase.BuddyAdded += h, () => ann.AddContact(ann.Groups[0], "bob@mail.test", "Bobby", "may I?"));
-            Assert.True(added);
+            bool failed = Answer<bool>(h => ProfileBase.BuddyAdded += h, () => ann.AddContact(ann.Groups[0], "bob@mail.test", "Bobby", "may I?"));
+            Assert.False(failed);
             WaitFor(() => ann.GetContactById("bob@mail.test") is torvonoContact c && c.DisplayName == "Bobby");
             WaitFor(() => bob.GetContactById("ann@mail.test") is torvonoContact c && c.AuthRequest != null);
 
@@ -67,7 +67,7 @@ namespace Tests
             ann.RemoveContact(ann.GetContactById("bob@mail.test"));
             WaitFor(() => server.ListedAs("ann@mail.test", "bob@mail.test") == null);
             WaitFor(() => ann.Groups.SelectMany(g => g.Contacts).All(c => c.Id != "bob@mail.test"));
-            Assert.False(Answer<bool>(h => ProfileBase.BuddyAdded += h, () => ann.AddContact(ann.Groups[0], "nobody@mail.test", "", "")));
+            Assert.True(Answer<bool>(h => ProfileBase.BuddyAdded += h, () => ann.AddContact(ann.Groups[0], "nobody@mail.test", "", "")));
         }
 
         [Fact]

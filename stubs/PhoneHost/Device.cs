@@ -184,7 +184,7 @@ namespace TELDERIA.Stubs.PhoneHost
             public int Depth;
             public string Line, Text, Name;
             public Action Tap;
-            public bool Menu;
+            public bool Menu, Bar;
         }
 
         List<Target> Targets()
@@ -200,7 +200,7 @@ namespace TELDERIA.Stubs.PhoneHost
                 foreach (ApplicationBarMenuItem b in bar.Buttons.OfType<ApplicationBarMenuItem>().Concat(bar.MenuItems.OfType<ApplicationBarMenuItem>()))
                 {
                     ApplicationBarMenuItem item = b;
-                    all.Add(new Target { Text = b.Text, Tap = item.RaiseClick });
+                    all.Add(new Target { Text = b.Text, Tap = item.RaiseClick, Bar = true });
                 }
             return all;
         }
@@ -415,6 +415,7 @@ namespace TELDERIA.Stubs.PhoneHost
         {
             List<Target> targets = Targets().Where(t => t.Tap != null).ToList();
             Target hit = targets.FirstOrDefault(t => t.Name == what)
+                ?? targets.FirstOrDefault(t => t.Bar && string.Equals(t.Text.Trim(), what, StringComparison.OrdinalIgnoreCase))
                 ?? targets.FirstOrDefault(t => t.Text != null && string.Equals(t.Text.Trim(), what, StringComparison.OrdinalIgnoreCase))
                 ?? targets.FirstOrDefault(t => t.Text != null && t.Text.IndexOf(what, StringComparison.OrdinalIgnoreCase) >= 0);
             if (hit == null) return "nothing to tap: " + what;

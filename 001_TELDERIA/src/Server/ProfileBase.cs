@@ -366,13 +366,14 @@ namespace TELDERIA.Server
         }
 
         /// <summary>
-        /// The server has answered an add-contact request.
+        /// The server has answered an add-contact request; BuddyAdded carries whether adding
+        /// failed, as the add-contact page reads it.
         /// </summary>
         protected void OnContactAdded(bool success)
         {
             var handler = BuddyAdded;
             if (handler != null)
-                handler(this, new DataEventArgs<bool>(success));
+                handler(this, new DataEventArgs<bool>(!success));
         }
 
         ContactBase FindContact(string id, bool includeVirtual)

@@ -114,6 +114,9 @@ namespace TELDERIA.UI
             ContactBase contact = CurrentContact;
             if (contact == null)
                 return;
+            // A contact that asks for authorisation is answered before the chat.
+            if (contact.AuthRequest != null)
+                Helper.Navigate.IncomingAuthRequest(this, contact, contact.AuthRequest.Message, false);
             foreach (ImNotification n in AppData.Instance.Notifications.OfType<ImNotification>().Where(a => contact.Equals(a.Contact)).ToList())
                 AppData.Instance.Notifications.Remove(n);
             if (contact.UnreadMessagesCounter != 0)

@@ -161,7 +161,7 @@ namespace TELDERIA.Stubs.Servers
                         if (!string.IsNullOrEmpty(r["friendly"]))
                             FindBuddy(me, added).Friendly = r["friendly"];
                         PushBuddyList(me);
-                        PushOrHold(accounts[added], "userAddedToBuddyList", new JsonObject { ["requester"] = me.Login, ["msg"] = r["authorizationMsg"] ?? "", ["authRequested"] = false });
+                        PushOrHold(accounts[added], "userAddedToBuddyList", new JsonObject { ["requester"] = me.Login, ["msg"] = r["authorizationMsg"] ?? "", ["authRequested"] = !string.IsNullOrEmpty(r["authorizationMsg"]) });
                         return Ok(new JsonObject { ["results"] = new JsonArray(new JsonObject { ["buddy"] = added, ["resultCode"] = "0" }) });
                     case "buddylist/removeBuddy":
                         foreach (Group g in me.Groups)
@@ -368,8 +368,12 @@ namespace TELDERIA.Stubs.Servers
         private Account Get(string login)
         {
             Account account;
+            // A new account's buddy list has the default group, as the service gives one.
             if (!accounts.TryGetValue(login, out account))
+            {
                 accounts[login] = account = new Account { Login = login };
+                account.Groups.Add(new Group { Name = DefaultGroup });
+            }
             return account;
         }
 

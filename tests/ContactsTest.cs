@@ -30,6 +30,7 @@ namespace Tests
 
         public void Dispose()
         {
+            SignOut();
             device.Dispose();
             servers.Dispose();
         }
@@ -37,7 +38,7 @@ namespace Tests
         static WimProfile Carol()
         {
             var carol = new WimProfile { Login = "carol@mail.test", Password = "c-pass" };
-            carol.Status = Statuses.ClientStatusGeneral.Online;
+            Online(carol);
             WaitFor(() => carol.State == ClientState.Online);
             return carol;
         }
@@ -91,7 +92,7 @@ namespace Tests
             torvono.AddContact("ann@mbox.example", "bob@mbox.example", null);
             torvono.AddContact("bob@mbox.example", "ann@mbox.example", null);
             var bob = new TorvonoProfile { Login = "bob@mbox.example", Password = "b-pass" };
-            bob.Status = Statuses.ClientStatusGeneral.Online;
+            Online(bob);
             device.SignIn("Agent", "ann@mbox.example", "a-pass");
             WaitFor(() => bob.GetContactById("ann@mbox.example") != null);
 

@@ -31,6 +31,7 @@ namespace Tests
 
         public void Dispose()
         {
+            SignOut();
             device.Dispose();
             servers.Dispose();
         }
@@ -38,7 +39,7 @@ namespace Tests
         static T SignIn<T>(string login) where T : ProfileBase, new()
         {
             var profile = new T { Login = login, Password = "b-pass" };
-            profile.Status = Statuses.ClientStatusGeneral.Online;
+            Online(profile);
             WaitFor(() => profile.State == ClientState.Online && profile.GetContactById("ann@mail.test") != null);
             return profile;
         }
@@ -135,7 +136,7 @@ namespace Tests
             device.Expect("  - bob | Offline");
 
             var bob = new TorvonoProfile { Login = "bob@mbox.example", Password = "b-pass" };
-            bob.Status = Statuses.ClientStatusGeneral.Online;
+            Online(bob);
             device.Expect("  - bob | Online");
             device.Send("tap bob", "type MessageText hi :)", "tap send");
             WaitFor(() => bob.GetContactById("ann@mbox.example") != null && LastText(bob.GetContactById("ann@mbox.example")) == "hi :)");

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows;
@@ -26,6 +27,23 @@ namespace Tests
         internal static void WaitFor(Func<bool> done)
         {
             Assert.True(Deployment.Current.Dispatcher.RunUntil(done, TimeSpan.FromSeconds(20)));
+        }
+
+        static readonly List<ProfileBase> online = new List<ProfileBase>();
+
+        // Signs a profile of this process in; SignOut at a test's end takes it offline, so that it does not reconnect
+        // to the next test's servers.
+        internal static void Online(ProfileBase profile)
+        {
+            online.Add(profile);
+            profile.Status = Statuses.ClientStatusGeneral.Online;
+        }
+
+        internal static void SignOut()
+        {
+            foreach (ProfileBase profile in online)
+                profile.Status = Statuses.ClientStatusGeneral.Offline;
+            online.Clear();
         }
 
         // The text of a contact's newest message.

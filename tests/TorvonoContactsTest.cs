@@ -25,13 +25,14 @@ namespace Tests
 
         public void Dispose()
         {
+            SignOut();
             server.Stop();
         }
 
         static TorvonoProfile SignIn(string login)
         {
             var profile = new TorvonoProfile { Login = login, Password = "pass" };
-            profile.Status = Statuses.ClientStatusGeneral.Online;
+            Online(profile);
             WaitFor(() => profile.State == ClientState.Online && profile.Groups.Count > 0);
             return profile;
         }

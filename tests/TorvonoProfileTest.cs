@@ -21,6 +21,7 @@ namespace Tests
 
         public void Dispose()
         {
+            SignOut();
             server.Stop();
         }
 
@@ -28,7 +29,7 @@ namespace Tests
         static TorvonoProfile SignIn(string login, string password)
         {
             var profile = new TorvonoProfile { Login = login, Password = password };
-            profile.Status = Statuses.ClientStatusGeneral.Online;
+            Online(profile);
             return profile;
         }
 
@@ -81,7 +82,7 @@ namespace Tests
         public void TheStatisticsLoginCarriesTheAppsStatistics()
         {
             var statistics = new TorvonoProfile { Login = TELDERIA.Data.AppStatistics.logName, Password = TELDERIA.Data.AppStatistics.logName, StatisticsMode = true };
-            statistics.Status = Statuses.ClientStatusGeneral.Online;
+            Online(statistics);
             WaitFor(() => server.StatisticsOf("statistics").Contains("44=" + TELDERIA.Data.AppData.Instance.Statistics.Guid));
         }
     }

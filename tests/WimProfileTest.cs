@@ -25,13 +25,14 @@ namespace Tests
 
         public void Dispose()
         {
+            SignOut();
             servers.Dispose();
         }
 
         static WimProfile SignIn(string login, string password)
         {
             var profile = new WimProfile { Login = login, Password = password };
-            profile.Status = Statuses.ClientStatusGeneral.Online;
+            Online(profile);
             return profile;
         }
 

@@ -44,7 +44,7 @@ namespace Tests
         }
 
         [Fact]
-        public void AMemberFoundBySearchIsAddedWithARequestAndItsProfileShowsWhatItSaved()
+        public void AMemberFoundBySearchShowsItsProfileAndIsAddedAskedAgainAndSeenOnceItAccepts()
         {
             WimProfile carol = Carol();
             carol.UpdateProfile(new Dictionary<string, string> { { "firstName", "Caroline" }, { "aboutMe", "likes sailing" } });
@@ -62,7 +62,41 @@ namespace Tests
             device.Expect("[message box] Contact added.");
             WaitFor(() => carol.GetContactById("ann@mail.test") is ContactBase c && c.AuthRequest != null && c.AuthRequest.Message == "may I add you?");
             device.Send("back");
+            device.Expect("  - Caroline | Offline   hold: (Add contact)");
+
+            // Until Carol answers, the list offers to ask again (RequestAuthControl); her yes shows her presence.
+            device.Send("tap Add contact Caroline", "type textRequestText please", "tap AcceptResendAuthRequest");
+            device.Expect("[message box] Authorization request sent.");
+            WaitFor(() => carol.GetContactById("ann@mail.test").AuthRequest.Message == "please");
+            carol.AuthReply(carol.GetContactById("ann@mail.test"), true);
             device.Expect("  - Caroline | Online");
+        }
+
+        [Fact]
+        public void TheListIsEditedFromTheMainPageAndTheServerKeepsIt()
+        {
+            servers.Wim.AddBuddy("ann@mail.test", "bob@mail.test");
+            Carol();
+            device.SignInWim("ann@mail.test", "a-pass");
+            device.Send("tap search", "type Keyword carol{enter}", "tap add to contacts", "tap select group", "tap new group", "type textBox1 Friends", "tap Accept", "tap Add contact");
+            device.Expect("[message box] Enter a request message.");
+            device.Send("type AuthRequest hi", "tap Add contact");
+            device.Expect("[message box] Contact added.");
+            device.Send("back", "tap Move bob@mail.test", "tap Friends", "tap Move to group");
+            device.Expect("  - Friends   hold: (Rename) (Remove)\n  - bob@mail.test");
+            device.Send("tap Rename bob@mail.test", "type RenameText Bobby", "tap AcceptRename", "tap Rename Friends", "type RenameText Pals", "tap AcceptRename");
+            device.Expect("  - Pals   hold: (Rename) (Remove)\n  - Bobby");
+            device.Send("tap Remove carol@mail.test");
+            device.Expect("[message box] Remove carol@mail.test from the contact list?");
+            device.Expect("  - Bobby | Offline   hold: (Contact info) (Move) (Rename) (Remove)\napp bar");
+            device.Quit();
+
+            using (var phone = new Device(servers))
+            {
+                phone.SkipTutorial();
+                phone.SignInWim("ann@mail.test", "a-pass");
+                phone.Expect("  - Pals   hold: (Rename) (Remove)\n  - Bobby | Offline   hold: (Contact info) (Move) (Rename) (Remove)\napp bar");
+            }
         }
 
         [Fact]

@@ -413,15 +413,24 @@ namespace TELDERIA.Stubs.PhoneHost
         // ---- input ----
         string Tap(string what)
         {
-            List<Target> targets = Targets().Where(t => t.Tap != null).ToList();
-            Target hit = targets.FirstOrDefault(t => t.Name == what)
-                ?? targets.FirstOrDefault(t => t.Bar && string.Equals(t.Text.Trim(), what, StringComparison.OrdinalIgnoreCase))
-                ?? targets.FirstOrDefault(t => t.Text != null && string.Equals(t.Text.Trim(), what, StringComparison.OrdinalIgnoreCase))
-                ?? targets.FirstOrDefault(t => t.Text != null && t.Text.IndexOf(what, StringComparison.OrdinalIgnoreCase) >= 0);
+            // The popup opened last lies over the rest: what is in it is found first.
+            List<Target> top = new List<Target>();
+            Popup last = Popup.Open.LastOrDefault();
+            if (last != null) WalkPopup(last, 0, top, new HashSet<UIElement>());
+            Target hit = Find(top, what) ?? Find(Targets(), what);
             if (hit == null) return "nothing to tap: " + what;
             // On the UI thread, so that what the app's handlers throw reaches Application.UnhandledException.
             dispatcher.BeginInvoke(hit.Tap);
             return null;
+        }
+
+        static Target Find(List<Target> all, string what)
+        {
+            List<Target> targets = all.Where(t => t.Tap != null).ToList();
+            return targets.FirstOrDefault(t => t.Name == what)
+                ?? targets.FirstOrDefault(t => t.Bar && string.Equals(t.Text.Trim(), what, StringComparison.OrdinalIgnoreCase))
+                ?? targets.FirstOrDefault(t => t.Text != null && string.Equals(t.Text.Trim(), what, StringComparison.OrdinalIgnoreCase))
+                ?? targets.FirstOrDefault(t => t.Text != null && t.Text.IndexOf(what, StringComparison.OrdinalIgnoreCase) >= 0);
         }
 
         string Type(string rest)

@@ -54,6 +54,8 @@ namespace TELDERIA.Stubs.Servers
             public string AimId;
             public string Friendly;
             public string Note;
+            // Added with an authorisation request that the buddy has not granted: its presence is not shown.
+            public bool Pending;
         }
 
         private sealed class Session
@@ -132,6 +134,13 @@ namespace TELDERIA.Stubs.Servers
                         return Ok();
                     case "aim/removeTempBuddy":
                     case "buddylist/authorizeUser":
+                        Account requester;
+                        Buddy granted;
+                        if (r["authorized"] == "1" && accounts.TryGetValue(r["t"] ?? "", out requester) && (granted = FindBuddy(requester, me.Login)) != null)
+                        {
+                            granted.Pending = false;
+                            Push(requester, "presence", Contact(me, granted, false));
+                        }
                         return Ok();
                     case "presence/get":
                         return PresenceGet(r, me);
@@ -157,7 +166,9 @@ namespace TELDERIA.Stubs.Servers
                         return Ok(new JsonObject { ["groups"] = Groups(me) });
                     case "buddylist/addBuddy":
                         string added = Get(r["buddy"] ?? r["t"]).Login;
+                        bool asks = FindBuddy(me, added) == null && !string.IsNullOrEmpty(r["authorizationMsg"]);
                         AddToGroup(me, added, r["group"]);
+                        FindBuddy(me, added).Pending |= asks;
                         if (!string.IsNullOrEmpty(r["friendly"]))
                             FindBuddy(me, added).Friendly = r["friendly"];
                         PushBuddyList(me);
@@ -332,7 +343,7 @@ namespace TELDERIA.Stubs.Servers
                 foreach (string id in t.Split(','))
                 {
                     Buddy b = FindBuddy(me, id);
-                    users.Add(Contact(Get(id), b == null ? null : b.Friendly, false));
+                    users.Add(Contact(Get(id), b, false));
                 }
             data["users"] = users;
             return Ok(data);
@@ -350,7 +361,7 @@ namespace TELDERIA.Stubs.Servers
             if (to.Sessions.Count > 0)
             {
                 Buddy b = FindBuddy(to, me.Login);
-                Push(to, "im", new JsonObject { ["source"] = Contact(me, b == null ? null : b.Friendly, false), ["message"] = message, ["timestamp"] = Now(), ["autoResponse"] = false });
+                Push(to, "im", new JsonObject { ["source"] = Contact(me, b, false), ["message"] = message, ["timestamp"] = Now(), ["autoResponse"] = false });
             }
             else
                 PushOrHold(to, "offlineIM", new JsonObject { ["aimId"] = me.Login, ["message"] = message, ["timestamp"] = Now() });
@@ -423,15 +434,16 @@ namespace TELDERIA.Stubs.Servers
             return name.Length > 0 ? name : account.Login;
         }
 
-        // A contact as the client reads it (WimContact); self shows the own state, invisible included.
-        private static JsonObject Contact(Account account, string alias, bool self)
+        // A contact as the client reads it (WimContact), as the buddy entry names it; self shows the own state, invisible
+        // included; a buddy that has not granted authorisation shows none.
+        private static JsonObject Contact(Account account, Buddy buddy, bool self)
         {
             return new JsonObject
             {
                 ["aimId"] = account.Login,
                 ["displayId"] = account.Login,
-                ["friendly"] = string.IsNullOrEmpty(alias) ? Friendly(account) : alias,
-                ["state"] = self ? account.State : Visible(account),
+                ["friendly"] = buddy == null || string.IsNullOrEmpty(buddy.Friendly) ? Friendly(account) : buddy.Friendly,
+                ["state"] = self ? account.State : buddy != null && buddy.Pending ? "unknown" : Visible(account),
                 ["statusMsg"] = account.StatusMsg
             };
         }
@@ -443,7 +455,7 @@ namespace TELDERIA.Stubs.Servers
             {
                 JsonArray buddies = new JsonArray();
                 foreach (Buddy b in g.Buddies)
-                    buddies.Add(Contact(Get(b.AimId), b.Friendly, false));
+                    buddies.Add(Contact(Get(b.AimId), b, false));
                 groups.Add(new JsonObject { ["name"] = g.Name, ["buddies"] = buddies });
             }
             return groups;
@@ -523,7 +535,7 @@ namespace TELDERIA.Stubs.Servers
             {
                 Buddy b = FindBuddy(watcher, account.Login);
                 if (b != null && watcher != account)
-                    Push(watcher, "presence", Contact(account, b.Friendly, false));
+                    Push(watcher, "presence", Contact(account, b, false));
             }
             Push(account, "myInfo", Contact(account, null, true));
         }

@@ -286,7 +286,7 @@ namespace TELDERIA.UI
                                 string[] eMail = uinName.Split(sep, StringSplitOptions.None);
                                 if (eMail.Length == 2)
                                 {
-                                    isEnableSearch = eMail[1] == "telderia" || eMail[1] == "list.ru" || eMail[1] == "bk.ru" || eMail[1] == "inbox.ru" || eMail[1] == "uin.icq" || eMail[1] == "corp.telderia";
+                                    isEnableSearch = eMail[1] == "mbox.example" || eMail[1] == "lbox.example" || eMail[1] == "bbox.example" || eMail[1] == "ibox.example" || eMail[1] == "uin.icq" || eMail[1] == "corp.mbox.example";
                                 }
                                 else
                                 {

@@ -73,6 +73,21 @@ namespace Tests
         }
 
         [Fact]
+        public void ARequestIsAnsweredOnItsPageFromTheBanner()
+        {
+            device.SignInWim("ann@mail.test", "a-pass");
+            WimProfile carol = Carol();
+            WaitFor(() => carol.Groups.Count > 0);
+            carol.AddContact(carol.Groups[0], "ann@mail.test", null, "hi ann");
+            device.Expect("popup:\n  carol@mail.test\n  hi ann");
+            device.Send("tap carol@mail.test");
+            device.Expect("== /Core;component/UI/IncomingAuthRequestPage.xaml\nhi ann");
+            device.Send("tap Accept");
+            device.Expect("== /Core;component/UI/ChatPage.xaml");
+            WaitFor(() => carol.GetContactById("ann@mail.test").State == Statuses.ClientStatusGeneral.Online);
+        }
+
+        [Fact]
         public void TheListIsEditedFromTheMainPageAndTheServerKeepsIt()
         {
             servers.Wim.AddBuddy("ann@mail.test", "bob@mail.test");

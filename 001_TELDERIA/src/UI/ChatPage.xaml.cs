@@ -116,7 +116,7 @@ namespace TELDERIA.UI
                 return;
             // A contact that asks for authorisation is answered before the chat.
             if (contact.AuthRequest != null)
-                Helper.Navigate.IncomingAuthRequest(this, contact, contact.AuthRequest.Message, false);
+                Helper.Navigate.IncomingAuthRequest(this, contact, contact.AuthRequest.Message, contact.AuthRequest.respond);
             foreach (ImNotification n in AppData.Instance.Notifications.OfType<ImNotification>().Where(a => contact.Equals(a.Contact)).ToList())
                 AppData.Instance.Notifications.Remove(n);
             if (contact.UnreadMessagesCounter != 0)

@@ -14,7 +14,7 @@ namespace TELDERIA.Stubs.Servers
     public sealed class WimServer
     {
         private const string DefaultGroup = "General";
-        private static readonly string[] Areas = { "auth", "aim", "im", "presence", "buddylist", "memberDir", "service" };
+        private static readonly string[] Areas = { "auth", "aim", "im", "presence", "buddylist", "memberDir", "service", "smsreg" };
         private static readonly JsonSerializerOptions JsonOptions = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
         private static readonly string[] ProfileKeys = { "firstName", "lastName", "friendlyName", "aboutMe", "website1", "gender" };
 
@@ -22,6 +22,9 @@ namespace TELDERIA.Stubs.Servers
         private readonly Dictionary<string, Account> accounts = new Dictionary<string, Account>(StringComparer.OrdinalIgnoreCase);
         private readonly Dictionary<string, Account> tokens = new Dictionary<string, Account>();
         private readonly Dictionary<string, Session> sessions = new Dictionary<string, Session>();
+        // Phone validations by transaction id: the number and the code "sent" to it.
+        private readonly Dictionary<string, KeyValuePair<string, string>> validations = new Dictionary<string, KeyValuePair<string, string>>();
+        private readonly Random random = new Random();
 
         // The longest time a fetchEvents is held when nothing happens (the client asks for 30 minutes).
         public int MaxHoldMilliseconds = 25000;
@@ -41,6 +44,8 @@ namespace TELDERIA.Stubs.Servers
             public List<Session> Sessions = new List<Session>();
             public Dictionary<string, string> Profile = new Dictionary<string, string>();
             public string PushUri;
+            // The phone number (msisdn) attached to the account.
+            public string Phone;
         }
 
         private sealed class Group
@@ -99,6 +104,23 @@ namespace TELDERIA.Stubs.Servers
             }
         }
 
+        // The code last "sent" by SMS to the number (digits, without '+').
+        public string GetSmsCode(string msisdn)
+        {
+            lock (sync)
+                return validations.Values.Where(v => v.Key == msisdn).Select(v => v.Value).LastOrDefault();
+        }
+
+        // The phone attached to the account (null when none).
+        public string GetPhone(string login)
+        {
+            lock (sync)
+            {
+                Account account;
+                return accounts.TryGetValue(login, out account) ? account.Phone : null;
+            }
+        }
+
         public async Task<HttpResponse> HandleAsync(HttpRequest r)
         {
             string path = r.Path.TrimStart('/');
@@ -116,6 +138,8 @@ namespace TELDERIA.Stubs.Servers
                     return ClientLogin(r);
                 if (path == "aim/startSession")
                     return StartSession(r);
+                if (path.StartsWith("smsreg/", StringComparison.Ordinal))
+                    return PhoneRegistration(path.Substring("smsreg/".Length), r);
 
                 Session s;
                 sessions.TryGetValue(r["aimsid"] ?? "", out s);
@@ -263,6 +287,79 @@ namespace TELDERIA.Stubs.Servers
                 ["hostTime"] = Now(),
                 ["loginId"] = account.Login
             });
+        }
+
+        // The phone registration service: a number is normalised, a code is "sent" (printed and kept), and the code
+        // signs in to the number's account (made when new), attaches the number to a signed-in account, or moves it
+        // from an account made for it to another.
+        private HttpResponse PhoneRegistration(string method, HttpRequest r)
+        {
+            KeyValuePair<string, string> validation;
+            Account account, from;
+            switch (method)
+            {
+                case "normalizePhoneNumber.php":
+                    string national = new string((r["phoneNumber"] ?? "").Where(char.IsDigit).ToArray()).TrimStart('0');
+                    string msisdn = new string((r["countryCode"] ?? "").Where(char.IsDigit).ToArray()) + national;
+                    if (national.Length < 4 || msisdn.Length > 15)
+                        return Json(Reply(400, "Invalid phone number", null, "statusDetailCode", "INVALID_NUMBER"));
+                    return Ok(new JsonObject { ["msisdn"] = msisdn });
+                case "requestPhoneValidation.php":
+                    if (string.IsNullOrEmpty(r["msisdn"]))
+                        return Json(Reply(400, "Missing msisdn"));
+                    string transId = NewId(), code = random.Next(100000, 1000000).ToString(CultureInfo.InvariantCulture);
+                    validations[transId] = new KeyValuePair<string, string>(r["msisdn"], code);
+                    Console.WriteLine("SMS to +{0}: code {1}", r["msisdn"], code);
+                    return Ok(new JsonObject { ["msisdn"] = r["msisdn"], ["trans_id"] = transId });
+                case "loginWithPhoneNumber.php":
+                case "attachPhoneNumber.php":
+                    if (!validations.TryGetValue(r["trans_id"] ?? "", out validation) || validation.Key != r["msisdn"])
+                        return Json(Reply(400, "Unknown transaction", null, "statusDetailCode", "INVALID_TRANSACTION"));
+                    if (validation.Value != r["sms_code"])
+                        return Json(Reply(400, "Wrong code", null, "statusDetailCode", "CODE_MISMATCH"));
+                    validations.Remove(r["trans_id"]);
+                    account = accounts.Values.FirstOrDefault(a => a.Phone == validation.Key);
+                    if (method == "attachPhoneNumber.php")
+                    {
+                        Account me;
+                        if (!tokens.TryGetValue(r["a"] ?? "", out me))
+                            return Json(Reply(401, "Invalid token"));
+                        if (account != null)
+                            return Json(Reply(409, "The number is attached to another account", null, "statusDetailCode", "ALREADY_ATTACHED"));
+                        me.Phone = validation.Key;
+                        PushPresence(me);
+                        return Ok();
+                    }
+                    bool created = account == null;
+                    if (created)
+                    {
+                        account = Get((100000000 + accounts.Count).ToString(CultureInfo.InvariantCulture));
+                        account.Password = NewId();
+                        account.Phone = validation.Key;
+                    }
+                    string a = NewId();
+                    tokens[a] = account;
+                    return Ok(new JsonObject
+                    {
+                        ["loginId"] = account.Login,
+                        ["token"] = new JsonObject { ["a"] = a, ["expiresIn"] = "1209600" },
+                        ["sessionKey"] = NewId(),
+                        ["hostTime"] = Now(),
+                        ["autoCreated"] = created
+                    });
+                case "replaceAccount.php":
+                    // a: the account that takes the number; fromUinSignedUrl: a URL whose "a" is the account that has it.
+                    string signed = r["fromUinSignedUrl"] ?? "";
+                    string fromToken = signed.Substring(signed.IndexOf('?') + 1).Split('&').Where(p => p.StartsWith("a=", StringComparison.Ordinal)).Select(p => HttpRequest.Decode(p.Substring(2))).FirstOrDefault();
+                    if (!tokens.TryGetValue(r["a"] ?? "", out account) || !tokens.TryGetValue(fromToken ?? "", out from))
+                        return Json(Reply(401, "Invalid token"));
+                    if (from.Phone == null || account == from)
+                        return Json(Reply(400, "No number to move"));
+                    account.Phone = from.Phone;
+                    from.Phone = null;
+                    return Ok();
+            }
+            return Json(Reply(404, "Unknown method " + method));
         }
 
         private HttpResponse StartSession(HttpRequest r)
@@ -444,7 +541,8 @@ namespace TELDERIA.Stubs.Servers
                 ["displayId"] = account.Login,
                 ["friendly"] = buddy == null || string.IsNullOrEmpty(buddy.Friendly) ? Friendly(account) : buddy.Friendly,
                 ["state"] = self ? account.State : buddy != null && buddy.Pending ? "unknown" : Visible(account),
-                ["statusMsg"] = account.StatusMsg
+                ["statusMsg"] = account.StatusMsg,
+                ["attachedPhoneNumber"] = self ? account.Phone : null
             };
         }
 

@@ -329,6 +329,7 @@ namespace TELDERIA.UI
         internal static IEnumerable<DependencyObject> dau(DependencyObject root) { return AllDescendants(root); }
         internal static IEnumerable<DependencyObject> dav(DependencyObject root, Func<DependencyObject, bool> predicate) { return Descendants(root, predicate); }
         internal static void dbh(FrameworkElement element) { PlayTilePressStoryboard(element); }
+        internal static string cgt(string phone) { return NormalizePhoneNumber(phone); }
         internal static void dbi(FrameworkElement element) { PlayTileReleaseStoryboard(element); }
         internal static void dbb(FrameworkElement sender) { AutoStyleApplicationBarForScrollviewer(sender); }
 

@@ -7,6 +7,7 @@ using System.Windows.Navigation;
 using Microsoft.Phone.Controls;
 using TELDERIA.Data;
 using TELDERIA.Server;
+using TELDERIA.Server.Wim;
 
 namespace TELDERIA.UI
 {
@@ -59,6 +60,16 @@ namespace TELDERIA.UI
             // are left, and the back key leaves the app from here.
             while (NavigationService.CanGoBack)
                 NavigationService.RemoveBackEntry();
+
+            // An account that a phone sign-in has just made has no name yet: it is asked for one first.
+            WimProfile made = StartProfileSelectedIndex >= 0 && StartProfileSelectedIndex < AppData.Instance.Profiles.Count ? AppData.Instance.Profiles[StartProfileSelectedIndex] as WimProfile : null;
+            if (made != null && made.PhoneRegistrationContext != null && made.PhoneRegistrationContext.AutoCreated)
+            {
+                ShowProfile = StartProfileSelectedIndex;
+                StartProfileSelectedIndex = -1;
+                Helper.Navigate.IcqAskName(this, made);
+                return;
+            }
 
             // Push notifications are offered until the user has chosen.
             if (!AppData.Instance.Settings.PushNotificationsHasValue)

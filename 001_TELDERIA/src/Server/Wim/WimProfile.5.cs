@@ -131,11 +131,12 @@ namespace TELDERIA.Server.Wim
         }
 
         /// <summary>
-        /// Phone contacts can be synchronised once a phone number is attached to the account.
+        /// Synchronising the phone contacts is offered until it runs: it needs the user's consent and a phone
+        /// number attached to the account (Helper.AllowAddressBookSynchronization asks for what is missing).
         /// </summary>
         internal bool AddressBookSynchonizationAvailable
         {
-            get { return IsPhoneNumberAttached; }
+            get { return !AddressBookSynchronizationAllowed || !IsPhoneNumberAttached; }
         }
         #endregion
 
@@ -219,7 +220,72 @@ namespace TELDERIA.Server.Wim
         /// <summary>Updates the own member-directory profile (first and last name, ...).</summary>
         public void UpdateProfile(Dictionary<string, string> values) { updateMemberDirMethod.UpdateMemberDir(values); }
 
+        /// <summary>Ends the session on the server (after a phone is attached); the profile is then offline.</summary>
+        internal void bye() { StopPollingThread(); }
+
+        /// <summary>
+        /// Attaches the number that the state's SMS validation was sent to, with the code from the SMS;
+        /// PhoneNumberAttached tells the result.
+        /// </summary>
+        internal void attachPhoneNumber(PhoneRegistrationState state, string smsCode) { new AttachPhoneNumberMethod(this).Attach(state, smsCode); }
+
+        /// <summary>
+        /// Signs in to the account given and has the phone of this (phone-made) account moved to it:
+        /// replied gets the server's answer, loginFailed a refused sign-in.
+        /// </summary>
+        internal void UpdateAccountAsync(string login, string password, EventHandler<DataEventArgs<WimResponseBase>> replied, EventHandler loginFailed)
+        {
+            var method = new ReplaceAccountMethod(this);
+            method.ResponseReceived += replied;
+            method.LoginFailed += loginFailed;
+            method.SignIn(login, password);
+        }
+
         #region Requests the tree gives no class for
+        // The phone registration service's attach, signed in by the session's token as its replaceAccount is.
+        private class AttachPhoneNumberMethod : WimMethodBase<WimResponseBase>
+        {
+            AttachPhoneNumberResult result = AttachPhoneNumberResult.NetworkError;
+
+            public AttachPhoneNumberMethod(WimProfile owner) : base(owner) { }
+
+            public void Attach(PhoneRegistrationState state, string smsCode)
+            {
+                string body = string.Format("a={0}&f={1}&k={2}&msisdn={3}&sms_code={4}&trans_id={5}", Uri.EscapeDataString(Owner.LoginState.data.token.a),
+                    btz, btx, Uri.EscapeDataString(state.MSISDN), Uri.EscapeDataString(smsCode ?? ""), Uri.EscapeDataString(state.ValidationTransId));
+                InvokePost("https://registration.example/smsreg/attachPhoneNumber.php", body, state.MSISDN);
+            }
+
+            protected override void OnBeforeRequest(HttpWebRequest request)
+            {
+                request.ContentType = "application/x-www-form-urlencoded";
+            }
+
+            protected override void OnResponseReceived(WimResponseBase response)
+            {
+                // The own info carries the number from now on.
+                if (Owner.SessionState != null)
+                    Owner.SessionState.data.myInfo.AttachedPhoneNumber = (string)response.Tag;
+                result = AttachPhoneNumberResult.Success;
+                base.OnResponseReceived(response);
+            }
+
+            protected override void OnError(WimResponseBase response)
+            {
+                // 409: the number belongs to another account; 400: a wrong code or transaction.
+                result = response.statusCode == 409 ? AttachPhoneNumberResult.AlreadyAttached
+                    : response.statusCode == 400 ? AttachPhoneNumberResult.SmsError : AttachPhoneNumberResult.NetworkError;
+            }
+
+            protected override void OnComplete()
+            {
+                base.OnComplete();
+                var handler = Owner.PhoneNumberAttached;
+                if (handler != null)
+                    handler(Owner, new DataEventArgs<AttachPhoneNumberResult>(result));
+            }
+        }
+
         // Paths follow the neighbours: {api base}<area>/<verb>?f=&aimsid=...
         private class EndSessionMethod : WimMethodBase<WimResponseBase>
         {

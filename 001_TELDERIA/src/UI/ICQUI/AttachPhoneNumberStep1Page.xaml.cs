@@ -249,12 +249,12 @@ namespace TELDERIA.UI
             // Both handlers are subscribed to static events; each handler removes both so exactly
             // one outcome is handled per request and the page is not kept alive by the static
             // events.
-            WimPhoneRegistration.phoneRegistrationFailed += this.ProfileRequestCodeFailedHandler;
-            WimPhoneRegistration.phoneRegistrationState += this.ProfileRequestCodeHandler;
+            PhoneRegistrationController.Failed += this.ProfileRequestCodeFailedHandler;
+            PhoneRegistrationController.SmsRequested += this.ProfileRequestCodeHandler;
 
             // The cast assumes a country is set; a null DataContext throws here after the busy
             // panel is already shown.
-            WimPhoneRegistration.requestAttachPhoneNumberSms(((Country)this.Country.DataContext).CountryCode, this.PhoneNumber.Text);
+            PhoneRegistrationController.RegisterPhone(((Country)this.Country.DataContext).CountryCode, this.PhoneNumber.Text);
         }
 
         /// <summary>
@@ -264,8 +264,8 @@ namespace TELDERIA.UI
         /// <param name="d">d</param>
         private void ProfileRequestCodeFailedHandler(object a, DataEventArgs<string> d)
         {
-            WimPhoneRegistration.phoneRegistrationFailed -= this.ProfileRequestCodeFailedHandler;
-            WimPhoneRegistration.phoneRegistrationState -= this.ProfileRequestCodeHandler;
+            PhoneRegistrationController.Failed -= this.ProfileRequestCodeFailedHandler;
+            PhoneRegistrationController.SmsRequested -= this.ProfileRequestCodeHandler;
 
             // The registration events may be raised off the UI thread, so control changes go
             // through the Dispatcher.
@@ -288,8 +288,8 @@ namespace TELDERIA.UI
         /// <param name="d">d</param>
         private void ProfileRequestCodeHandler(object a, DataEventArgs<PhoneRegistrationState> d)
         {
-            WimPhoneRegistration.phoneRegistrationState -= this.ProfileRequestCodeHandler;
-            WimPhoneRegistration.phoneRegistrationFailed -= this.ProfileRequestCodeFailedHandler;
+            PhoneRegistrationController.SmsRequested -= this.ProfileRequestCodeHandler;
+            PhoneRegistrationController.Failed -= this.ProfileRequestCodeFailedHandler;
 
             // Kept in a field so the state can be handed to step 2 from the dispatched callback.
             this.registrationState = d.Data;

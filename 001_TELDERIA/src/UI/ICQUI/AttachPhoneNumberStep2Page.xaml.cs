@@ -135,7 +135,7 @@ namespace TELDERIA.UI
 
             // Subscribed per tap and removed only when a matching result arrives, so repeated taps
             // add extra subscriptions.
-            AttachPhoneNumberStep2Page.profile.attachPhoneNumberResult += this.AttachPhoneResultHandler;
+            AttachPhoneNumberStep2Page.profile.PhoneNumberAttached += this.AttachPhoneResultHandler;
             AttachPhoneNumberStep2Page.profile.attachPhoneNumber(AttachPhoneNumberStep2Page.phoneRegistrationState, this.SmsCode.Text);
         }
 
@@ -153,7 +153,7 @@ namespace TELDERIA.UI
                 return;
             }
 
-            AttachPhoneNumberStep2Page.profile.attachPhoneNumberResult -= this.AttachPhoneResultHandler;
+            AttachPhoneNumberStep2Page.profile.PhoneNumberAttached -= this.AttachPhoneResultHandler;
 
             this.Dispatcher.BeginInvoke(() =>
             {
@@ -192,11 +192,11 @@ namespace TELDERIA.UI
 
             this.ApplicationBar.IsVisible = false;
 
-            WimPhoneRegistration.phoneRegistrationFailed += this.ProfileRequestCodeFailedHandler;
-            WimPhoneRegistration.phoneRegistrationState += this.ProfileRequestCodeHandler;
+            PhoneRegistrationController.Failed += this.ProfileRequestCodeFailedHandler;
+            PhoneRegistrationController.SmsRequested += this.ProfileRequestCodeHandler;
             // A resend reuses the country code and number stored in the state from the earlier
             // request.
-            WimPhoneRegistration.requestAttachPhoneNumberSms(AttachPhoneNumberStep2Page.phoneRegistrationState.CountryCode, AttachPhoneNumberStep2Page.phoneRegistrationState.PhoneNumber);
+            PhoneRegistrationController.RegisterPhone(AttachPhoneNumberStep2Page.phoneRegistrationState.CountryCode, AttachPhoneNumberStep2Page.phoneRegistrationState.PhoneNumber);
         }
 
         /// <summary>
@@ -206,8 +206,8 @@ namespace TELDERIA.UI
         /// <param name="d">d</param>
         private void ProfileRequestCodeFailedHandler(object a, DataEventArgs<string> d)
         {
-            WimPhoneRegistration.phoneRegistrationFailed -= this.ProfileRequestCodeFailedHandler;
-            WimPhoneRegistration.phoneRegistrationState -= this.ProfileRequestCodeHandler;
+            PhoneRegistrationController.Failed -= this.ProfileRequestCodeFailedHandler;
+            PhoneRegistrationController.SmsRequested -= this.ProfileRequestCodeHandler;
 
             Helper.NotificationManager.ShowError(d.Data, UI.ErrorMessageHeader);
 
@@ -228,8 +228,8 @@ namespace TELDERIA.UI
         /// <param name="d">d</param>
         private void ProfileRequestCodeHandler(object a, DataEventArgs<PhoneRegistrationState> d)
         {
-            WimPhoneRegistration.phoneRegistrationState -= this.ProfileRequestCodeHandler;
-            WimPhoneRegistration.phoneRegistrationFailed -= this.ProfileRequestCodeFailedHandler;
+            PhoneRegistrationController.SmsRequested -= this.ProfileRequestCodeHandler;
+            PhoneRegistrationController.Failed -= this.ProfileRequestCodeFailedHandler;
 
             this.Dispatcher.BeginInvoke(() =>
             {

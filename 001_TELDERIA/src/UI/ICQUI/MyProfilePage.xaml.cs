@@ -76,6 +76,11 @@ namespace TELDERIA.UI
             });
         }
 
+        private void ReplaceAccount_Click(object sender, EventArgs e)
+        {
+            Helper.Navigate.ShowReplaceAccount(this, profile);
+        }
+
         private void Save_Click(object sender, EventArgs e)
         {
             Saving.Visibility = Visibility.Visible;

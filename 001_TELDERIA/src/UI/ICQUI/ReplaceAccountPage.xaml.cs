@@ -91,7 +91,7 @@ namespace TELDERIA.UI.ICQUI
                                             TELDERIA.Data.AppData.Instance.Profiles.Remove(_Profile);
                                         }
                                         TELDERIA.Data.AppData.Instance.Profiles.Add(profile);
-                                        AppData.save(AppDataElement.Profiles);
+                                        AppData.SaveAppState(AppDataElement.Profiles, null);
                                     }
                                     catch (ArgumentOutOfRangeException) { }
 

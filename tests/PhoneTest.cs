@@ -1,0 +1,85 @@
+using System;
+using TELDERIA.Stubs.Servers;
+using TELDERIA.UI;
+using Xunit;
+
+namespace Tests
+{
+    // WIM by phone on the device: sign-in with the SMS code, a phone attached to an account, an account made for a
+    // phone replaced by an existing one.
+    public class PhoneTest : IDisposable
+    {
+        readonly ReplacementServers servers = ReplacementServers.Start();
+        readonly Device device;
+
+        public PhoneTest()
+        {
+            servers.Wim.MaxHoldMilliseconds = 1000;
+            device = new Device(servers);
+            device.SkipTutorial();
+        }
+
+        public void Dispose()
+        {
+            device.Dispose();
+            servers.Dispose();
+        }
+
+        // The number (the device's country is the United States, +1) gets its code; the code signs in to the
+        // account made for it, which is asked for a name.
+        void SignInByPhone(string number)
+        {
+            device.Send("tap ICQ", "type PhoneNumber " + number, "tap Continue");
+            device.Expect("Waiting for the SMS code sent to +1" + number);
+            device.Send("type SmsCode " + servers.Wim.GetSmsCode("1" + number), "tap Continue");
+            device.Expect("== /Core;component/UI/IcqUI/AskNamePage.xaml");
+            device.Send("type textBox1 Pat", "type textBox2 Lee", "tap continue");
+            device.Expect("pivot: <Pat Lee>");
+        }
+
+        [Fact]
+        public void AWrongCodeIsRefusedAndTheRightOneSignsInToANewAccountThatIsAskedItsName()
+        {
+            device.Send("tap ICQ", "type PhoneNumber 5551234567", "tap Continue");
+            device.Expect("Waiting for the SMS code sent to +15551234567");
+            string code = servers.Wim.GetSmsCode("15551234567");
+            device.Send("type SmsCode " + (code == "111111" ? "222222" : "111111"), "tap Continue");
+            device.Expect("[message box] Agent: Incorrect SMS code.");
+            device.Expect("== /Core;component/UI/ICQUI/WimPhoneAuthStep1Page.xaml");
+            device.Send("back");
+            SignInByPhone("5551234567");
+        }
+
+        [Fact]
+        public void APhoneIsAttachedToASignedInAccountWithItsCode()
+        {
+            device.SignInWim("ann@mail.test", "a-pass");
+            device.Send("tap search", "tap sync phone contacts");
+            device.Expect("== /Core;component/UI/IcqUI/AttachPhoneNumberStep1Page.xaml");
+            device.Send("type PhoneNumber 5550001111", "tap Continue");
+            device.Expect("Waiting for the SMS code sent to +15550001111");
+            device.Send("type SmsCode " + servers.Wim.GetSmsCode("15550001111"), "tap Continue");
+            device.Expect("[message box] Agent: Phone number 15550001111 is now attached to ann@mail.test.");
+            Assert.Equal("15550001111", servers.Wim.GetPhone("ann@mail.test"));
+        }
+
+        [Fact]
+        public void AnAccountMadeForAPhoneIsReplacedByAnExistingOneThatTakesThePhone()
+        {
+            SignInByPhone("5559876543");
+            device.Send("tap button1", "tap settings", "tap profiles", "tap Pat Lee", "tap replace account");
+            device.Expect("== /Core;component/UI/ICQUI/ReplaceAccountPage.xaml");
+            device.Send("type textBox1 ann@mail.test", "type passwordBox1 a-pass", "tap Continue");
+            device.Expect("pivot: <ann@mail.test>");
+            Assert.Equal("15559876543", servers.Wim.GetPhone("ann@mail.test"));
+        }
+
+        [Fact]
+        public void NumbersOfMoreThanNineDigitsGetTheInternationalPlus()
+        {
+            Assert.Equal("+79001234567", Helper.NormalizePhoneNumber(" 79001234567 "));
+            Assert.Equal("+79001234567", Helper.NormalizePhoneNumber("+79001234567"));
+            Assert.Equal("123-45-67", Helper.NormalizePhoneNumber("123-45-67"));
+        }
+    }
+}

@@ -1,12 +1,15 @@
 using System;
+using TELDERIA.Server;
+using TELDERIA.Server.Torvono;
 using TELDERIA.Stubs.Servers;
 using TELDERIA.UI;
 using Xunit;
+using static Tests.Phone;
 
 namespace Tests
 {
-    // WIM by phone on the device: sign-in with the SMS code, a phone attached to an account, an account made for a
-    // phone replaced by an existing one.
+    // Registration and phones on the device: WIM sign-in with the SMS code, a phone attached to an account, an account
+    // made for a phone replaced by an existing one; a Torvono account registered.
     public class PhoneTest : IDisposable
     {
         readonly ReplacementServers servers = ReplacementServers.Start();
@@ -21,6 +24,7 @@ namespace Tests
 
         public void Dispose()
         {
+            SignOut();
             device.Dispose();
             servers.Dispose();
         }
@@ -72,6 +76,33 @@ namespace Tests
             device.Send("type textBox1 ann@mail.test", "type passwordBox1 a-pass", "tap Continue");
             device.Expect("pivot: <ann@mail.test>");
             Assert.Equal("15559876543", servers.Wim.GetPhone("ann@mail.test"));
+        }
+
+        [Fact]
+        public void ATorvonoAccountIsRegisteredWithThePhonesCodeOnceItsNameIsFreeAndSignsIn()
+        {
+            Environment.SetEnvironmentVariable("TORVONO_SERVER", "127.0.0.1:" + servers.TorvonoPort);
+            var bob = new TorvonoProfile { Login = "bob@mbox.example", Password = "b-pass" };
+            Online(bob);
+            WaitFor(() => bob.State == ClientState.Online);
+            var torvono = (TorvonoServer)servers.Torvono;
+
+            device.Send("tap Agent", "tap register a new account", "type textBox1 bob", "tap Next");
+            foreach (string name in new[] { "bob", "zoe" })
+            {
+                device.Send("type passwordBox z-pass", "type textBox1 +15550002222", "tap Next");
+                device.Expect("> tap Next");
+                device.Expect("== /Core;component/UI/AgentUI/AgentRegStep3aPage.xaml");
+                device.Send("type textBox1 " + torvono.SignupCodeOf("+15550002222"), "tap done");
+                if (name == "zoe")
+                    break;
+                device.Expect("[message box] The name bob@mbox.example is taken.");
+                device.Send("back", "back", "type textBox1 zoe", "tap Next");
+            }
+            device.Expect("[textBox1: zoe@mbox.example]");
+            device.Send("tap Done");
+            device.Expect("pivot: <zoe@mbox.example>");
+            Assert.Equal("z-pass", torvono.PasswordOf("zoe@mbox.example"));
         }
 
         [Fact]

@@ -79,6 +79,7 @@ namespace TELDERIA.Stubs.Servers
                 servers.torvono = Activator.CreateInstance(type, torvonoPort);
                 type.GetMethod("Start", Type.EmptyTypes).Invoke(servers.torvono, null);
                 servers.TorvonoPort = (int)type.GetProperty("Port").GetValue(servers.torvono);
+                servers.http.AddHandler(((TorvonoServer)servers.torvono).HandleSignupAsync);
             }
             return servers;
         }

@@ -59,6 +59,9 @@ namespace TELDERIA.Stubs.Servers
 
         private readonly object gate = new object();
         private readonly Dictionary<string, Account> accounts = new Dictionary<string, Account>(StringComparer.OrdinalIgnoreCase);
+        // The codes the signup service "texted", by phone.
+        private readonly Dictionary<string, string> signupCodes = new Dictionary<string, string>();
+        private readonly Random random = new Random();
         private readonly TcpListener listener;
         private uint nextMessageId;
 
@@ -100,6 +103,63 @@ namespace TELDERIA.Stubs.Servers
                 {
                     a.Session?.Client.Close();
                 }
+            }
+        }
+
+        // The portal's signup form (/cgi-bin/signup on the HTTP port): action=sms texts a code to the phone (printed and
+        // kept); action=register makes the account from the form when its name is free and its phone code or its secret
+        // question and answer are given. The answer is "OK" or what is wrong.
+        public Task<HttpResponse> HandleSignupAsync(HttpRequest r)
+        {
+            if (r.Path != "/cgi-bin/signup")
+                return Task.FromResult<HttpResponse>(null);
+            string login = r["login"] ?? "", domain = r["domain"] ?? "", phone = r["phone"] ?? "", answer = "OK";
+            lock (gate)
+            {
+                Account a;
+                string code;
+                if (r["action"] == "sms")
+                {
+                    if (phone.Length == 0)
+                        answer = "Enter a phone number.";
+                    else
+                    {
+                        signupCodes[phone] = code = random.Next(100000, 1000000).ToString();
+                        Console.WriteLine("SMS to {0}: code {1}", phone, code);
+                    }
+                }
+                else if (login.Length == 0 || domain.Length == 0)
+                    answer = "Enter a name for the mailbox.";
+                else if (accounts.TryGetValue(login + "@" + domain, out a) && a.Password != null)
+                    answer = "The name " + login + "@" + domain + " is taken.";
+                else if (string.IsNullOrEmpty(r["password"]))
+                    answer = "Enter a password.";
+                else if (r["code"] != null ? !signupCodes.TryGetValue(phone, out code) || code != r["code"] : string.IsNullOrEmpty(r["question"]) || string.IsNullOrEmpty(r["answer"]))
+                    answer = r["code"] != null ? "Wrong code." : "Choose a secret question and give its answer.";
+                else
+                {
+                    a = Get(login + "@" + domain);
+                    a.Password = r["password"];
+                    a.Profile["Username"] = login;
+                    a.Profile["Domain"] = domain;
+                    a.Profile["FirstName"] = r["first_name"] ?? "";
+                    a.Profile["LastName"] = r["last_name"] ?? "";
+                    a.Profile["Sex"] = r["sex"] ?? "";
+                    a.Profile["Birthday"] = r["birthday"] ?? "";
+                    a.Profile["Phone"] = phone;
+                    signupCodes.Remove(phone);
+                }
+            }
+            return Task.FromResult(HttpResponse.Text(200, answer));
+        }
+
+        // The code the signup service last texted to the phone.
+        public string SignupCodeOf(string phone)
+        {
+            lock (gate)
+            {
+                string code;
+                return signupCodes.TryGetValue(phone, out code) ? code : null;
             }
         }
 

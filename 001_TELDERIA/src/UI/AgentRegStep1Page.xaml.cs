@@ -1,8 +1,10 @@
+using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using Microsoft.Phone.Controls;
 using TELDERIA.Debug;
 using TELDERIA.Server;
+using TELDERIA.Server.Torvono;
 
 namespace TELDERIA.UI
 {
@@ -16,6 +18,9 @@ namespace TELDERIA.UI
 		public AgentRegStep1Page()
 		{
 			InitializeComponent();
+			// The sign-in page's mail domains; the genders as the profile's Sex numbers them (1, 2).
+			Domain.ItemsSource = AuthPage.suggests;
+			Gender.ItemsSource = new[] { Localization.UI.Agent_ExInfo_Gender_Male, Localization.UI.Agent_ExInfo_Gender_Female };
 		}
 
 		private void ListPicker_Tap(object sender, System.Windows.Input.GestureEventArgs e)
@@ -30,6 +35,13 @@ namespace TELDERIA.UI
 
 		private void Next_Tap(object sender, System.Windows.Input.GestureEventArgs e)
 		{
+			Dictionary<string, string> form = ((TorvonoProfile)Profile).RegistrationForm;
+			form["login"] = textBox1.Text.Trim();
+			form["domain"] = (string)Domain.SelectedItem;
+			form["first_name"] = textBoxFirName.Text;
+			form["last_name"] = textBoxSurName.Text;
+			form["sex"] = (Gender.SelectedIndex + 1).ToString();
+			form["birthday"] = dateBirthday.Value.HasValue ? dateBirthday.Value.Value.ToString("yyyy-MM-dd") : "";
 			// 1u selects the step after this page in the registration flow.
 			Helper.Navigate.RegisterNewAccount(this, Profile, 1u);
 		}

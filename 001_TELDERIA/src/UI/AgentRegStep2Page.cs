@@ -49,13 +49,25 @@ namespace TELDERIA.UI {
 
         private void Next_Tap(object sender, global::System.Windows.Input.GestureEventArgs e)
         {
-            // Passes the same profile on with step 2, while the secret-question tap uses step 3,
-            // so the step number alone picks the next page.
-            Helper.Navigate.RegisterNewAccount(this, Profile, 2);
+            var profile = (TELDERIA.Server.Torvono.TorvonoProfile)Profile;
+            profile.RegistrationForm["password"] = passwordBox.Text;
+            profile.RegistrationForm["phone"] = textBox1.Text.Trim();
+            // The code is texted to the phone before its page opens. Passes the same profile on with step 2, while
+            // the secret-question tap uses step 3, so the step number alone picks the next page.
+            profile.SendRegistration("sms", refused =>
+            {
+                if (refused != null)
+                    global::System.Windows.MessageBox.Show(refused);
+                else
+                    Helper.Navigate.RegisterNewAccount(this, Profile, 2);
+            });
         }
 
         private void SecretQuestion_Tap(object sender, global::System.Windows.Input.GestureEventArgs e)
         {
+            var form = ((TELDERIA.Server.Torvono.TorvonoProfile)Profile).RegistrationForm;
+            form["password"] = passwordBox.Text;
+            form.Remove("phone");
             // Same call as Next with step 3.
             Helper.Navigate.RegisterNewAccount(this, Profile, 3);
         }

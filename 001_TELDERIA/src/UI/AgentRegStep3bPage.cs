@@ -95,6 +95,24 @@ namespace TELDERIA.UI {
 
         private void Done_Tap(object sender, global::System.Windows.Input.GestureEventArgs e)
         {
+            var profile = (TELDERIA.Server.Torvono.TorvonoProfile)Profile;
+            var question = (global::Microsoft.Phone.Controls.ListPickerItem)Questions.SelectedItem;
+            profile.RegistrationForm["question"] = question.Tag as string == "1" ? textBoxQuestion.Text : (string)question.Content;
+            profile.RegistrationForm["answer"] = textBoxAnswer.Text;
+            profile.RegistrationForm.Remove("code");
+            profile.SendRegistration("register", refused => Registered(this, profile, refused));
+        }
+
+        /// <summary>
+        /// The account is made: the sign-in page opens with its login and password, to sign in as after typing
+        /// them there. A refusal is shown.
+        /// </summary>
+        internal static void Registered(global::Microsoft.Phone.Controls.PhoneApplicationPage page, TELDERIA.Server.Torvono.TorvonoProfile profile, string refused)
+        {
+            if (refused != null)
+                global::System.Windows.MessageBox.Show(refused);
+            else
+                Helper.Navigate.Auth(page, profile, true, false);
         }
 
         /// <summary>

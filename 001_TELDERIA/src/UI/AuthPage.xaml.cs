@@ -36,7 +36,7 @@ namespace TELDERIA.UI
         /// </summary>
         public static readonly LinkedList<Params> PageParams = new LinkedList<Params>();
 
-        static string[] suggests = new string[] { "mbox.example", "ibox.example", "bbox.example", "lbox.example", "corp.mbox.example" };
+        internal static string[] suggests = new string[] { "mbox.example", "ibox.example", "bbox.example", "lbox.example", "corp.mbox.example" };
 
         ProfileBase profile;
         bool connectSucceed;

@@ -752,11 +752,21 @@ namespace TELDERIA.UI
                 }
             }
 
+            // The registration steps by page: 0 the mailbox and the names, 1 the password and the phone, 2 the code
+            // texted to it, 3 a secret question instead. The form goes to the portal's signup service
+            // (TorvonoProfile.SendRegistration).
+            static readonly Uri[] PAGE_REGISTRATION = {
+                new Uri("/Core;component/UI/AgentRegStep1Page.xaml", UriKind.Relative),
+                new Uri("/Core;component/UI/AgentUI/AgentRegStep2Page.xaml", UriKind.Relative),
+                new Uri("/Core;component/UI/AgentUI/AgentRegStep3aPage.xaml", UriKind.Relative),
+                new Uri("/Core;component/UI/AgentUI/AgentRegStep3bPage.xaml", UriKind.Relative) };
+
             public static void RegisterNewAccount(PhoneApplicationPage sending, ProfileBase protocol, uint page = 0)
             {
                 if (protocol is TorvonoProfile)
                 {
-                    OpenBrowser(sending, "http://m.portal.example/cgi-bin/signup");
+                    AgentRegStep1Page.Profile = AgentRegStep2Page.Profile = MobileAgent.UI.AgentRegStep3aPage.Profile = AgentRegStep3bPage.Profile = protocol;
+                    NavigateTo(sending, PAGE_REGISTRATION[page]);
                 }
                 else return;
             }

@@ -11,8 +11,8 @@ namespace MobileAgent.UI
     using System.Windows.Media.Animation;
     
     /// <summary>
-    /// Page for entering the code from a registration SMS; the Done and send-again tap handlers do
-    /// nothing.
+    /// Page for entering the code from a registration SMS: Done sends the form with it, send again has
+    /// another code texted.
     /// </summary>
     public class AgentRegStep3aPage : PhoneApplicationPage
     {
@@ -53,10 +53,18 @@ namespace MobileAgent.UI
         
         private void Done_Tap(object sender, System.Windows.Input.GestureEventArgs e)
         {
+            var profile = (TELDERIA.Server.Torvono.TorvonoProfile)Profile;
+            profile.RegistrationForm["code"] = this.textBox1.Text.Trim();
+            profile.SendRegistration("register", refused => TELDERIA.UI.AgentRegStep3bPage.Registered(this, profile, refused));
         }
         
         private void SendAgain_Tap(object sender, System.Windows.Input.GestureEventArgs e)
         {
+            ((TELDERIA.Server.Torvono.TorvonoProfile)Profile).SendRegistration("sms", refused =>
+            {
+                if (refused != null)
+                    MessageBox.Show(refused);
+            });
         }
         
         [System.Diagnostics.DebuggerNonUserCodeAttribute()]

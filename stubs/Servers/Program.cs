@@ -24,9 +24,19 @@ namespace TELDERIA.Stubs.Servers
                 Console.WriteLine("HTTP and proxy: 127.0.0.1:{0} (set http_proxy and https_proxy to {1})", servers.HttpPort, servers.ProxyUrl);
                 Console.WriteLine(servers.TorvonoPort != 0 ? "Torvono: 127.0.0.1:" + servers.TorvonoPort + " (TORVONO_SERVER=127.0.0.1:" + servers.TorvonoPort + ")" : "Torvono: not built in");
                 Console.WriteLine("Certificate thumbprint: {0}", servers.CertificateThumbprint);
-                Console.WriteLine("Ctrl+C stops.");
+                Console.WriteLine("Ctrl+C stops. A line \"letter <login> <from> <subject>\" delivers a letter to a Torvono mailbox.");
                 ManualResetEvent stop = new ManualResetEvent(false);
                 Console.CancelKeyPress += (s, e) => { e.Cancel = true; stop.Set(); };
+                new Thread(() =>
+                {
+                    string line;
+                    while ((line = Console.ReadLine()) != null)
+                    {
+                        string[] parts = line.Split(new[] { ' ' }, 4);
+                        if (parts.Length == 4 && parts[0] == "letter" && servers.Torvono is TorvonoServer)
+                            ((TorvonoServer)servers.Torvono).DeliverLetter(parts[1], parts[2], parts[3]);
+                    }
+                }) { IsBackground = true }.Start();
                 stop.WaitOne();
             }
             return 0;

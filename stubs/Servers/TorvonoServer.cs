@@ -16,7 +16,7 @@ namespace TELDERIA.Stubs.Servers
             AUTHORIZE_ACK = 0x1021, CHANGE_STATUS = 0x1022, CONTACT_LIST2 = 0x1037, LOGIN3 = 0x1078, ADD_CONTACT = 0x1019,
             ADD_CONTACT_ACK = 0x101A, MODIFY_CONTACT = 0x101B, MODIFY_CONTACT_ACK = 0x101c, GET_MPOP_SESSION = 0x1024,
             GET_MPOP_SESSION_ACK = 0x1025, ANKETA_INFO = 0x1028, WP_REQUEST = 0x1029, USER_BLOG_STATUS = 0x1063,
-            CHANGE_USER_BLOG_STATUS = 0x1064;
+            CHANGE_USER_BLOG_STATUS = 0x1064, MAILBOX_STATUS = 0x1033, MAILBOX_STATUS_2 = 0x1048;
         private const uint PingPeriod = 30, Offline = 0, Online = 1, Invisible = 0x80000000;
         private const uint FlagOffline = 0x1, FlagNoRecv = 0x4, FlagAuthorize = 0x8, FlagNotify = 0x400, FlagMulticast = 0x1000;
         private const uint NotAuthorized = 0x1, ListInvisible = 0x4, ListVisible = 0x8, ListIgnore = 0x10, Removed = 0x100, GroupFlag = 0x200;
@@ -41,6 +41,8 @@ namespace TELDERIA.Stubs.Servers
             public List<Entry> Contacts = new List<Entry>();
             public Dictionary<string, string> Profile = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
             public ulong BlogId;
+            // Letters come to the mailbox unread (the mailbox itself is web mail, not served here).
+            public uint Unread;
             public uint BlogTime;
             public string BlogText = "";
             public List<byte[]> Held = new List<byte[]>();
@@ -151,6 +153,26 @@ namespace TELDERIA.Stubs.Servers
                 }
             }
             return Task.FromResult(HttpResponse.Text(200, answer));
+        }
+
+        // A letter "arrives" for the account (printed): a signed-in account is told at once (MAILBOX_STATUS_2:
+        // "UL unread | LPSA from | LPSA subject | UIDL folder", the inbox being folder 0), others at their next sign-in.
+        public void DeliverLetter(string login, string from, string subject)
+        {
+            lock (gate)
+            {
+                Account a = Get(login);
+                a.Unread++;
+                Console.WriteLine("Letter to {0} from {1}: {2}", login, from, subject);
+                if (a.Session != null)
+                    Send(a.Session, 0, MAILBOX_STATUS_2, Body(w =>
+                    {
+                        w.Write(a.Unread);
+                        Lps(w, Encoding.UTF8.GetBytes(from));
+                        Lps(w, Encoding.UTF8.GetBytes(subject));
+                        w.Write(0UL);
+                    }));
+            }
         }
 
         // The code the signup service last texted to the phone.
@@ -404,6 +426,8 @@ namespace TELDERIA.Stubs.Servers
                 a.Status |= Online;
             }
             Send(s, seq, LOGIN_ACK, new byte[0]);
+            if (a.Unread > 0)
+                Send(s, 0, MAILBOX_STATUS, Body(w => w.Write(a.Unread)));
             Send(s, 0, CONTACT_LIST2, ContactList(a));
             if (a.BlogId > 0)
             {

@@ -77,7 +77,7 @@ namespace TELDERIA.Data
             Flags = SettingsFlags.SaveHistory | SettingsFlags.LaunchPassEnabled
                     | SettingsFlags.AnimateSmiles | SettingsFlags.ShowOffline
                     | SettingsFlags.ShowAvatars | SettingsFlags.ShowGroups
-                    | SettingsFlags.SoundOn | SettingsFlags.VibrationOn;
+                    | SettingsFlags.SoundOn | SettingsFlags.VibrationOn | SettingsFlags.NewMailOn;
 
             LaunchPassword = "";
 
@@ -264,6 +264,19 @@ namespace TELDERIA.Data
                     Flags = Flags | SettingsFlags.SoundOn;
                 else
                     Flags = Flags & ~SettingsFlags.SoundOn;
+            }
+        }
+
+        // New mail notifications flag.
+        public bool NewMailOn
+        {
+            get { return (Flags & SettingsFlags.NewMailOn) == SettingsFlags.NewMailOn; }
+            set
+            {
+                if (value)
+                    Flags = Flags | SettingsFlags.NewMailOn;
+                else
+                    Flags = Flags & ~SettingsFlags.NewMailOn;
             }
         }
 
@@ -598,7 +611,10 @@ namespace TELDERIA.Data
             PushNotificationsHasValue = 1 << 12,
 
             // Private mode
-            PrivateModeOn = 1 << 13
+            PrivateModeOn = 1 << 13,
+
+            // New mail notifications on?
+            NewMailOn = 1 << 15
         }
 
         #endregion

@@ -1314,6 +1314,22 @@ namespace TELDERIA.Server.Torvono
                         OnUserInfo(status == (uint)TORVONO_CS_GET_MPOP_SESSION_ACK_STATUS.Success ? mpop : null);
                         break;
                     }
+                case TorvonoPacketType.TORVONO_CS_MAILBOX_STATUS:
+                    {
+                        // "UL unread": the letters the mailbox has unread, told at sign-in.
+                        uint unread = packet.ReadUL();
+                        if (unread > 0 && AppData.Instance.Settings.NewMailOn)
+                            UI.Helper.NotificationManager.ShowNewMail(this, Login, unread.ToString(), Uri_pda.Another_folder);
+                        break;
+                    }
+                case TorvonoPacketType.TORVONO_CS_MAILBOX_STATUS_2:
+                    {
+                        // A letter has come: "UL unread | LPSA from | LPSA subject | UIDL folder", read by cj.
+                        cj letter = new cj(packet, this);
+                        if (AppData.Instance.Settings.NewMailOn)
+                            UI.Helper.NotificationManager.ShowNewMail(this, letter.bhs, letter.bht, letter.bhu);
+                        break;
+                    }
                 case TorvonoPacketType.TORVONO_CS_AUTHORIZE_ACK:
                     {
                         torvonoContact contact = GetContactById(packet.ReadLPSA(), false) as torvonoContact;

@@ -27,6 +27,7 @@ namespace TELDERIA.UI.Settings
         {
             toggleBtnSounds.IsChecked = AppData.Instance.Settings.SoundOn;
             toggleBtnVibro.IsChecked = AppData.Instance.Settings.VibrationOn;
+            checkBoxNewMail.IsChecked = AppData.Instance.Settings.NewMailOn;
             toggleBtnPush.IsChecked = AppData.Instance.Settings.PushNotificationsOn;
             prevVal = AppData.Instance.Settings.PrivateModeOn;
             toggleBtnPrivate.IsChecked = (prevVal && AppData.Instance.Settings.PushNotificationsOn);
@@ -38,6 +39,7 @@ namespace TELDERIA.UI.Settings
         {
             AppData.Instance.Settings.SoundOn = (bool)toggleBtnSounds.IsChecked;
             AppData.Instance.Settings.VibrationOn = (bool)toggleBtnVibro.IsChecked;
+            AppData.Instance.Settings.NewMailOn = checkBoxNewMail.IsChecked == true;
             AppData.Instance.Settings.PushNotificationsOn = (bool)toggleBtnPush.IsChecked;
             AppData.Instance.Settings.PrivateModeOn = (AppData.Instance.Settings.PushNotificationsOn ? (bool)toggleBtnPrivate.IsChecked : prevVal);
             AppData.SaveAppState(AppDataElement.Settings);

@@ -801,6 +801,8 @@ namespace TELDERIA
                     {
                         using (IsolatedStorageFile iso = IsolatedStorageFile.GetUserStoreForApplication())
                         {
+                            // ImageCache makes the folder when it first keeps an avatar; a file can come first.
+                            iso.CreateDirectory(ImageCache.PATH);
                             using (var dest = iso.CreateFile(path))
                             {
                                 Int32 r = 0;
@@ -887,6 +889,8 @@ namespace TELDERIA
                     {
                         using (IsolatedStorageFile iso = IsolatedStorageFile.GetUserStoreForApplication())
                         {
+                            // ImageCache makes the folder when it first keeps an avatar; a file can come first.
+                            iso.CreateDirectory(ImageCache.PATH);
                             using (var dest = iso.CreateFile(path))
                             {
                                 var done = new ManualResetEvent(false);
@@ -895,6 +899,7 @@ namespace TELDERIA
                                 var buffer = new MemoryStream(FileSize);
 
                                 src.CopyTo(buffer);
+                                buffer.Position = 0;
 
                                 // BitmapImage can only be created on the UI thread, so the
                                 // thumbnail is made through the dispatcher. This thread blocks

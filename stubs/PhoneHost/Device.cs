@@ -252,6 +252,14 @@ namespace TELDERIA.Stubs.PhoneHost
                 all.Add(t);
                 return;
             }
+            // A picture that answers a tap (a file in the chat) is shown as one.
+            Image image = e as Image;
+            if (image != null && image.HasTap)
+            {
+                t.Text = t.Line = "[picture]";
+                all.Add(t);
+                return;
+            }
             TextBlock tb = e as TextBlock;
             if (tb != null)
             {

@@ -31,6 +31,8 @@ namespace TELDERIA.Stubs.Servers
 
         public WimServer Wim { get; private set; }
 
+        public FilesServer Files { get; private set; }
+
         // The TorvonoServer instance, when that type is in this assembly.
         public object Torvono
         {
@@ -68,7 +70,10 @@ namespace TELDERIA.Stubs.Servers
             servers.Certificate = HttpProxyServer.CreateCertificate();
             servers.Wim = new WimServer();
             servers.http = new HttpProxyServer(httpPort, servers.Certificate) { Log = log };
+            servers.Files = new FilesServer();
+            servers.Wim.FileInfo = servers.Files.Describe;
             servers.http.AddHandler(servers.Wim.HandleAsync);
+            servers.http.AddHandler(servers.Files.HandleAsync);
             servers.http.AddHandler(new CookieServer(servers).HandleAsync);
             servers.http.Start();
 

@@ -31,6 +31,9 @@ namespace TELDERIA.Stubs.Servers
 
         public TextWriter Log { get; set; }
 
+        // The files service's description of a stored file by its link id (null when none), for file IMs.
+        public Func<string, JsonObject> FileInfo;
+
         private sealed class Account
         {
             public string Login;
@@ -452,16 +455,17 @@ namespace TELDERIA.Stubs.Servers
                 return Json(Reply(400, "Missing t"));
             Account to = Get(r["t"]);
             string message = r["message"];
-            if (message == null)
-                // A file reference (file=) belongs to the files server; only text is delivered here.
-                return Ok(new JsonObject { ["msgId"] = NewId() });
+            // A file (file=<link id>,storage=...) goes to the contact as the files service describes it.
+            JsonObject file = r["file"] == null || FileInfo == null ? null : FileInfo(r["file"].Split(',')[0]);
+            if (message == null && file == null)
+                return Json(Reply(400, "Missing message"));
             if (to.Sessions.Count > 0)
             {
                 Buddy b = FindBuddy(to, me.Login);
-                Push(to, "im", new JsonObject { ["source"] = Contact(me, b, false), ["message"] = message, ["timestamp"] = Now(), ["autoResponse"] = false });
+                Push(to, "im", new JsonObject { ["source"] = Contact(me, b, false), ["message"] = message ?? "", ["timestamp"] = Now(), ["autoResponse"] = false, ["files"] = file == null ? null : new JsonArray(file) });
             }
             else
-                PushOrHold(to, "offlineIM", new JsonObject { ["aimId"] = me.Login, ["message"] = message, ["timestamp"] = Now() });
+                PushOrHold(to, "offlineIM", new JsonObject { ["aimId"] = me.Login, ["message"] = message ?? "", ["timestamp"] = Now(), ["files"] = file == null ? null : new JsonArray(file) });
             return Ok(new JsonObject { ["msgId"] = NewId(), ["state"] = to.Sessions.Count > 0 ? "delivered" : "offline" });
         }
 

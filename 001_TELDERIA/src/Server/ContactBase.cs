@@ -245,7 +245,8 @@ namespace TELDERIA.Server
         /// </summary>
         public void OnMessageSent(InstantMessage im)
         {
-            if (im == null)
+            // An upload is in the history from its start: the message its link sends is not added again.
+            if (im == null || im.IsFileTransfer && History.SelectMany(g => g).Any(m => m.IsFileTransfer && m.IsOutgoing && m.Text == im.Text))
                 return;
             History.Add(im);
             UpdateInfo();

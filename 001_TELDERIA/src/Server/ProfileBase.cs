@@ -447,13 +447,15 @@ namespace TELDERIA.Server
         internal abstract void SendMessage(IEnumerable<ContactBase> dsts, string message);
 
         /// <summary>
-        /// Uploads the files; each upload sends its link as a message when it is done.
+        /// Uploads the files; each is in the chat from its start (the message's text is the upload's id, which
+        /// the chat shows with its progress), and sends its link as a message when it is done.
         /// </summary>
         internal void SendFile(ContactBase contact, string[] names, Stream[] streams)
         {
             for (int i = 0; i < names.Length && i < streams.Length; i++)
             {
                 var upload = FileUploader.Start(names[i], contact.Id, Login, streams[i].Length, this);
+                OnOutgoingMessage(new InstantMessage(contact, (IContactCommonInfo)this, DateTime.Now, upload.ID.ToString(), InstantMessageFlags.Outgoing | InstantMessageFlags.FileTransfer));
                 FileUploader.Finish(upload, streams[i]);
             }
         }

@@ -159,6 +159,12 @@ namespace TELDERIA.UI
             AppData.SendFiles(contact, files.Select(a => a.Name).ToArray(), files.Select(a => a.stream).ToArray());
         }
 
+        private void AttachButton_Click(object sender, EventArgs e)
+        {
+            if (CurrentContact != null)
+                Helper.Navigate.CollectTransferFiles(this, CurrentContact);
+        }
+
         private void SendButton_Click(object sender, EventArgs e)
         {
             ContactBase contact = CurrentContact;

@@ -873,6 +873,15 @@ namespace TELDERIA.UI
                 NavigateTo(sending, new Uri("/Core;component/UI/SelectCountryPage.xaml?showcodes=" + showcodes, UriKind.Relative));
             }
 
+            /// <summary>
+            /// The pictures to send to the contact; Done hands them to the chat (ChatPage.OnFilesSelected).
+            /// </summary>
+            internal static void CollectTransferFiles(PhoneApplicationPage sending, ContactBase contact)
+            {
+                CollectTransferFilesPage.Contact = contact;
+                NavigateTo(sending, PAGE_COLLECTTRANSFERFILES);
+            }
+
             internal static void IcqAskName(PhoneApplicationPage sending, WimProfile profile)
             {
                 AskNamePage.Profile = profile;

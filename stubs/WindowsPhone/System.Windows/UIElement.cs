@@ -47,6 +47,8 @@ namespace System.Windows
         public event RoutedEventHandler GotFocus;
         public event RoutedEventHandler LostFocus;
 
+        internal bool HasTap { get { return Tap != null; } }
+
         /// <summary>Device stand-in input: a tap here raises MouseLeftButtonDown, MouseLeftButtonUp and Tap, each bubbling up the tree until handled.</summary>
         public void RaiseTap()
         {

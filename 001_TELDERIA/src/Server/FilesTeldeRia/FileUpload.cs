@@ -45,7 +45,7 @@ namespace TELDERIA.Server.FilesTeldeRia
 
                 // The file name is escaped so that spaces and other reserved characters stay
                 // inside one path segment.
-                return String.Format("http://{0}/get/{1}/{2}", "files.example", ULinkID, Uri.EscapeDataString(FriendlyName));
+                return String.Format("http://{0}/get/{1}/{2}", "files.telderia", ULinkID, Uri.EscapeDataString(FriendlyName));
             }
         }        
         public FileUploadAccountType AccountType { get; set; }        
@@ -304,7 +304,7 @@ namespace TELDERIA.Server.FilesTeldeRia
 
             ContentCheckRetry++;            
 
-            var uri = String.Format("http://{0}/get/{1}/{2}", "files.example", ULinkID, Uri.EscapeDataString(FriendlyName));
+            var uri = String.Format("http://{0}/get/{1}/{2}", "files.telderia", ULinkID, Uri.EscapeDataString(FriendlyName));
             var request = WebRequest.CreateHttp(uri);
             request.Method = "HEAD";
 

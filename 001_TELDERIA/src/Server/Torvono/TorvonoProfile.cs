@@ -1578,9 +1578,19 @@ namespace TELDERIA.Server.Torvono
                 contact.AuthRequest = new IncomingAuthorizationNotification(AuthRequestText(text), true);
                 return;
             }
-            TorvonoInstantMessage im = new TorvonoInstantMessage(contact, contact, flags, DateTime.Now,
-                TorvonoInstantMessage.FormatSmilesFromTorvonoToMai(text.GetConditioned()), InstantMessageFlags.Incoming | InstantMessageFlags.Unread);
-            Deployment.Current.Dispatcher.BeginInvoke(() => OnIncomingMessage(im));
+            // A file's link goes to the chat as the file (fetched by the link), the rest as text, as WIM's messages do.
+            FileMessageFilter.ProcessMessage(TorvonoInstantMessage.FormatSmilesFromTorvonoToMai(text.GetConditioned()),
+                rest =>
+                {
+                    TorvonoInstantMessage im = new TorvonoInstantMessage(contact, contact, flags, DateTime.Now, rest, InstantMessageFlags.Incoming | InstantMessageFlags.Unread);
+                    Deployment.Current.Dispatcher.BeginInvoke(() => OnIncomingMessage(im));
+                },
+                link =>
+                {
+                    FileTransferCellViewModel.Send(this, contact, contact, link);
+                    InstantMessage notice = new InstantMessage(contact, contact, DateTime.Now, Localization.UI.IncomingImageNotification, InstantMessageFlags.Incoming | InstantMessageFlags.Unread | InstantMessageFlags.Delivered);
+                    Deployment.Current.Dispatcher.BeginInvoke(() => OnIncomingFile(notice));
+                });
         }
 
         /// <summary>
@@ -1655,11 +1665,11 @@ namespace TELDERIA.Server.Torvono
         }
 
         /// <summary>
-        /// An uploaded file goes out as its link; the local copy carries the link id, as WIM's.
+        /// An uploaded file goes out as its link; the local copy carries the upload's id, as WIM's.
         /// </summary>
         internal override InstantMessage SendMessage(ContactBase dst, FileUpload upload)
         {
-            return Post(dst, new cl(dst, upload.FriendlyLink, cl.cm.bhy), upload.ULinkID, InstantMessageFlags.FileTransfer);
+            return Post(dst, new cl(dst, upload.FriendlyLink, cl.cm.bhy), upload.ID.ToString(), InstantMessageFlags.FileTransfer);
         }
 
         internal override void SendMessage(IEnumerable<ContactBase> dsts, string message)

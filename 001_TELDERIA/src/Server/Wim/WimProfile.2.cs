@@ -454,7 +454,7 @@ namespace TELDERIA.Server.Wim
                         // dropped whenever files are present.
                         if (messageFile.MimeType.StartsWith("image/") || messageFile.MimeType.StartsWith("video/"))
                         {
-                            StatusPoster.PostFileMessage(Owner, contact, contact, messageFile.ThumbUrl, messageFile.Url,
+                            FileTransferCellViewModel.Receive(Owner, contact, contact, messageFile.ThumbUrl, messageFile.Url,
                                              messageFile.Name, messageFile.Size, messageFile.Id, messageFile.MimeType);
 
                             // Timestamp is in Unix seconds, corrected by Owner.DateTimeDelta.
@@ -481,7 +481,7 @@ namespace TELDERIA.Server.Wim
                         // notice.
                         if (messageFile.MimeType.StartsWith("image/") || messageFile.MimeType.StartsWith("video/"))
                         {
-                           StatusPoster.PostFileMessage(Owner, contact, contact, messageFile.ThumbUrl, messageFile.Url,
+                           FileTransferCellViewModel.Receive(Owner, contact, contact, messageFile.ThumbUrl, messageFile.Url,
                                              messageFile.Name, messageFile.Size, messageFile.Id, messageFile.MimeType);
 
                            Owner.OnIncomingFile(new InstantMessage(contact, contact, new DateTime(1970, 1, 1).AddSeconds(data.Timestamp + Owner.DateTimeDelta).ToLocalTime(), TELDERIA.Localization.UI.IncomingImageNotification, InstantMessageFlags.Incoming | InstantMessageFlags.Unread | InstantMessageFlags.Delivered));
@@ -560,7 +560,7 @@ namespace TELDERIA.Server.Wim
                     },
                     messageFromFile =>
                     {
-                        StatusPoster.PostUrlMessage(Owner, contact, contact, messageFromFile);
+                        FileTransferCellViewModel.Send(Owner, contact, contact, messageFromFile);
                         Owner.OnIncomingFile(new InstantMessage(contact, contact, messageDateTime, TELDERIA.Localization.UI.IncomingImageNotification, InstantMessageFlags.Incoming | InstantMessageFlags.Unread | InstantMessageFlags.Delivered));
                     });
                 }

@@ -472,21 +472,4 @@ namespace TELDERIA.Server.Wim
         }
     }
 
-    /// <summary>
-    /// Puts a received file into the contact's chat as a file-transfer line; the chat cell fetches it by its URL.
-    /// </summary>
-    internal static class StatusPoster
-    {
-        internal static void PostUrlMessage(ProfileBase profile, ContactBase contact, ContactBase sender, string url)
-        {
-            contact.History.Add(new InstantMessage(contact, sender, DateTime.Now, url,
-                InstantMessageFlags.Incoming | InstantMessageFlags.Delivered | InstantMessageFlags.FileTransfer));
-        }
-
-        internal static void PostFileMessage(ProfileBase profile, ContactBase contact, ContactBase sender, string thumbUrl, string url,
-            string name, int size, string id, string mimeType)
-        {
-            PostUrlMessage(profile, contact, sender, url);
-        }
-    }
 }

@@ -697,10 +697,10 @@ namespace TELDERIA.Server.Wim
 			sendImMethod.SendFile((WimContact)dst, upload);
             setTypingMethod.Execute(TypingStatus.None, dst.Id);
 
-			// For file sends, the message text is the upload's link id, flagged as a file
-			// transfer.
+			// For file sends, the message text is the upload's id (the chat finds the upload by
+			// it), flagged as a file transfer.
 			InstantMessage imessage = new InstantMessage(dst, this,
-				DateTime.Now, upload.ULinkID, InstantMessageFlags.Delivered | InstantMessageFlags.FileTransfer);
+				DateTime.Now, upload.ID.ToString(), InstantMessageFlags.Delivered | InstantMessageFlags.FileTransfer);
 			OnOutgoingMessage(imessage);
 
 			return imessage;

@@ -72,19 +72,45 @@ namespace Tests
             device.Expect("  - Caroline | Online");
         }
 
-        [Fact]
-        public void ARequestIsAnsweredOnItsPageFromTheBanner()
+        // carol asks ann, who answers from the banner; carol's answer to ann's own request then shows in the open chat.
+        [Theory]
+        [InlineData("ICQ", "mail.test")]
+        [InlineData("Agent", "mbox.example")]
+        public void ARequestIsAnsweredOnItsPageFromTheBanner(string type, string domain)
         {
-            device.SignInWim("ann@mail.test", "a-pass");
-            WimProfile carol = Carol();
-            WaitFor(() => carol.Groups.Count > 0);
-            carol.AddContact(carol.Groups[0], "ann@mail.test", null, "hi ann");
-            device.Expect("popup:\n  carol@mail.test\n  hi ann");
-            device.Send("tap carol@mail.test");
+            string annsLogin = "ann@" + domain, carolsLogin = "carol@" + domain;
+            device.SignIn(type, annsLogin, "a-pass");
+            ProfileBase carol = type == "ICQ" ? new WimProfile { Login = carolsLogin, Password = "c-pass" } : new TorvonoProfile { Login = carolsLogin, Password = "c-pass" };
+            Online(carol);
+            WaitFor(() => carol.State == ClientState.Online && carol.Groups.Count > 0);
+            carol.AddContact(carol.Groups[0], annsLogin, null, "hi ann");
+            device.Expect("popup:\n  " + carolsLogin + "\n  hi ann");
+            device.Send("tap " + carolsLogin);
             device.Expect("== /Core;component/UI/IncomingAuthRequestPage.xaml\nhi ann");
             device.Send("tap Accept");
             device.Expect("== /Core;component/UI/ChatPage.xaml");
-            WaitFor(() => carol.GetContactById("ann@mail.test").State == Statuses.ClientStatusGeneral.Online);
+            WaitFor(() => carol.GetContactById(annsLogin) != null && carol.GetContactById(annsLogin).State == Statuses.ClientStatusGeneral.Online);
+            WaitFor(() => carol.GetContactById(annsLogin).AuthRequest != null);
+            carol.AuthReply(carol.GetContactById(annsLogin), true);
+            device.Expect("  Online\n[MessageText: ]");
+        }
+
+        // The chat opened for a contact added from the Torvono search is the list's own, whose presence follows.
+        [Fact]
+        public void AContactAddedFromTheTorvonoSearchChatsWithItsPresence()
+        {
+            device.SignIn("Agent", "ann@mbox.example", "a-pass");
+            var carol = new TorvonoProfile { Login = "carol@mbox.example", Password = "c-pass" };
+            Online(carol);
+            WaitFor(() => carol.State == ClientState.Online && carol.Groups.Count > 0);
+            device.Send("tap search", "tap Search");
+            device.Expect("Invalid address");
+            device.Send("type UIN carol@mbox.example", "tap Search", "tap add", "type AuthRequest hi carol", "tap Add contact");
+            device.Expect("[message box] Contact added.");
+            WaitFor(() => carol.GetContactById("ann@mbox.example") != null && carol.GetContactById("ann@mbox.example").AuthRequest != null);
+            carol.AuthReply(carol.GetContactById("ann@mbox.example"), true);
+            device.Send("back", "back", "tap carol");
+            device.Expect("pivot: <carol>\n  Online");
         }
 
         [Fact]

@@ -151,7 +151,7 @@ namespace TELDERIA.Stubs.PhoneHost
             foreach (Target t in targets.Where(t => t.Line != null)) lines.Add(new string(' ', 2 * t.Depth) + t.Line);
             PhoneApplicationPage page = frame.Content as PhoneApplicationPage;
             IApplicationBar bar = page != null ? page.ApplicationBar : null;
-            if (bar != null && bar.IsVisible && !Popup.Open.Any())
+            if (bar != null && bar.IsVisible && !lines.Any(l => l.Trim() == "popup:"))
             {
                 lines.Add("app bar: " + string.Join(" ", bar.Buttons.OfType<ApplicationBarMenuItem>().Select(b => "(" + b.Text + ")")));
                 if (bar.IsMenuEnabled && bar.MenuItems.Count > 0) lines.Add("menu: " + string.Join(" ", bar.MenuItems.OfType<ApplicationBarMenuItem>().Select(b => "(" + b.Text + ")")));

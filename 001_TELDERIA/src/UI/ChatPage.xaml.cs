@@ -56,8 +56,12 @@ namespace TELDERIA.UI
                     if (profile != null)
                         contact = profile.GetContactById(src, true);
                 }
-                if (contact != null && !AppData.Instance.OpenChats.Contains(contact))
+                int open = contact == null ? -1 : AppData.Instance.OpenChats.IndexOf(contact);
+                if (contact != null && open < 0)
                     AppData.Instance.OpenChats.Add(contact);
+                // One opened from elsewhere (a search result) gives its place to the list's own contact.
+                else if (open >= 0 && !ReferenceEquals(AppData.Instance.OpenChats[open], contact))
+                    AppData.Instance.OpenChats[open] = contact;
             }
 
             FillPivot(contact);

@@ -1529,6 +1529,16 @@ namespace TELDERIA.Server.Torvono
                 if (group != null)
                     group.Contacts.Add(contact);
             }
+            // Contacts that now arrive in the list are taken out of "Not in list" and replaced app-wide, as WimProfile does.
+            lock (InternalSync)
+                foreach (ContactBase listed in groups.SelectMany(g => g.Contacts))
+                {
+                    ContactBase outside = m_NotInList == null ? null : m_NotInList.Contacts.FirstOrDefault(c => string.Equals(c.Id, listed.Id, StringComparison.OrdinalIgnoreCase));
+                    if (outside == null)
+                        continue;
+                    AppData.Instance.ReplaceContact(outside, listed);
+                    m_NotInList.Contacts.Remove(outside);
+                }
             OnContactListUpdated(groups, true);
         }
 
@@ -1560,7 +1570,7 @@ namespace TELDERIA.Server.Torvono
 
         /// <summary>
         /// MESSAGE from the server: "UL msgId | UL flags | LPSA from | LPSW text | LPSU rtf".
-        /// Typing notices are dropped; an authorisation request goes to the contact's AuthRequest.
+        /// Typing notices are dropped; an authorisation request goes to the contact's AuthRequest and to the chat.
         /// </summary>
         void OnMessage(torvonoPacket packet)
         {
@@ -1575,7 +1585,11 @@ namespace TELDERIA.Server.Torvono
                 return;
             if ((flags & (uint)TORVONO_CS_MESSAGE_FLAGS.MESSAGE_FLAG_AUTHORIZE) != 0)
             {
+                // Shown in the chat and as a banner, as WIM's requests are.
                 contact.AuthRequest = new IncomingAuthorizationNotification(AuthRequestText(text), true);
+                TorvonoInstantMessage request = new TorvonoInstantMessage(contact, contact, flags, DateTime.Now, contact.AuthRequest.Message, InstantMessageFlags.Incoming | InstantMessageFlags.Unread);
+                SoundPlayer.PlayAuthRequest();
+                Deployment.Current.Dispatcher.BeginInvoke(() => OnIncomingMessage(request));
                 return;
             }
             // A file's link goes to the chat as the file (fetched by the link), the rest as text, as WIM's messages do.

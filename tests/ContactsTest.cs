@@ -113,6 +113,18 @@ namespace Tests
             device.Expect("pivot: <carol>\n  Online");
         }
 
+        // A list chosen on a Torvono contact's profile page reaches the server; the page's menu then offers to leave it.
+        [Fact]
+        public void TheInvisibleListIsChosenOnTheContactsProfilePage()
+        {
+            var torvono = (TorvonoServer)servers.Torvono;
+            torvono.AddContact("ann@mbox.example", "bob@mbox.example", null);
+            device.SignIn("Agent", "ann@mbox.example", "a-pass");
+            device.Send("tap Contact info bob", "tap Add to invisible list");
+            device.Expect("menu: (Move to group) (Add to visible list) (Remove from invisible list) (Add to ignore list)");
+            Assert.Equal("bob in General flags 4", torvono.ListedAs("ann@mbox.example", "bob@mbox.example"));
+        }
+
         [Fact]
         public void TheListIsEditedFromTheMainPageAndTheServerKeepsIt()
         {

@@ -1540,6 +1540,9 @@ namespace TELDERIA.Server.Torvono
                     m_NotInList.Contacts.Remove(outside);
                 }
             OnContactListUpdated(groups, true);
+            // The pages that changed a contact (its lists, its group) wait for the list the server sends after it.
+            foreach (torvonoContact listed in Groups.SelectMany(g => g.Contacts).OfType<torvonoContact>())
+                listed.Modified();
         }
 
         static void SetPresence(torvonoContact contact, uint status, string uri, string title, string desc, uint features)

@@ -79,9 +79,8 @@ namespace Tests
             Assert.Contains("[app closed]", device.Quit());
             using (var again = new Device(servers, device.Storage))
             {
-                // The saved account starts offline; a status signs it in, and the list comes with it.
+                // The saved account signs in again with its status, and the list comes with it.
                 again.Expect("pivot: <ann@mail.test>");
-                again.Send("tap status", "tap Mobile");
                 again.Expect("  - bob@mail.test");
                 again.Send("tap bob@mail.test");
                 again.Expect("== /Core;component/UI/ChatPage.xaml");

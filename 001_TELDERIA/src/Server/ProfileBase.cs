@@ -273,7 +273,8 @@ namespace TELDERIA.Server
             OnPropertyChanged("Groups");
             Raise(OnListUpdated);
             AppData.LoadSessionState();
-            if (AutoConnect && _s_Status > Statuses.ClientStatusGeneral.Offline && State == ClientState.Offline)
+            // A WIM session restored with the state counts as online while its status is still to be taken up.
+            if (AutoConnect && _s_Status > Statuses.ClientStatusGeneral.Offline && (State == ClientState.Offline || Status == Statuses.ClientStatusGeneral.Offline))
                 Status = _s_Status;
         }
         #endregion

@@ -44,11 +44,11 @@ namespace Tests
             return png.ToArray();
         }
 
-        // The files of the device's picture cache (downloads keep them there).
+        // The files of the device's picture cache (downloads keep them there); one still being written counts as empty.
         static byte[][] Cached(Device phone)
         {
             return Directory.GetDirectories(phone.Storage, "ImagesCache", SearchOption.AllDirectories)
-                .SelectMany(d => Directory.GetFiles(d)).Select(File.ReadAllBytes).ToArray();
+                .SelectMany(d => Directory.GetFiles(d)).Select(f => { try { return File.ReadAllBytes(f); } catch (IOException) { return new byte[0]; } }).ToArray();
         }
 
         // ann sends the picture from her chat with bob (the chooser, or the camera); bob's device shows it.

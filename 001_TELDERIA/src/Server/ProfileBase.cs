@@ -546,8 +546,17 @@ namespace TELDERIA.Server
                 return;
             m_ClosedEvent = new ManualResetEvent(false);
             Status = Statuses.ClientStatusGeneral.Offline;
-            if (State == ClientState.Offline)
+            if (State == ClientState.Offline && !IsEndingSession)
                 m_ClosedEvent.Set();
+        }
+
+        /// <summary>
+        /// The server is still ending the session: the profile is not closed until it has, or the
+        /// next start would resume a session that the server keeps.
+        /// </summary>
+        protected virtual bool IsEndingSession
+        {
+            get { return false; }
         }
 
         public virtual void OnNetworkAvailabilityChanged(bool available, bool notWifi)
@@ -588,7 +597,7 @@ namespace TELDERIA.Server
                 m_WasOnline = online;
                 if (connected)
                     Raise(Connected);
-                if (state == ClientState.Offline && m_ClosedEvent != null)
+                if (state == ClientState.Offline && m_ClosedEvent != null && !IsEndingSession)
                     m_ClosedEvent.Set();
             }
             PropertyChangedEventHandler handler = PropertyChanged;

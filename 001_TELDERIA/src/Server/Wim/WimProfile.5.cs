@@ -81,6 +81,11 @@ namespace TELDERIA.Server.Wim
             OnPropertyChanged("State");
         }
 
+        protected override bool IsEndingSession
+        {
+            get { return endSessionMethod.IsBusy; }
+        }
+
         /// <summary>
         /// Tells the server where to push notices for this session.
         /// </summary>
@@ -299,6 +304,13 @@ namespace TELDERIA.Server.Wim
                     return;
                 }
                 InvokeGet(string.Format("{0}aim/endSession?f={1}&aimsid={2}", Owner.bun, btz, Owner.SessionState.data.aimsid), null);
+            }
+
+            protected override void OnComplete()
+            {
+                base.OnComplete();
+                // A profile closing with the app is closed now (IsEndingSession).
+                Owner.OnPropertyChanged("State");
             }
         }
 

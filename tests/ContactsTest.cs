@@ -158,7 +158,11 @@ namespace Tests
             device.SignInWim("ann@mail.test", "a-pass");
             device.Send("tap settings", "tap profiles", "tap ann@mail.test");
             device.Expect("== /Core;component/UI/ICQUI/MyProfilePage.xaml");
-            device.Send("type FirstName Anne", "type AboutMe sings", "tap save");
+            device.Send("type FirstName Anne", "type AboutMe sings", "tap Languages", "tap English", "back");
+            device.Expect("(English)");
+            device.Send("tap Phones", "type PhoneNumber1 5551234", "tap AcceptButton");
+            device.Expect("5551234)");
+            device.Send("type AddressEditor.textBox1 Lisbon", "type JobEditor.textBox2 Acme, Inc", "type StudyEditor.textBox1 2001", "tap save");
             device.Expect("== /Core;component/UI/Settings/SettingsProfilesPage.xaml");
 
             WimProfile carol = Carol();
@@ -170,6 +174,11 @@ namespace Tests
             WimProfile.ContactFullInfoReceived -= got;
             Assert.Equal("Anne", seen.FirstName);
             Assert.Equal("sings", seen.AboutMe);
+            Assert.Equal("ENG", seen.Lang1);
+            Assert.EndsWith("5551234", seen.Phones.Single().PhoneNumber);
+            Assert.Equal("Lisbon", seen.HomeAddress.Single().City);
+            Assert.Equal("Acme, Inc", seen.Jobs.Single().Company);
+            Assert.Equal(2001, seen.Studies.Single().StudiesYear);
         }
 
         [Fact]

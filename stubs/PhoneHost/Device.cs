@@ -296,6 +296,7 @@ namespace TELDERIA.Stubs.PhoneHost
             {
                 t.Text = TextOf(toggle.Content);
                 t.Line = (toggle.IsChecked == true ? "[x] " : "[ ] ") + (t.Text ?? name ?? "");
+                t.Tap = toggle.Face.RaiseTap;
                 all.Add(t);
                 return;
             }
@@ -448,6 +449,14 @@ namespace TELDERIA.Stubs.PhoneHost
             List<UIElement> found = new List<UIElement>();
             if (frame.Content is UIElement) Find((UIElement)frame.Content, name, found);
             foreach (Popup p in Popup.Open) Find(p, name, found);
+            // "Editor.textBox1" names a field inside the control named Editor.
+            string[] path = name.Split('.');
+            if (path.Length == 2)
+            {
+                List<UIElement> parents = new List<UIElement>();
+                if (frame.Content is UIElement) Find((UIElement)frame.Content, path[0], parents);
+                foreach (UIElement parent in parents) Find(parent, path[1], found);
+            }
             Control field = found.OfType<Control>().FirstOrDefault(c => c is TextBox || c is PasswordBox);
             if (field == null) return "no text box named " + name;
             // The keyboard's Enter key, typed as "{enter}" at the end, goes to the field as a key press.

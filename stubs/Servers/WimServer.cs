@@ -4,9 +4,11 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Text.Encodings.Web;
 using System.Text.Json;
 using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 
 namespace TELDERIA.Stubs.Servers
@@ -17,6 +19,10 @@ namespace TELDERIA.Stubs.Servers
         private static readonly string[] Areas = { "auth", "aim", "im", "presence", "buddylist", "memberDir", "service", "smsreg" };
         private static readonly JsonSerializerOptions JsonOptions = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
         private static readonly string[] ProfileKeys = { "firstName", "lastName", "friendlyName", "aboutMe", "website1", "gender" };
+        // Given back as they were set: the languages; the lists (items {name:value,...}), whose whole-number fields are numbers.
+        private static readonly string[] LanguageKeys = { "lang1", "lang2", "lang3" };
+        private static readonly string[] ListKeys = { "homeAddress", "jobs", "studies", "phones" };
+        private static readonly string[] NumberKeys = { "startDate", "endDate", "studiesYear" };
 
         private readonly object sync = new object();
         private readonly Dictionary<string, Account> accounts = new Dictionary<string, Account>(StringComparer.OrdinalIgnoreCase);
@@ -592,13 +598,35 @@ namespace TELDERIA.Stubs.Servers
         private static JsonObject Profile(Account account)
         {
             JsonObject profile = new JsonObject { ["aimId"] = account.Login };
-            foreach (string key in ProfileKeys)
+            string value;
+            foreach (string key in ProfileKeys.Concat(LanguageKeys))
             {
-                string value;
                 if (account.Profile.TryGetValue(key, out value))
                     profile[key] = value;
             }
+            foreach (string key in ListKeys)
+            {
+                if (account.Profile.TryGetValue(key, out value))
+                    profile[key] = Items(value);
+            }
             return profile;
+        }
+
+        private static JsonArray Items(string list)
+        {
+            JsonArray items = new JsonArray();
+            foreach (Match item in Regex.Matches(list, @"\{(.*?)\}"))
+            {
+                JsonObject fields = new JsonObject();
+                foreach (Match field in Regex.Matches(item.Groups[1].Value, @"(\w+):(.*?)(?=,\w+:|$)"))
+                {
+                    string value = WebUtility.HtmlDecode(field.Groups[2].Value);
+                    int number;
+                    fields[field.Groups[1].Value] = NumberKeys.Contains(field.Groups[1].Value) && int.TryParse(value, out number) ? JsonValue.Create(number) : JsonValue.Create(value);
+                }
+                items.Add(fields);
+            }
+            return items;
         }
 
         private static void Add(Session s, string type, JsonObject data)

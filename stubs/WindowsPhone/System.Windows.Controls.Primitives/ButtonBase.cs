@@ -26,19 +26,35 @@ namespace System.Windows.Controls.Primitives
 
     public class ToggleButton : ButtonBase
     {
-        bool? isChecked = false;
+        // A dependency property, so that a binding (TwoWay too) reaches it.
+        public static readonly DependencyProperty IsCheckedProperty = DependencyProperty.Register("IsChecked", typeof(bool?), typeof(ToggleButton),
+            new PropertyMetadata(false, (d, e) => ((ToggleButton)d).OnIsCheckedChanged((bool?)e.NewValue)));
+
+        // The face a touch lands on (the check mark and content of the control's template), so that a tap's OriginalSource lies inside the control.
+        internal readonly Border Face;
+
+        public ToggleButton() { Face = new Border { VisualParent = this }; }
+
+        internal override System.Collections.Generic.IEnumerable<UIElement> VisualChildren
+        {
+            get
+            {
+                foreach (UIElement c in base.VisualChildren) yield return c;
+                yield return Face;
+            }
+        }
 
         public bool? IsChecked
         {
-            get { return isChecked; }
-            set
-            {
-                if (isChecked == value) return;
-                isChecked = value;
-                RoutedEventArgs e = new RoutedEventArgs { OriginalSource = this };
-                if (value == true) OnChecked(e);
-                else if (value == false) OnUnchecked(e);
-            }
+            get { return (bool?)GetValue(IsCheckedProperty); }
+            set { SetValue(IsCheckedProperty, value); }
+        }
+
+        void OnIsCheckedChanged(bool? value)
+        {
+            RoutedEventArgs e = new RoutedEventArgs { OriginalSource = this };
+            if (value == true) OnChecked(e);
+            else if (value == false) OnUnchecked(e);
         }
 
         public event RoutedEventHandler Checked;

@@ -490,17 +490,17 @@ namespace TELDERIA.Server.Wim
 			/// <summary>
 			/// Обновляет информацию в дирректории контактов
 			/// </summary>
-			public void UpdateMemberDir(MemberDirProfile profile1, MemberDirProfile profile2)
+			public bool UpdateMemberDir(MemberDirProfile profile1, MemberDirProfile profile2)
 			{
 				// If either profile is null, the method returns before any request or completion.
-				if (profile1 == null) return;
-				if (profile2 == null) return;
+				if (profile1 == null) return false;
+				if (profile2 == null) return false;
 
 				StartSessionResponse session = Owner.SessionState;
 				if (session == null)
 				{
 					OnComplete();
-					return;
+					return false;
 
 				}
 				StringBuilder url = new StringBuilder();
@@ -512,12 +512,12 @@ namespace TELDERIA.Server.Wim
 					var props = typeof(MemberDirProfile).GetProperties()
 						.Select(a => new { Prop = a, attrs = a.GetCustomAttributes(typeof(DataMemberAttribute), false) })
 						.Where(a => a.attrs != null && a.attrs.Length > 0)
-						.ToDictionary(a => ((DataMemberAttribute)a.attrs[0]).Name, a => a.Prop);
+						.ToDictionary(a => ((DataMemberAttribute)a.attrs[0]).Name ?? a.Prop.Name, a => a.Prop);
 
 					bool changed = false;
 					foreach (var prop in props)
 					{
-						if (prop.Value.PropertyType == typeof(string) || prop.Value.PropertyType == typeof(int))
+						if (prop.Value.PropertyType == typeof(string) || prop.Value.PropertyType == typeof(int) || prop.Value.PropertyType == typeof(int?))
 						{
 							var str1 = prop.Value.GetValue(profile1, null);
 							var str2 = prop.Value.GetValue(profile2, null);
@@ -559,9 +559,10 @@ namespace TELDERIA.Server.Wim
 						}
 					}
 					// When nothing differs, no request is sent.
-					if (!changed) return;
+					if (!changed) return false;
 				}
 				InvokeGet(url.ToString(), null);
+				return true;
 			}
 
 			private void AppendValue(StringBuilder url, string name, System.Collections.IEnumerable col2)
@@ -582,14 +583,12 @@ namespace TELDERIA.Server.Wim
 			}
 			private void AppendValue(StringBuilder url, object obj)
 			{
-				// Items use the property's own Name, not the DataMember name. Values are
+				// Items are written under their DataMember names, as the server sends them back. Values are
 				// XML-escaped with SecurityElement.Escape, and a null value becomes "" through the
-				// string concatenation. For example, an item with A="x" and B=null is written as
-				// {A:x,B:}.
-				var params_ = obj.GetType().GetProperties()
-					.Select(a => new { Prop = a, attrs = a.GetCustomAttributes(typeof(DataMemberAttribute), false) })
-					.Where(a => a.attrs != null && a.attrs.Length > 0)
-					.Select(prop => prop.Prop.Name + ':' + System.Security.SecurityElement.Escape(prop.Prop.GetValue(obj, null) + ""))
+				// string concatenation. For example, an item with a="x" and b=null is written as
+				// {a:x,b:}.
+				var params_ = DataMembers(obj.GetType())
+					.Select(member => member.Key + ':' + Uri.EscapeDataString(System.Security.SecurityElement.Escape(ValueOf(member.Value, obj) + "")))
 					.ToArray();
 				url.Append('{').Append(string.Join(",", params_)).Append('}');
 			}
@@ -635,25 +634,21 @@ namespace TELDERIA.Server.Wim
 				// match.
 				if (type != obj2.GetType()) return false;
 
-				Dictionary<string, PropertyInfo> props = type.GetProperties()
-					.Select(a => new { Prop = a, attrs = a.GetCustomAttributes(typeof(DataMemberAttribute), false) })
-					.Where(a => a.attrs != null && a.attrs.Length > 0)
-					.ToDictionary(a => ((DataMemberAttribute)a.attrs[0]).Name, a => a.Prop);
-
-				foreach (var prop in props)
+				foreach (var prop in DataMembers(type))
 				{
+					Type propertyType = prop.Value is FieldInfo ? ((FieldInfo)prop.Value).FieldType : ((PropertyInfo)prop.Value).PropertyType;
 					// Unlike the top-level comparison, bool is compared here through object.Equals
 					// together with string and int.
-					if (prop.Value.PropertyType == typeof(string) || prop.Value.PropertyType == typeof(bool) || prop.Value.PropertyType == typeof(int))
+					if (propertyType == typeof(string) || propertyType == typeof(bool) || propertyType == typeof(int))
 					{
-						var str1 = prop.Value.GetValue(obj1, null);
-						var str2 = prop.Value.GetValue(obj2, null);
+						var str1 = ValueOf(prop.Value, obj1);
+						var str2 = ValueOf(prop.Value, obj2);
 						if (!object.Equals(str1, str2)) return false;
 					}
-					else if (prop.Value.PropertyType.GetInterface("IEnumerable", false) != null)
+					else if (propertyType.GetInterface("IEnumerable", false) != null)
 					{
-						var col1 = (System.Collections.IEnumerable)prop.Value.GetValue(obj1, null);
-						var col2 = (System.Collections.IEnumerable)prop.Value.GetValue(obj2, null);
+						var col1 = (System.Collections.IEnumerable)ValueOf(prop.Value, obj1);
+						var col2 = (System.Collections.IEnumerable)ValueOf(prop.Value, obj2);
 						if (!IsSameValueSequence(col1, col2)) return false;
 					}
 					else
@@ -665,6 +660,22 @@ namespace TELDERIA.Server.Wim
 				}
 
 				return true;
+			}
+
+			/// <summary>
+			/// An item's DataMember fields and properties by their names (Job and Study keep their data in fields).
+			/// </summary>
+			private static Dictionary<string, MemberInfo> DataMembers(Type type)
+			{
+				return type.GetMembers().Where(a => a is FieldInfo || a is PropertyInfo)
+					.Select(a => new { Member = a, attrs = a.GetCustomAttributes(typeof(DataMemberAttribute), false) })
+					.Where(a => a.attrs.Length > 0)
+					.ToDictionary(a => ((DataMemberAttribute)a.attrs[0]).Name ?? a.Member.Name, a => a.Member);
+			}
+
+			private static object ValueOf(MemberInfo member, object obj)
+			{
+				return member is FieldInfo ? ((FieldInfo)member).GetValue(obj) : ((PropertyInfo)member).GetValue(obj, null);
 			}
 		}
 		#endregion

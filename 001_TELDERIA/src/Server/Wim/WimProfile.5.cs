@@ -225,6 +225,9 @@ namespace TELDERIA.Server.Wim
         /// <summary>Updates the own member-directory profile (first and last name, ...).</summary>
         public void UpdateProfile(Dictionary<string, string> values) { updateMemberDirMethod.UpdateMemberDir(values); }
 
+        /// <summary>Sends what the edited own profile changed from the saved one; false when nothing did.</summary>
+        public bool UpdateProfile(MemberDirProfile saved, MemberDirProfile edited) { return updateMemberDirMethod.UpdateMemberDir(saved, edited); }
+
         /// <summary>Ends the session on the server (after a phone is attached); the profile is then offline.</summary>
         internal void bye() { StopPollingThread(); }
 

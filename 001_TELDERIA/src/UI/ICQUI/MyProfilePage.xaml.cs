@@ -10,12 +10,16 @@ using TELDERIA.Server.Wim;
 namespace TELDERIA.UI
 {
     /// <summary>
-    /// The own WIM profile: its directory entry is read (GetUserInfo with the own login) and the
-    /// edited fields are saved with UpdateProfile. Query: profile (login), page (pivot item to show).
+    /// The own WIM profile: its directory entry is read (GetUserInfo with the own login), edited here
+    /// and in the address, job and study editors (their first entries), the languages and the phones
+    /// popups, and what changed is saved with UpdateProfile. Query: profile (login), page (pivot item to show).
     /// </summary>
     public partial class MyProfilePage : PhoneApplicationPage
     {
         WimProfile profile;
+        MemberDirProfile saved;
+        Localization.Language[] languages = new Localization.Language[0];
+        List<string> phones = new List<string>();
 
         public MyProfilePage()
         {
@@ -56,12 +60,76 @@ namespace TELDERIA.UI
             MemberDirProfile info = e.Data.data.infoArray[0].Profile;
             Dispatcher.BeginInvoke(() =>
             {
+                saved = info;
                 FirstName.Text = info.FirstName;
                 LastName.Text = info.LastName;
                 FriendlyName.Text = info.FriendlyName;
                 AboutMe.Text = info.AboutMe;
                 Website.Text = info.Website1;
+                languages = new[] { info.Lang1, info.Lang2, info.Lang3 }.Select(id => Localization.Language.Languages.FirstOrDefault(l => l.Id == id && id != "")).Where(l => l != null).ToArray();
+                phones = info.Phones.Select(p => p.PhoneNumber).ToList();
+                ShowLanguagesAndPhones();
+
+                Address address = info.HomeAddress.FirstOrDefault() ?? new Address();
+                AddressEditor.listPicker1.ItemsSource = Localization.Country.Countries;
+                AddressEditor.listPicker1.SelectedItem = Localization.Country.Countries.FirstOrDefault(c => c.Id == address.Country);
+                AddressEditor.textBox1.Text = address.City;
+                AddressEditor.textBox2.Text = address.State;
+                AddressEditor.textBox3.Text = address.Street;
+                AddressEditor.textBox4.Text = address.Zip;
+
+                Job job = info.Jobs.FirstOrDefault() ?? new Job();
+                JobEditor.textBox1.Text = job.Title;
+                JobEditor.textBox2.Text = job.Company;
+                JobEditor.textBox3.Text = job.Website;
+                JobEditor.textBox4.Text = job.Department;
+                JobEditor.listPicker2.ItemsSource = Enum.GetValues(typeof(IndustryCode));
+                JobEditor.listPicker2.SelectedItem = job.Industry;
+                JobEditor.listPicker3.ItemsSource = Enum.GetValues(typeof(SubIndustryCode));
+                JobEditor.listPicker3.SelectedItem = job.SubIndustry;
+                JobEditor.datePicker1.Value = job.StartDate == 0 ? (DateTime?)null : UnixDateConverter.ReadMillisecondsUnixDate(job.StartDate * 1000L);
+                JobEditor.datePicker2.Value = job.EndDate == 0 ? (DateTime?)null : UnixDateConverter.ReadMillisecondsUnixDate(job.EndDate * 1000L);
+                JobEditor.listPicker1.ItemsSource = Localization.Country.Countries;
+                JobEditor.listPicker1.SelectedItem = Localization.Country.Countries.FirstOrDefault(c => c.Id == job.Country);
+                JobEditor.textBox5.Text = job.Street;
+                JobEditor.textBox6.Text = job.City;
+                JobEditor.textBox7.Text = job.State;
+                JobEditor.textBox8.Text = job.Zip;
+
+                Study study = info.Studies.FirstOrDefault() ?? new Study();
+                StudyEditor.listPicker1.ItemsSource = Enum.GetValues(typeof(InstituteCode));
+                StudyEditor.listPicker1.SelectedItem = study.InstituteType;
+                StudyEditor.textBox1.Text = study.StudiesYear == 0 ? "" : study.StudiesYear.ToString();
+                StudyEditor.textBox2.Text = study.InstituteName;
+                StudyEditor.textBox3.Text = study.Degree;
+                StudyEditor.textBox4.Text = study.Major;
             });
+        }
+
+        void ShowLanguagesAndPhones()
+        {
+            Languages.Content = languages.Length == 0 ? Localization.UI.SelectLanguage : string.Join(", ", languages.Select(l => l.Name));
+            Phones.Content = phones.Count == 0 ? Localization.UI.Wim_Profile_NoPhones : string.Join(", ", phones);
+        }
+
+        private void Languages_Click(object sender, RoutedEventArgs e)
+        {
+            Helper.PopupManager.SelectLanguages(languages, selected =>
+            {
+                // The directory holds three languages.
+                languages = selected.Take(3).ToArray();
+                ShowLanguagesAndPhones();
+            });
+        }
+
+        private void Phones_Click(object sender, RoutedEventArgs e)
+        {
+            Helper.PopupManager.EditThreePhones(profile.DisplayName.ToUpper(), Localization.UI.Wim_Profile_EditPhones, null,
+                phones.ElementAtOrDefault(0), phones.ElementAtOrDefault(1), phones.ElementAtOrDefault(2), 3, numbers =>
+                {
+                    phones = numbers.Where(n => !string.IsNullOrEmpty(n)).ToList();
+                    ShowLanguagesAndPhones();
+                });
         }
 
         void OnSaved(object sender, DataEventArgs<UpdateMemberDirResponseData> e)
@@ -83,12 +151,46 @@ namespace TELDERIA.UI
 
         private void Save_Click(object sender, EventArgs e)
         {
-            Saving.Visibility = Visibility.Visible;
-            profile.UpdateProfile(new Dictionary<string, string>
+            if (saved == null)
+                return;
+            MemberDirProfile edited = saved.Clone();
+            edited.FirstName = FirstName.Text;
+            edited.LastName = LastName.Text;
+            edited.FriendlyName = FriendlyName.Text;
+            edited.AboutMe = AboutMe.Text;
+            edited.Website1 = Website.Text;
+            edited.Lang1 = languages.Length > 0 ? languages[0].Id : null;
+            edited.Lang2 = languages.Length > 1 ? languages[1].Id : null;
+            edited.Lang3 = languages.Length > 2 ? languages[2].Id : null;
+            // The clone shares the lists with the saved entry: the edited ones are new lists.
+            edited.Phones = phones.Select((n, i) => new Phone { PhoneNumber = n, Type = i < saved.Phones.Count ? saved.Phones[i].Type : PhoneType.Mobile }).ToList();
+            edited.HomeAddress = new List<Address> { new Address { Country = CountryId(AddressEditor.listPicker1), City = AddressEditor.textBox1.Text,
+                State = AddressEditor.textBox2.Text, Street = AddressEditor.textBox3.Text, Zip = AddressEditor.textBox4.Text } };
+            edited.Jobs = new List<Job> { new Job { Title = JobEditor.textBox1.Text, Company = JobEditor.textBox2.Text, Website = JobEditor.textBox3.Text,
+                Department = JobEditor.textBox4.Text, Industry = (IndustryCode)(JobEditor.listPicker2.SelectedItem ?? default(IndustryCode)),
+                SubIndustry = (SubIndustryCode)(JobEditor.listPicker3.SelectedItem ?? default(SubIndustryCode)),
+                StartDate = JobEditor.datePicker1.Value.HasValue ? UnixDateConverter.ToUnixDate(JobEditor.datePicker1.Value.Value) : 0,
+                EndDate = JobEditor.datePicker2.Value.HasValue ? UnixDateConverter.ToUnixDate(JobEditor.datePicker2.Value.Value) : 0,
+                Country = CountryId(JobEditor.listPicker1), Street = JobEditor.textBox5.Text, City = JobEditor.textBox6.Text,
+                State = JobEditor.textBox7.Text, Zip = JobEditor.textBox8.Text } };
+            int year;
+            int.TryParse(StudyEditor.textBox1.Text, out year);
+            edited.Studies = new List<Study> { new Study { InstituteType = (InstituteCode)(StudyEditor.listPicker1.SelectedItem ?? default(InstituteCode)),
+                StudiesYear = year, InstituteName = StudyEditor.textBox2.Text, Degree = StudyEditor.textBox3.Text, Major = StudyEditor.textBox4.Text } };
+
+            // Nothing changed: nothing is sent, and the page closes.
+            if (!profile.UpdateProfile(saved, edited))
             {
-                { "firstName", FirstName.Text }, { "lastName", LastName.Text }, { "friendlyName", FriendlyName.Text },
-                { "aboutMe", AboutMe.Text }, { "website1", Website.Text }
-            });
+                NavigationService.GoBack();
+                return;
+            }
+            Saving.Visibility = Visibility.Visible;
+        }
+
+        static string CountryId(Microsoft.Phone.Controls.ListPicker picker)
+        {
+            var country = picker.SelectedItem as Localization.Country;
+            return country == null ? "" : country.Id;
         }
     }
 }

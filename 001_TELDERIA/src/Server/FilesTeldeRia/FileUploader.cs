@@ -430,7 +430,7 @@ namespace TELDERIA.Server.FilesTeldeRia
             }
 
             HttpWebRequest request = requestState.Request;
-            Stream stream = request.EndGetRequestStream(requestState.AsyncResult);
+            Stream stream = request.EndGetRequestStream(ar as IAsyncResult);
             using (stream)
             {
                 // вот тут мы отправляем данные
@@ -456,7 +456,7 @@ namespace TELDERIA.Server.FilesTeldeRia
 
             try
             {
-                var response = (HttpWebResponse)requestState.Request.EndGetResponse(requestState.AsyncResult);
+                var response = (HttpWebResponse)requestState.Request.EndGetResponse(ar as IAsyncResult);
                 switch (response.StatusCode)
                 {
                     // кусок принят

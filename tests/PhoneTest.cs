@@ -108,9 +108,9 @@ namespace Tests
         [Fact]
         public void NumbersOfMoreThanNineDigitsGetTheInternationalPlus()
         {
-            Assert.Equal("+79001234567", Helper.NormalizePhoneNumber(" 79001234567 "));
-            Assert.Equal("+79001234567", Helper.NormalizePhoneNumber("+79001234567"));
-            Assert.Equal("123-45-67", Helper.NormalizePhoneNumber("123-45-67"));
+            Assert.Equal("+79001234567", TELDERIA.UI.Helper.NormalizePhoneNumber(" 79001234567 "));
+            Assert.Equal("+79001234567", TELDERIA.UI.Helper.NormalizePhoneNumber("+79001234567"));
+            Assert.Equal("123-45-67", TELDERIA.UI.Helper.NormalizePhoneNumber("123-45-67"));
         }
     }
 }

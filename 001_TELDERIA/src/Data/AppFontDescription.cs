@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
+using TELDERIA.Data;
 
 namespace TELDERIA.Data
 {
@@ -56,5 +57,30 @@ namespace TELDERIA.Data
 			textBlock.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
 			return textBlock.DesiredSize;
 		}
+	}
+}
+
+namespace TELDERIA.UI
+{
+	/// <summary>
+	/// The message fonts as the older message panel (TextBlockEx) names them: drs the message text, drt a link.
+	/// </summary>
+	internal sealed class jo
+	{
+		internal static readonly jo drs = new jo(AppFontDescription.MessageText);
+		internal static readonly jo drt = new jo(AppFontDescription.LinkText);
+
+		private readonly AppFontDescription _font;
+
+		private jo(AppFontDescription font)
+		{
+			_font = font;
+		}
+
+		internal Dictionary<char, double> drv { get { return _font.CharacterWidths; } }
+
+		internal double dry(char character) { return _font.GetCharacterWidth(character); }
+
+		internal void drx(TextBlock textBlock) { _font.ApplyTo(textBlock); }
 	}
 }

@@ -1258,3 +1258,12 @@ namespace TELDERIA.UI
         }
     }
 }
+
+namespace Helper
+{
+    // The older message panel (TextBlockEx) opens its links and pictures under this name.
+    internal static class Navigate
+    {
+        internal static void cht(PhoneApplicationPage sending, Uri target) { TELDERIA.UI.Helper.Navigate.OpenBrowser(sending, target); }
+    }
+}

@@ -141,6 +141,51 @@ namespace TELDERIA.UI
         #endregion
 
 
+        #region Message text
+
+        public static double SmileWidth { get { return SMILE_WIDTH; } }
+        public static double SmileHeight { get { return SMILE_HEIGHT; } }
+
+        private static Dictionary<string, SmileElement> inlineSmiles;
+
+        /// <summary>
+        /// One element per smile code of the message text; where two sets share a code, the first
+        /// of AllSmiles, as ChatItem picks it. Made on first use.
+        /// </summary>
+        public static Dictionary<string, SmileElement> InlineSmiles
+        {
+            get
+            {
+                if (inlineSmiles == null)
+                {
+                    inlineSmiles = new Dictionary<string, SmileElement>();
+                    foreach (SmilesData data in SmilesData.AllSmiles)
+                        if (!inlineSmiles.ContainsKey(data.Alt))
+                            inlineSmiles.Add(data.Alt, new SmileElement(data));
+                }
+                return inlineSmiles;
+            }
+        }
+
+        /// <summary>
+        /// The smile's current frame as a picture (TextBlockEx).
+        /// </summary>
+        public ImageSource ToolbarImage
+        {
+            get { return new WriteableBitmap(this, null); }
+        }
+
+        /// <summary>
+        /// In a rich text box (SmiledTextBlock) the smile shows in an element of its own.
+        /// </summary>
+        public static implicit operator RichTextBoxInlineBuilder(SmileElement smile)
+        {
+            return new InlineSmileElement(smile.SmileData);
+        }
+
+        #endregion
+
+
         public SmilesData SmileData
         {
             get { return (SmilesData)GetValue(SmileDataProperty); }

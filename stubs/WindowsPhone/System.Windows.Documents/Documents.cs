@@ -33,6 +33,15 @@ namespace System.Windows.Documents
         internal void RaiseClick() { if (Click != null) Click(this, new RoutedEventArgs { OriginalSource = this }); }
     }
 
+    public sealed class LineBreak : Inline
+    {
+    }
+
+    public sealed class InlineUIContainer : Inline
+    {
+        public UIElement Child { get; set; }
+    }
+
     public abstract class Block : TextElement
     {
     }

@@ -118,6 +118,17 @@ namespace System.Windows.Media.Imaging
             PixelHeight = pixelHeight;
         }
 
+        // No renderer here: the bitmap takes the element's size and stays blank.
+        public WriteableBitmap(UIElement element, Transform transform)
+        {
+            FrameworkElement sized = element as FrameworkElement;
+            if (sized != null && !double.IsNaN(sized.Width) && !double.IsNaN(sized.Height))
+            {
+                PixelWidth = (int)sized.Width;
+                PixelHeight = (int)sized.Height;
+            }
+        }
+
         public WriteableBitmap(BitmapSource source)
         {
             PixelWidth = source.PixelWidth;

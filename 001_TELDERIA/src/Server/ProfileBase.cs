@@ -256,6 +256,10 @@ namespace TELDERIA.Server
             {
                 // no saved list yet
             }
+            // The virtual groups come back with the profile's own state: their contacts are tied to it too,
+            // as the notifications and chats restored next find them by profile and id.
+            foreach (var contact in VirtualGroups.SelectMany(g => g.Contacts))
+                contact.Profile = this;
             if (groups != null)
             {
                 foreach (var contact in groups.SelectMany(g => g.Contacts))

@@ -88,6 +88,32 @@ namespace Tests
             }
         }
 
+        // Typing in the chat is told to the contact until the message is sent.
+        [Fact]
+        public void TypingInTheChatIsSeenByTheContactUntilTheMessageIsSent()
+        {
+            device.SignInWim("ann@mail.test", "a-pass");
+            WimProfile bob = SignIn<WimProfile>("bob@mail.test");
+            var ann = (WimContact)bob.GetContactById("ann@mail.test");
+            device.Send("tap bob@mail.test", "type MessageText hel");
+            WaitFor(() => ann.IsTyping && ann.StateMessageEx == TELDERIA.Localization.UI.WimTypingStatusTyping);
+            device.Send("tap send");
+            WaitFor(() => !ann.IsTyping && LastText(ann) == "hel");
+        }
+
+        // A smile chosen from the chat's list is sent as its text and shows as a smile.
+        [Fact]
+        public void ASmileChosenInTheChatIsSentAndShown()
+        {
+            device.SignInWim("ann@mail.test", "a-pass");
+            WimProfile bob = SignIn<WimProfile>("bob@mail.test");
+            device.Send("tap bob@mail.test", "type MessageText hi", "tap smiles", "tap (smile :-))");
+            device.Expect("[MessageText: hi:-)]");
+            device.Send("tap send");
+            device.Expect("- hi | (smile :-))");
+            WaitFor(() => LastText(bob.GetContactById("ann@mail.test")) == "hi:-)");
+        }
+
         [Fact]
         public void ANotificationOpensItsChatFromTheBannerAndFromTheList()
         {
@@ -108,6 +134,28 @@ namespace Tests
             device.Expect("- bob@mail.test | hello?");
             device.Send("tap hello?");
             device.Expect("== /Core;component/UI/ChatPage.xaml");
+        }
+
+        // A notification left at quit is read back with the state, tied to the account's own contact again.
+        [Fact]
+        public void ANotificationLeftAtQuitOpensItsChatAfterARestart()
+        {
+            device.SignInWim("ann@mail.test", "a-pass");
+            var carol = new WimProfile { Login = "carol@mail.test", Password = "c-pass" };
+            Online(carol);
+            WaitFor(() => carol.State == ClientState.Online && carol.Groups.Count > 0);
+            carol.AddContact(carol.Groups[0], "ann@mail.test", null, "let me in");
+            device.Expect("let me in");
+            Assert.Contains("[app closed]", device.Quit());
+            using (var again = new Device(servers, device.Storage))
+            {
+                again.Expect("pivot: <ann@mail.test>");
+                again.Send("tap notifications");
+                again.Expect("- carol@mail.test");
+                again.Send("tap carol@mail.test");
+                again.Expect("== /Core;component/UI/IncomingAuthRequestPage.xaml");
+                Assert.DoesNotContain("[error]", again.Quit());
+            }
         }
 
         [Fact]

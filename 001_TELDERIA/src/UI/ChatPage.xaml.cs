@@ -8,6 +8,7 @@ using System.Windows.Navigation;
 using Microsoft.Phone.Controls;
 using TELDERIA.Data;
 using TELDERIA.Server;
+using TELDERIA.Server.Wim;
 
 namespace TELDERIA.UI
 {
@@ -23,7 +24,18 @@ namespace TELDERIA.UI
 
             ApplicationBar.BackgroundColor = Data.AppResources.UiScheme.AppBarBackgroundColor;
             ApplicationBar.ForegroundColor = Data.AppResources.UiScheme.AppBarForegroundColor;
+            SmilesList.DataContext = Data.AppResources.Instance;
         }
+
+        /// <summary>
+        /// Each open chat's typing state (userTyping, inputUpdateTimer, currentUserTypingCondition).
+        /// </summary>
+        readonly Dictionary<ContactBase, Chat> chats = new Dictionary<ContactBase, Chat>();
+
+        /// <summary>
+        /// Typing is told again while it goes on, before the other side's watchdog (5 s) ends it.
+        /// </summary>
+        const int TypingRepeatMilliseconds = 3000;
 
         /// <summary>
         /// The pivot item shown; its DataContext is the contact.
@@ -37,6 +49,8 @@ namespace TELDERIA.UI
         {
             get { return CurrentPage == null ? null : CurrentPage.DataContext as ContactBase; }
         }
+
+        bool returning;
 
         protected override void OnNavigatedTo(NavigationEventArgs e)
         {
@@ -64,7 +78,10 @@ namespace TELDERIA.UI
                     AppData.Instance.OpenChats[open] = contact;
             }
 
+            // Back from the authorisation page shows the chat: it does not open that page again.
+            returning = e.NavigationMode == NavigationMode.Back;
             FillPivot(contact);
+            returning = false;
             AppData.Instance.OpenChats.CollectionChanged += OpenChats_CollectionChanged;
 
             // Nothing to show: the page leaves.
@@ -79,6 +96,9 @@ namespace TELDERIA.UI
 
         protected override void OnNavigatedFrom(NavigationEventArgs e)
         {
+            // Leaving the chat ends the typing told to its contacts.
+            foreach (Chat chat in chats.Values.Where(c => c.userTyping).ToList())
+                SetTyping(chat.Contact, TypingStatus.None);
             AppData.Instance.OpenChats.CollectionChanged -= OpenChats_CollectionChanged;
             base.OnNavigatedFrom(e);
         }
@@ -119,7 +139,7 @@ namespace TELDERIA.UI
             if (contact == null)
                 return;
             // A contact that asks for authorisation is answered before the chat.
-            if (contact.AuthRequest != null)
+            if (contact.AuthRequest != null && !returning)
                 Helper.Navigate.IncomingAuthRequest(this, contact, contact.AuthRequest.Message, contact.AuthRequest.respond);
             foreach (ImNotification n in AppData.Instance.Notifications.OfType<ImNotification>().Where(a => contact.Equals(a.Contact)).ToList())
                 AppData.Instance.Notifications.Remove(n);
@@ -176,7 +196,61 @@ namespace TELDERIA.UI
             if (contact == null || string.IsNullOrEmpty(text) || text.Trim().Length == 0)
                 return;
             AppData.SendMessage(contact, text);
+            // Sending ends typing (the profile tells it with the message).
+            ChatOf(contact).userTyping = false;
             MessageText.Text = string.Empty;
+        }
+
+        Chat ChatOf(ContactBase contact)
+        {
+            Chat chat;
+            if (!chats.TryGetValue(contact, out chat))
+                chats[contact] = chat = new Chat { Contact = contact };
+            return chat;
+        }
+
+        /// <summary>
+        /// Tells the contact whether the user types to it; WIM has typing, Torvono none.
+        /// </summary>
+        void SetTyping(ContactBase contact, TypingStatus status)
+        {
+            WimProfile profile = contact.Profile as WimProfile;
+            if (profile == null)
+                return;
+            Chat chat = ChatOf(contact);
+            chat.userTyping = status == TypingStatus.Typing;
+            chat.currentUserTypingCondition = (int)status;
+            chat.inputUpdateTimer = Environment.TickCount;
+            profile.SetTyping(contact, status);
+        }
+
+        private void MessageText_TextChanged(object sender, TextChangedEventArgs e)
+        {
+            ContactBase contact = CurrentContact;
+            if (contact == null)
+                return;
+            Chat chat = ChatOf(contact);
+            if (string.IsNullOrEmpty(MessageText.Text))
+            {
+                if (chat.userTyping)
+                    SetTyping(contact, TypingStatus.None);
+            }
+            else if (!chat.userTyping || Environment.TickCount - chat.inputUpdateTimer > TypingRepeatMilliseconds)
+                SetTyping(contact, TypingStatus.Typing);
+        }
+
+        private void SmilesButton_Click(object sender, EventArgs e)
+        {
+            SmilesPopup.IsOpen = !SmilesPopup.IsOpen;
+        }
+
+        /// <summary>
+        /// A smile chosen from the list goes into the message as its text.
+        /// </summary>
+        private void Smile_Tap(object sender, System.Windows.Input.GestureEventArgs e)
+        {
+            SmilesPopup.IsOpen = false;
+            MessageText.Text += ((SmileElement)sender).SmileData.Alt;
         }
     }
 }

@@ -670,6 +670,14 @@ namespace TELDERIA.Server.Wim
 		}
 
 		
+		/// <summary>
+		/// Tells the contact whether the user is typing to it.
+		/// </summary>
+		internal void SetTyping(ContactBase dst, TypingStatus status)
+		{
+			setTypingMethod.Execute(status, dst.Id);
+		}
+
 		internal override InstantMessage SendMessage(ContactBase dst, string message)
 		{
 			// Only WimContact recipients are accepted; any other contact type throws.

@@ -15,11 +15,13 @@ namespace Tests
     // Search, adding with authorisation, profiles and the microblog on the device with ann; the other account is of this process.
     public class ContactsTest : IDisposable
     {
-        readonly ReplacementServers servers = ReplacementServers.Start();
+        readonly System.IO.StringWriter requests = new System.IO.StringWriter();
+        readonly ReplacementServers servers;
         readonly Device device;
 
         public ContactsTest()
         {
+            servers = ReplacementServers.Start(log: requests);
             WebRequest.DefaultWebProxy = servers.Proxy;
             ServicePointManager.ServerCertificateValidationCallback = (o, c, ch, e) => servers.IsOwnCertificate(c);
             Environment.SetEnvironmentVariable("TORVONO_SERVER", "127.0.0.1:" + servers.TorvonoPort);
@@ -57,6 +59,8 @@ namespace Tests
             device.Send("tap contact info");
             device.Expect("== /Core;component/UI/IcqUI/ProfilePage.xaml");
             device.Expect("  Caroline");
+            device.Send("tap details");
+            device.Expect("- About | likes sailing");
 
             device.Send("back", "tap add to contacts", "type AuthRequest may I add you?", "tap Add contact");
             device.Expect("[message box] Contact added.");
@@ -93,6 +97,25 @@ namespace Tests
             WaitFor(() => carol.GetContactById(annsLogin).AuthRequest != null);
             carol.AuthReply(carol.GetContactById(annsLogin), true);
             device.Expect("  Online\n[MessageText: ]");
+        }
+
+        // A request left unanswered (back from its page, back from the chat) lets the list be reached, where one asked again shows.
+        [Fact]
+        public void ARequestAskedAgainReachesTheListAfterTheFirstWasLeftUnanswered()
+        {
+            device.SignInWim("ann@mail.test", "a-pass");
+            WimProfile carol = Carol();
+            WaitFor(() => carol.Groups.Count > 0);
+            carol.AddContact(carol.Groups[0], "ann@mail.test", null, "hi ann");
+            device.Expect("popup:\n  carol@mail.test\n  hi ann");
+            device.Send("tap carol@mail.test");
+            device.Expect("== /Core;component/UI/IncomingAuthRequestPage.xaml");
+            device.Send("back");
+            device.Expect("== /Core;component/UI/ChatPage.xaml");
+            device.Send("back");
+            device.Expect("== /Core;component/UI/MainPage.xaml");
+            carol.AuthRequest(carol.GetContactById("ann@mail.test"), "");
+            device.Expect("popup:\n  carol@mail.test\n  You were added to a contact list.");
         }
 
         // The chat opened for a contact added from the Torvono search is the list's own, whose presence follows.
@@ -179,6 +202,36 @@ namespace Tests
             Assert.Equal("Lisbon", seen.HomeAddress.Single().City);
             Assert.Equal("Acme, Inc", seen.Jobs.Single().Company);
             Assert.Equal(2001, seen.Studies.Single().StudiesYear);
+        }
+
+        // The Torvono account takes its name from its sign-in and its own profile, also when it signs in again at the next start.
+        [Fact]
+        public void TheTorvonoAccountIsNamedFromItsOwnProfile()
+        {
+            ((TorvonoServer)servers.Torvono).SetProfile("ann@mbox.example", "Nickname", "Annie");
+            device.SignIn("Agent", "ann@mbox.example", "a-pass");
+            Assert.Contains("[app closed]", device.Quit());
+            using (var again = new Device(servers, device.Storage))
+            {
+                again.Expect("pivot: <");
+                again.Send("tap settings", "tap profiles", "tap ann@mbox.example");
+                string page = again.Expect("== /Core;component/UI/AgentUI/AgentContactProfilePage.xaml");
+                page += again.Expect("  Annie");
+                Assert.DoesNotContain("[error]", page);
+            }
+        }
+
+        // Saving the own profile with nothing changed sends nothing.
+        [Fact]
+        public void TheOwnProfileSavedWithNothingChangedSendsNothing()
+        {
+            device.SignInWim("ann@mail.test", "a-pass");
+            device.Send("tap settings", "tap profiles", "tap ann@mail.test");
+            device.Expect("== /Core;component/UI/ICQUI/MyProfilePage.xaml");
+            device.Expect("[FirstName: ]");
+            device.Send("tap save");
+            device.Expect("== /Core;component/UI/Settings/SettingsProfilesPage.xaml");
+            Assert.DoesNotContain("memberDir/update", requests.ToString());
         }
 
         [Fact]

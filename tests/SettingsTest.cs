@@ -112,5 +112,17 @@ namespace Tests
             device.Expect("[message box]");
             device.Expect("== /Core;component/UI/AuthPage.xaml");
         }
+
+        [Fact]
+        public void AWrongPasswordIsToldOnTheTorvonoSignInPage()
+        {
+            Environment.SetEnvironmentVariable("TORVONO_SERVER", "127.0.0.1:" + servers.TorvonoPort);
+            var ann = new TorvonoProfile { Login = "ann@mbox.example", Password = "a-pass" };
+            Online(ann);
+            WaitFor(() => ann.State == ClientState.Online);
+            SignOut();
+            device.Send("tap Agent", "type textBox1 ann@mbox.example", "type passwordBox1 wrong", "tap Done");
+            device.Expect("wrong login or password");
+        }
     }
 }

@@ -1274,6 +1274,9 @@ namespace TELDERIA.Server.Torvono
                     }
                 case TorvonoPacketType.TORVONO_CS_LOGIN_ACK:
                     session.LoggedIn = true;
+                    // The sign-in names the account by its login where no name is kept (a profile read back at start).
+                    if (string.IsNullOrEmpty(DisplayName))
+                        DisplayName = Login;
                     IncLogin();
                     OnPropertyChanged("State");
                     OnPropertyChanged("StateIcon");

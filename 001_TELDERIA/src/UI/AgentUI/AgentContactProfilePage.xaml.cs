@@ -591,19 +591,20 @@ namespace TELDERIA.UI
 
         /// <summary>
         /// ContactDataLoaded is shared by all searches of the profile; results whose SearchId
-        /// differs from this page's request are skipped.
+        /// differs from this page's request are skipped. The id is compared on the UI thread, where
+        /// it is set once the request is sent, so a reply that comes first still counts.
         /// </summary>
         void OnSearched(object sender, DataEventArgs<TorvonoProfile.SearchResult> args)
         {
-            if (args.Data.SearchId != searchOpId)
-            {
-                return;
-            }
-
-            Profile.ContactDataLoaded -= OnSearched;
-
             Dispatcher.BeginInvoke(() =>
             {
+                if (args.Data.SearchId != searchOpId)
+                {
+                    return;
+                }
+
+                Profile.ContactDataLoaded -= OnSearched;
+
                 performanceProgressBar1.IsIndeterminate = false;
                 
                 // The result is used only when the search found exactly one contact; it then

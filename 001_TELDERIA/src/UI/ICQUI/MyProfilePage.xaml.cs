@@ -154,29 +154,32 @@ namespace TELDERIA.UI
             if (saved == null)
                 return;
             MemberDirProfile edited = saved.Clone();
-            edited.FirstName = FirstName.Text;
-            edited.LastName = LastName.Text;
-            edited.FriendlyName = FriendlyName.Text;
-            edited.AboutMe = AboutMe.Text;
-            edited.Website1 = Website.Text;
+            edited.FirstName = Text(FirstName.Text, saved.FirstName);
+            edited.LastName = Text(LastName.Text, saved.LastName);
+            edited.FriendlyName = Text(FriendlyName.Text, saved.FriendlyName);
+            edited.AboutMe = Text(AboutMe.Text, saved.AboutMe);
+            edited.Website1 = Text(Website.Text, saved.Website1);
             edited.Lang1 = languages.Length > 0 ? languages[0].Id : null;
             edited.Lang2 = languages.Length > 1 ? languages[1].Id : null;
             edited.Lang3 = languages.Length > 2 ? languages[2].Id : null;
             // The clone shares the lists with the saved entry: the edited ones are new lists.
             edited.Phones = phones.Select((n, i) => new Phone { PhoneNumber = n, Type = i < saved.Phones.Count ? saved.Phones[i].Type : PhoneType.Mobile }).ToList();
-            edited.HomeAddress = new List<Address> { new Address { Country = CountryId(AddressEditor.listPicker1), City = AddressEditor.textBox1.Text,
-                State = AddressEditor.textBox2.Text, Street = AddressEditor.textBox3.Text, Zip = AddressEditor.textBox4.Text } };
-            edited.Jobs = new List<Job> { new Job { Title = JobEditor.textBox1.Text, Company = JobEditor.textBox2.Text, Website = JobEditor.textBox3.Text,
-                Department = JobEditor.textBox4.Text, Industry = (IndustryCode)(JobEditor.listPicker2.SelectedItem ?? default(IndustryCode)),
+            Address address = saved.HomeAddress.FirstOrDefault() ?? new Address();
+            edited.HomeAddress = List(saved.HomeAddress, new Address { Country = Text(CountryId(AddressEditor.listPicker1), address.Country), City = Text(AddressEditor.textBox1.Text, address.City),
+                State = Text(AddressEditor.textBox2.Text, address.State), Street = Text(AddressEditor.textBox3.Text, address.Street), Zip = Text(AddressEditor.textBox4.Text, address.Zip) });
+            Job job = saved.Jobs.FirstOrDefault() ?? new Job();
+            edited.Jobs = List(saved.Jobs, new Job { Title = Text(JobEditor.textBox1.Text, job.Title), Company = Text(JobEditor.textBox2.Text, job.Company), Website = Text(JobEditor.textBox3.Text, job.Website),
+                Department = Text(JobEditor.textBox4.Text, job.Department), Industry = (IndustryCode)(JobEditor.listPicker2.SelectedItem ?? default(IndustryCode)),
                 SubIndustry = (SubIndustryCode)(JobEditor.listPicker3.SelectedItem ?? default(SubIndustryCode)),
                 StartDate = JobEditor.datePicker1.Value.HasValue ? UnixDateConverter.ToUnixDate(JobEditor.datePicker1.Value.Value) : 0,
                 EndDate = JobEditor.datePicker2.Value.HasValue ? UnixDateConverter.ToUnixDate(JobEditor.datePicker2.Value.Value) : 0,
-                Country = CountryId(JobEditor.listPicker1), Street = JobEditor.textBox5.Text, City = JobEditor.textBox6.Text,
-                State = JobEditor.textBox7.Text, Zip = JobEditor.textBox8.Text } };
+                Country = Text(CountryId(JobEditor.listPicker1), job.Country), Street = Text(JobEditor.textBox5.Text, job.Street), City = Text(JobEditor.textBox6.Text, job.City),
+                State = Text(JobEditor.textBox7.Text, job.State), Zip = Text(JobEditor.textBox8.Text, job.Zip) });
             int year;
             int.TryParse(StudyEditor.textBox1.Text, out year);
-            edited.Studies = new List<Study> { new Study { InstituteType = (InstituteCode)(StudyEditor.listPicker1.SelectedItem ?? default(InstituteCode)),
-                StudiesYear = year, InstituteName = StudyEditor.textBox2.Text, Degree = StudyEditor.textBox3.Text, Major = StudyEditor.textBox4.Text } };
+            Study study = saved.Studies.FirstOrDefault() ?? new Study();
+            edited.Studies = List(saved.Studies, new Study { InstituteType = (InstituteCode)(StudyEditor.listPicker1.SelectedItem ?? default(InstituteCode)),
+                StudiesYear = year, InstituteName = Text(StudyEditor.textBox2.Text, study.InstituteName), Degree = Text(StudyEditor.textBox3.Text, study.Degree), Major = Text(StudyEditor.textBox4.Text, study.Major) });
 
             // Nothing changed: nothing is sent, and the page closes.
             if (!profile.UpdateProfile(saved, edited))
@@ -185,6 +188,25 @@ namespace TELDERIA.UI
                 return;
             }
             Saving.Visibility = Visibility.Visible;
+        }
+
+        // An empty box over a field the server left null is no change.
+        static string Text(string box, string was)
+        {
+            return box == "" && was == null ? null : box;
+        }
+
+        // The editor's entry replaces the first of the list; a blank one where the list was empty is no change.
+        static List<T> List<T>(List<T> was, T entry) where T : new()
+        {
+            return was.Count == 0 && Json(entry) == Json(new T()) ? was : new List<T> { entry };
+        }
+
+        static string Json(object item)
+        {
+            var stream = new System.IO.MemoryStream();
+            new System.Runtime.Serialization.Json.DataContractJsonSerializer(item.GetType()).WriteObject(stream, item);
+            return System.Text.Encoding.UTF8.GetString(stream.ToArray());
         }
 
         static string CountryId(Microsoft.Phone.Controls.ListPicker picker)

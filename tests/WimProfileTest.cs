@@ -3,9 +3,12 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Windows;
+using Microsoft.Phone.Controls;
+using TELDERIA.Data;
 using TELDERIA.Server;
 using TELDERIA.Server.Wim;
 using TELDERIA.Stubs.Servers;
+using TELDERIA.UI;
 using Xunit;
 using static Tests.Phone;
 
@@ -99,6 +102,40 @@ namespace Tests
             WimProfile second = SignIn("carol@mail.test", "wrong");
             Assert.Equal(ClientState.Connecting, second.State);
             WaitFor(() => second.State == ClientState.Offline);
+        }
+
+        // No page of the app opens these two: the frame is sent to them as a page of the app would be.
+        [Fact]
+        public void MoveContactAndEditPhoneNumbersPagesOpenWithTheirElements()
+        {
+            servers.Wim.AddBuddy("hana@mail.test", "ivan@mail.test");
+            WimProfile hana = SignIn("hana@mail.test", "h-pass");
+            WaitFor(() => hana.State == ClientState.Online && hana.GetContactById("ivan@mail.test") != null);
+            var frame = (PhoneApplicationFrame)Application.Current.RootVisual;
+            AppData.Instance.Profiles.Add(hana);
+            try
+            {
+                MoveContactPage.Contact = hana.GetContactById("ivan@mail.test");
+                frame.Navigate(new Uri("/Core;component/UI/MoveContactPage.xaml", UriKind.Relative));
+                WaitFor(() => frame.Content is MoveContactPage);
+                var move = (MoveContactPage)frame.Content;
+                foreach (string name in new[] { "hyperlinkButton2", "CreateGroupPopup", "CreateGroupControl", "performanceProgressBar1", "performanceProgressBar2" })
+                    Assert.NotNull(move.FindName(name));
+                Assert.Equal("General", ((GroupBase)move.listPicker1.SelectedItem).Name);
+                Assert.Single(move.ApplicationBar.Buttons);
+
+                frame.Navigate(new Uri("/Core;component/UI/EditPhoneNumbersPage.xaml?profile=hana@mail.test&uin=ivan@mail.test", UriKind.Relative));
+                WaitFor(() => frame.Content is EditPhoneNumbersPage && EditPhoneNumbersPage.MemberDir != null);
+                var phones = (EditPhoneNumbersPage)frame.Content;
+                Assert.Equal("ivan@mail.test", phones.ApplicationTitle.Text);
+                Assert.All(new[] { phones.PhoneItem1, phones.PhoneItem2, phones.PhoneItem3 }, item => Assert.IsType<WimPhoneItem>(item.Content));
+                Assert.IsType<WimPhoneItem>(phones.PhoneNumersLimitHint.DataContext);
+                Assert.Equal(TELDERIA.Localization.UI.SaveButton, ((Microsoft.Phone.Shell.ApplicationBarIconButton)phones.ApplicationBar.Buttons[0]).Text);
+            }
+            finally
+            {
+                AppData.Instance.Profiles.Remove(hana);
+            }
         }
     }
 }

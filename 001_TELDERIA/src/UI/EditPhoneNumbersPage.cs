@@ -14,6 +14,7 @@ using Microsoft.Phone.Controls;
 using Microsoft.Phone.Shell;
 using Colors = System.Windows.Media.Colors;
 using TELDERIA.Localization;
+using TELDERIA.Tools;
 
 namespace TELDERIA.UI
 {
@@ -111,8 +112,8 @@ namespace TELDERIA.UI
                 // completion handler detaches itself from the static event.
                 if (MemberDir == null || !String.Equals(MemberDir.AimId, uin, StringComparison.OrdinalIgnoreCase))
                 {
-                    WimProfile.GetMemberDirCompleted += WimProfile_GetMemberDirCompleted;
-                    wimProfile.GetMemberDir(uin);
+                    WimProfile.ContactFullInfoReceived += WimProfile_GetMemberDirCompleted;
+                    wimProfile.GetUserInfo(uin, null);
                 }
             }
              
@@ -149,7 +150,7 @@ namespace TELDERIA.UI
             if (!checkSender)
                 return;
 
-            WimProfile.GetMemberDirCompleted -= WimProfile_GetMemberDirCompleted;
+            WimProfile.ContactFullInfoReceived -= WimProfile_GetMemberDirCompleted;
 
 
             if (e.Data != null && e.Data.data != null && e.Data.data.infoArray != null && e.Data.data.infoArray.Length > 0)
@@ -221,7 +222,7 @@ namespace TELDERIA.UI
             var parts = new Dictionary<string, string>();
             parts.Add("phones", sb.ToString());
 
-            wimProfile.SetNumbersAndEmails(parts);
+            wimProfile.UpdateProfile(parts);
           }
         }
 
@@ -232,7 +233,7 @@ namespace TELDERIA.UI
             sb.Append('{');
             // A slot without an underlying Phone is sent as Mobile. The phone value is the country
             // code followed directly by the typed number.
-            sb.AppendFormat("type={0},phone={1}", ((PhoneType)(item.Phone != null? item.Phone.Type : PhoneType.Mobile)).ToStringEx(), item.Country.CountryCode + item.Number );
+            sb.AppendFormat("type={0},phone={1}", ((PhoneType)(item.Phone != null? item.Phone.Type : PhoneType.Mobile)).EnumToString(), item.Country.CountryCode + item.Number );
             sb.Append('}');
           }
         }

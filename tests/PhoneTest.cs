@@ -31,14 +31,15 @@ namespace Tests
 
         // The number (the device's country is the United States, +1) gets its code; the code signs in to the
         // account made for it, which is asked for a name.
-        void SignInByPhone(string number)
+        void SignInByPhone(string number, Device on = null)
         {
-            device.Send("tap ICQ", "type PhoneNumber " + number, "tap Continue");
-            device.Expect("Waiting for the SMS code sent to +1" + number);
-            device.Send("type SmsCode " + servers.Wim.GetSmsCode("1" + number), "tap Continue");
-            device.Expect("== /Core;component/UI/IcqUI/AskNamePage.xaml");
-            device.Send("type textBox1 Pat", "type textBox2 Lee", "tap continue");
-            device.Expect("pivot: <Pat Lee>");
+            on = on ?? device;
+            on.Send("tap ICQ", "type PhoneNumber " + number, "tap Continue");
+            on.Expect("Waiting for the SMS code sent to +1" + number);
+            on.Send("type SmsCode " + servers.Wim.GetSmsCode("1" + number), "tap Continue");
+            on.Expect("== /Core;component/UI/IcqUI/AskNamePage.xaml");
+            on.Send("type textBox1 Pat", "type textBox2 Lee", "tap continue");
+            on.Expect("pivot: <Pat Lee>");
         }
 
         [Fact]
@@ -65,6 +66,27 @@ namespace Tests
             device.Send("type SmsCode " + servers.Wim.GetSmsCode("15550001111"), "tap Continue");
             device.Expect("[message box] Agent: Phone number 15550001111 is now attached to ann@mail.test.");
             Assert.Equal("15550001111", servers.Wim.GetPhone("ann@mail.test"));
+        }
+
+        // The phone's contacts (PHONE_CONTACTS) go up from an account with a phone: the one with the first device's number
+        // comes back in "Phone Contacts" as that account, the other as an SMS contact showing its number.
+        [Fact]
+        public void PhoneContactsComeBackInTheirGroupAsTheAccountOfTheirNumberOrAsSmsContacts()
+        {
+            SignInByPhone("5550002222");
+            string contacts = System.IO.Path.Combine(device.Storage, "contacts.txt");
+            System.IO.File.WriteAllLines(contacts, new[] { "Bob;Mobile:+1 555 000 2222", "Carol Diaz;Home:+1 (555) 000-3333;Work:+15550004444" });
+            Environment.SetEnvironmentVariable("PHONE_CONTACTS", contacts);
+            using (var phone = new Device(servers))
+            {
+                Environment.SetEnvironmentVariable("PHONE_CONTACTS", null);
+                phone.SkipTutorial();
+                SignInByPhone("5559990000", phone);
+                phone.Send("tap button1", "tap search", "tap sync phone contacts", "back");
+                string rows = phone.Expect("  - Phone Contacts") + phone.Expect("app bar:");
+                Assert.Contains("  - Bob | Online", rows);
+                Assert.Contains("  - Carol Diaz | +1 (555) 000-3333", rows);
+            }
         }
 
         [Fact]

@@ -16,6 +16,8 @@ namespace TELDERIA.Stubs.Servers
     public sealed class WimServer
     {
         private const string DefaultGroup = "General";
+        // The group the phone's contacts go in (buddylist/updatePhoneContacts).
+        private const string PhoneContactsGroup = "Phone Contacts";
         private static readonly string[] Areas = { "auth", "aim", "im", "presence", "buddylist", "memberDir", "service", "smsreg" };
         private static readonly JsonSerializerOptions JsonOptions = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
         private static readonly string[] ProfileKeys = { "firstName", "lastName", "friendlyName", "aboutMe", "website1", "gender" };
@@ -70,6 +72,8 @@ namespace TELDERIA.Stubs.Servers
             public string Note;
             // Added with an authorisation request that the buddy has not granted: its presence is not shown.
             public bool Pending;
+            // A phone contact whose numbers are attached to no account: an SMS contact with these (abPhones).
+            public JsonArray Phones;
         }
 
         private sealed class Session
@@ -246,6 +250,23 @@ namespace TELDERIA.Stubs.Servers
                             buddy.Friendly = r["friendly"];
                         if (r["note"] != null)
                             buddy.Note = r["note"];
+                        PushBuddyList(me);
+                        return Ok();
+                    case "buddylist/updatePhoneContacts":
+                        // The phone's contacts (items {Friendly, Phones}) replace the group: a number attached to an
+                        // account makes the contact that account, else it is an SMS contact named by its first number.
+                        Group phoneContacts = GroupOf(me, PhoneContactsGroup);
+                        phoneContacts.Buddies.Clear();
+                        foreach (JsonNode item in JsonNode.Parse(r["contacts"] ?? "[]").AsArray())
+                        {
+                            JsonArray phones = item["Phones"] as JsonArray ?? new JsonArray();
+                            string[] numbers = phones.Select(p => new string(((string)p["phone"] ?? "").Where(char.IsDigit).ToArray())).Where(n => n.Length > 0).ToArray();
+                            Account owner = accounts.Values.FirstOrDefault(a => a.Phone != null && numbers.Contains(a.Phone));
+                            if (owner != null)
+                                phoneContacts.Buddies.Add(new Buddy { AimId = owner.Login, Friendly = (string)item["Friendly"] });
+                            else if (numbers.Length > 0)
+                                phoneContacts.Buddies.Add(new Buddy { AimId = "+" + numbers[0], Friendly = (string)item["Friendly"], Phones = phones });
+                        }
                         PushBuddyList(me);
                         return Ok();
                     case "buddylist/requestAuthorization":
@@ -563,7 +584,10 @@ namespace TELDERIA.Stubs.Servers
             {
                 JsonArray buddies = new JsonArray();
                 foreach (Buddy b in g.Buddies)
-                    buddies.Add(Contact(Get(b.AimId), b, false));
+                    buddies.Add(b.Phones == null ? Contact(Get(b.AimId), b, false) : new JsonObject
+                    {
+                        ["aimId"] = b.AimId, ["displayId"] = b.AimId, ["friendly"] = b.Friendly, ["state"] = "online", ["userType"] = "sms", ["abPhones"] = b.Phones.DeepClone()
+                    });
                 groups.Add(new JsonObject { ["name"] = g.Name, ["buddies"] = buddies });
             }
             return groups;

@@ -4,7 +4,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Net;
+using System.IO;
 using System.Windows.Media.Imaging;
+using Microsoft.Phone.UserData;
 using TELDERIA.Data;
 using TELDERIA.Tools;
 
@@ -218,10 +220,19 @@ namespace TELDERIA.Server.Wim
         }
 
         /// <summary>
-        /// The tree has no address-book upload request and the platform stand-in no contact store,
-        /// so this only announces the AddressBookSynchronizationAllowed the caller has just set.
+        /// Reads the phone's contacts and sends them up with their numbers; the server gives them back in its
+        /// "Phone Contacts" group with the buddy list.
         /// </summary>
-        internal void StartAddressBookSynchronization() { OnPropertyChanged("AddressBookSynchronizationAllowed"); }
+        internal void StartAddressBookSynchronization()
+        {
+            var addressBook = new Contacts();
+            addressBook.SearchCompleted += (s, e) => new UpdatePhoneContactsMethod(this).Update(e.Results.Select(contact => new UpdatePhoneContactsItem
+            {
+                Friendly = contact.DisplayName,
+                Phones = contact.PhoneNumbers.Select(number => new Phone { PhoneNumber = number.PhoneNumber, Type = number.Kind.AsWimPhoneType() }).ToArray()
+            }).ToArray());
+            addressBook.SearchAsync(string.Empty, FilterKind.None, null);
+        }
         /// <summary>Updates the own member-directory profile (first and last name, ...).</summary>
         public void UpdateProfile(Dictionary<string, string> values) { updateMemberDirMethod.UpdateMemberDir(values); }
 
@@ -291,6 +302,30 @@ namespace TELDERIA.Server.Wim
                 var handler = Owner.PhoneNumberAttached;
                 if (handler != null)
                     handler(Owner, new DataEventArgs<AttachPhoneNumberResult>(result));
+            }
+        }
+
+        // buddylist/updatePhoneContacts: the phone's contacts, the items in JSON under their field names.
+        private class UpdatePhoneContactsMethod : WimMethodBase<WimResponseBase>
+        {
+            public UpdatePhoneContactsMethod(WimProfile owner) : base(owner) { }
+
+            public void Update(UpdatePhoneContactsItem[] items)
+            {
+                if (Owner.SessionState == null)
+                {
+                    OnComplete();
+                    return;
+                }
+                var json = new MemoryStream();
+                __карта_хэшей_перечислений.получить_сериализатор(typeof(UpdatePhoneContactsItem[])).WriteObject(json, items);
+                InvokePost(string.Format("{0}buddylist/updatePhoneContacts", Owner.bun), string.Format("f={0}&aimsid={1}&contacts={2}",
+                    btz, Owner.SessionState.data.aimsid, Uri.EscapeDataString(Encoding.UTF8.GetString(json.ToArray()))), null);
+            }
+
+            protected override void OnBeforeRequest(HttpWebRequest request)
+            {
+                request.ContentType = "application/x-www-form-urlencoded";
             }
         }
 

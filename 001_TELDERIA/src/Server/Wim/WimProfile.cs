@@ -358,6 +358,10 @@ namespace TELDERIA.Server.Wim
 			fetchEventsMethod.Fetch();
 
 			UpdatePushNotificationToken(PushService.Token);
+
+			// The sync the user allowed runs in each session with the phone attached (the first one after attaching it).
+			if (AddressBookSynchronizationAllowed && IsPhoneNumberAttached)
+				StartAddressBookSynchronization();
 		}
 
 		#region NotificationIndicators

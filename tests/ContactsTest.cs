@@ -86,7 +86,7 @@ namespace Tests
             carol.AddContact(carol.Groups[0], annsLogin, null, "hi ann");
             device.Expect("popup:\n  " + carolsLogin + "\n  hi ann");
             device.Send("tap " + carolsLogin);
-            device.Expect("== /Core;component/UI/IncomingAuthRequestPage.xaml\nhi ann");
+            device.Expect("== /Core;component/UI/IncomingAuthRequestPage.xaml\nAUTHORIZATION REQUEST\n" + carolsLogin + "\nasks you for authorization\nhi ann");
             device.Send("tap Accept");
             device.Expect("== /Core;component/UI/ChatPage.xaml");
             WaitFor(() => carol.GetContactById(annsLogin) != null && carol.GetContactById(annsLogin).State == Statuses.ClientStatusGeneral.Online);

@@ -104,7 +104,7 @@ namespace Tests
             device.SignInWim("ann@mail.test", "a-pass");
             servers.Wim.AddBuddy("ann@mail.test", "bob@mail.test");
             device.Send("tap bob@mail.test", "tap attach", "tap add", "tap done");
-            device.Expect("50 KB / 117 KB | (UploadCancelButton)");
+            device.Expect("50 KB / 117 KB | (Cancel)");
             device.Send("tap UploadCancelButton");
             device.Expect("  - [picture] | cancelled | (retry)");
             Assert.Empty(servers.Files.LinkIds());

@@ -97,7 +97,7 @@ namespace Tests
             Expect("== /Core;component/UI/MainPage.xaml");
             if (!firstAccount)
                 return;
-            Expect("(button1)");
+            Expect("(Continue)");
             Send("tap button1");
             Expect("> tap button1");
         }

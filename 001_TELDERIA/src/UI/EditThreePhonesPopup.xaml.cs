@@ -34,6 +34,11 @@ namespace TELDERIA.UI
 		public EditThreePhonesPopup() 
 		{
 			InitializeComponent();
+			Phone1Header.Text = Localization.UI.Wim_Profile_Phone1Header;
+			Phone2Header.Text = Localization.UI.Wim_Profile_Phone2Header;
+			Phone3Header.Text = Localization.UI.Wim_Profile_Phone3Header;
+			AcceptButton.Content = Localization.UI.SaveButton;
+			CancelButton.Content = Localization.UI.BAR_Cancel;
 		}
 
 		public override void BeforeShow()

@@ -14,6 +14,7 @@ namespace TELDERIA.UI
         public PushNotificationsInvitationPopup()
         {
             this.InitializeComponent();
+            button1.Content = Localization.UI.ContinueButton;
         }
 
         public override void BeforeShow()

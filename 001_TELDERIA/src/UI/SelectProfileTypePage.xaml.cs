@@ -53,6 +53,7 @@ namespace TELDERIA.UI
         void RefreshLocalization()
         {
             protocols.Clear();
+            PageTitle.Text = TELDERIA.Localization.UI.UI_Settings_Profiles_Add;
             PageDescription.Text = TELDERIA.Localization.UI.AddProfileInfoAgent;
             protocols.Add(new ProtocolItem() { Icon = TELDERIA.Data.AppResources.UiScheme.LogoSet.AgentButton, Name = TELDERIA.Localization.UI.ProfileType_AGENT, Type = "AGENT" });
             protocols.Add(new ProtocolItem() { Icon = TELDERIA.Data.AppResources.UiScheme.LogoSet.IcqButton, Name = TELDERIA.Localization.UI.ProfileType_ICQ, Type = "ICQ" });

@@ -17,6 +17,7 @@ namespace TELDERIA.UI
             this.Page1Text.Text = Localization.UI.AgentTutorialPage1Text;
             this.Page2Text.Text = Localization.UI.AgentTutorialPage2Text;
             this.Page3Text.Text = Localization.UI.AgentTutorialPage3Text;
+            this.button1.Content = this.button2.Content = this.button3.Content = Localization.UI.ContinueButton;
 
             // Both elements on the third page are forced visible in code regardless of what the
             // markup sets.

@@ -56,6 +56,8 @@ namespace TELDERIA.UI
             Age.Text = "";
             Origin.Text = "";
             textMicroblog.Text = "";
+            FieldId.Text = UI.Wim_Profile_Id;
+            FieldPhone.Text = UI.Wim_Profile_Phone;
 
             // A supplied Contact always overrides any Wim_Id left from an earlier navigation, so
             // the id below and the avatar request use the contact's own id.

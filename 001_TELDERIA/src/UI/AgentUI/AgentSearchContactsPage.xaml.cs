@@ -45,6 +45,7 @@ namespace TELDERIA.UI
                 UpdateBirthdayDays(null);
             
             ((ApplicationBarIconButton)ApplicationBar.Buttons[0]).Text = UI.BAR_Search;
+            PageTitle.Text = UI.BAR_Search;
 
             // Opens on quick search. The flag must match the visible panel, because Search_Click
             // branches on it.

@@ -41,6 +41,7 @@ namespace TELDERIA.UI
 				else
 					Helper.Navigate.MainPage(this);
 			((ApplicationBarIconButton)ApplicationBar.Buttons[0]).Text = Localization.UI.BAR_Micropost_Post;
+			PageTitle.Text = Localization.UI.BAR_Micropost;
 			if (Profile != null)
 				ApplicationTitle.Text = Profile.DisplayName.ToUpper();
 			base.OnNavigatedTo(e);

@@ -63,6 +63,7 @@ namespace TELDERIA.UI.Controls
         public FileUploadStatusPanel()
         {
             InitializeComponent();
+            UploadCancelButton.Content = TELDERIA.Localization.UI.BAR_Cancel;
         }
 
         #endregion

@@ -21,6 +21,8 @@ namespace TELDERIA.UI.ICQUI
         {
             InitializeComponent();
             (ApplicationBar.Buttons[0] as ApplicationBarIconButton).Text = Localization.UI.ContinueButton;
+            LoginEmpty.Content = Localization.UI.AuthPage_EmptyLogin;
+            PasswordEmpty.Content = Localization.UI.AuthPage_EmptyPass;
             ApplicationBar.BackgroundColor = AppResources.UiScheme.AppBarBackgroundColor;
             ApplicationBar.ForegroundColor = AppResources.UiScheme.AppBarForegroundColor;
         }

@@ -68,6 +68,14 @@ namespace Tests
         }
 
         [Fact]
+        public void AnEmptyNumberIsToldOnTheAttachPage()
+        {
+            device.SignInWim("ann@mail.test", "a-pass");
+            device.Send("tap search", "tap sync phone contacts", "tap Continue");
+            device.Expect("[PhoneNumber: ]\nenter the phone number");
+        }
+
+        [Fact]
         public void AnAccountMadeForAPhoneIsReplacedByAnExistingOneThatTakesThePhone()
         {
             SignInByPhone("5559876543");

@@ -105,6 +105,16 @@ namespace Tests
             device.Expect("[app closed]");
         }
 
+        // The push invitation and the toggles' labels have their texts; a toggle that starts off reads its Off text.
+        [Fact]
+        public void ThePushInvitationAndTheContactListSettingsShowTheirTexts()
+        {
+            device.Send("tap ICQ", "tap by login", "type textBox1 ann@mail.test", "type passwordBox1 a-pass", "tap Continue");
+            device.Expect("  push notifications\n  With push notifications on, new messages reach you while the app is closed.\n  notify me of new messages\n  Push notifications: off\n  [ ] toggleSwitch\n  (Continue)");
+            device.Send("tap Continue", "tap settings", "tap contact list", "tap toggleBtnShowAvatars");
+            device.Expect("Show offline contacts: on\n[x] toggleBtnShowOffline\nShow avatars: off\n[ ] toggleBtnShowAvatars");
+        }
+
         [Fact]
         public void AnEmptyPasswordIsRefusedOnTheSignInPage()
         {

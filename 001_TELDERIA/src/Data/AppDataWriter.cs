@@ -6,6 +6,7 @@ using System.Text;
 using System.IO.IsolatedStorage;
 using System.Collections.ObjectModel;
 using System.Globalization;
+using System.Runtime.InteropServices;
 
 using TELDERIA;
 using TELDERIA.UI;
@@ -27,6 +28,7 @@ namespace TELDERIA.Data
 		   bool   writeStarted;
 		   IsolatedStorageFile storage;
 		   string              file;
+		   IntPtr              exceptionAtStart;
 
 		   /// <summary>
 		   /// Writes to a ".new" file next to the target, so the existing data file stays untouched
@@ -37,6 +39,9 @@ namespace TELDERIA.Data
 		   {
             this.storage = storage;
             this.file    = file;
+            // The exception being handled, if any, while the writer is made: a save made in a
+            // catch block still replaces the file.
+            this.exceptionAtStart = Marshal.GetExceptionPointers();
 
             // The version byte is always the first byte of the file, so a reader can check it
             // before it reads anything else.
@@ -49,9 +54,10 @@ namespace TELDERIA.Data
             // moved. A file that is still open could not be replaced.
             base.Dispose(disposing);
 
-            // The old file is replaced only on an explicit Dispose. If the writer is abandoned or
-            // finalized, the previous data file stays as it was.
-            if (disposing)
+            // The old file is replaced only on an explicit Dispose that is not running while a
+            // later exception unwinds. If the writer is abandoned, finalized or fails partway, the
+            // previous data file stays as it was.
+            if (disposing && Marshal.GetExceptionPointers() == exceptionAtStart)
             {
                // MoveFile does not overwrite, so any existing target has to be deleted first. If
                // the app stops between the delete and the move, only the ".new" file remains on

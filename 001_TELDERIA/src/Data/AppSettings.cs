@@ -19,7 +19,7 @@ namespace TELDERIA.Data
         #region Fields(7)
 
         // Settings flags.
-        public SettingsFlags Flags;
+        [DataMember] public SettingsFlags Flags;
 
         // script для автоинкремента
         int _uniqueIdentifier;
@@ -63,8 +63,8 @@ namespace TELDERIA.Data
         #region Constructors(1)
 
         /// <summary>
-        /// Deserialization through DataContract skips this constructor, so the defaults and the
-        /// lock object set here exist only for freshly created settings.
+        /// Deserialization through DataContract skips this constructor, so the defaults set here
+        /// exist only for freshly created settings; the lock object is also created on deserialization.
         /// </summary>
         public AppSettings()
         {
@@ -540,6 +540,12 @@ namespace TELDERIA.Data
         #endregion
 
         #region Methods(1)
+
+        [OnDeserializing]
+        private void OnDeserializing(StreamingContext context)
+        {
+            _syncLUniqueIdentifier = new object();
+        }
 
         // Notifies all the listners of the property changes
         private static void FirePropertyChanged(AppSettings proSettings, string prString)

@@ -89,8 +89,11 @@ namespace TELDERIA.Data
                     if (profile2 != null)
                     {
                         // This runs after the folder moves so the target profile folder may
-                        // already exist; if it does not, the move throws and the remaining files
-                        // are skipped.
+                        // already exist; if it does not, it is created first.
+                        if (!storage.DirectoryExists(FileSystem.GetProfileFolder(profile2)))
+                        {
+                            storage.CreateDirectory(FileSystem.GetProfileFolder(profile2));
+                        }
                         storage.MoveFile(path + "/Contacts.dat", FileSystem.GetProfileFolder(profile2) + "/Contacts.dat");
                     }
                 }

@@ -105,6 +105,10 @@ class FileDownloadRequest
             {
                 HandleFiledRequest();
             }
+            else
+            {
+                HandleFiledRequest();
+            }
         }
         //Другие эксепшены
         catch (Exception)

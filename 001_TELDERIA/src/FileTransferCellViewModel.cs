@@ -742,8 +742,8 @@ namespace TELDERIA
             // Buffering is turned off so the response is read in chunks as it arrives, which lets
             // the loop report progress and stop on Cancel.
             createRequest.AllowReadStreamBuffering = false;
-            createRequest.BeginGetResponse(ReadImage, createRequest);
             CreateStarted = true;
+            createRequest.BeginGetResponse(ReadImage, createRequest);
             var _onProgress = onImageProgress;
             if (_onProgress != null) _onProgress(this, new DataEventArgs<Double>(0.2));
         }
@@ -919,7 +919,6 @@ namespace TELDERIA
                                     done.Set();
                                 });
 
-                                done.Reset();
                                 done.WaitOne();
                             }
                         }

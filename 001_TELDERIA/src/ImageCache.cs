@@ -104,7 +104,8 @@ namespace TELDERIA
 						{
 							try 
 							{
-								lastModified = ImageCache.lastModificationTable[Uri.GetHashCode ()];
+								lock (ImageCache.lastModificationTable)
+									lastModified = ImageCache.lastModificationTable[Uri.GetHashCode ()];
 							} 
 							catch (Exception exception)
 							{
@@ -128,7 +129,7 @@ namespace TELDERIA
 									else
 									{
 										if(OnError != null)
-											OnError ();
+											Deployment.Current.Dispatcher.BeginInvoke (OnError);
 									}
 
 									cached = true;
@@ -218,7 +219,8 @@ namespace TELDERIA
 				{
 					case HttpStatusCode.OK:
 
-						lastModificationTable[state.Uri.GetHashCode ()] = response.Headers[HttpRequestHeader.LastModified];
+						lock (lastModificationTable)
+							lastModificationTable[state.Uri.GetHashCode ()] = response.Headers[HttpRequestHeader.LastModified];
 
 						// Unschedule before scheduling so a burst of downloads writes the table
 						// once, 10 s after the last change.
@@ -313,7 +315,8 @@ namespace TELDERIA
 				{
 					using(var writer = new AppDataWriter (storage, relativeUri))
 					{
-						writer.Write (lastModificationTable);
+						lock (lastModificationTable)
+							writer.Write (lastModificationTable);
 					}
 				}
 			}

@@ -57,8 +57,10 @@ class __карта_хэшей_перечислений
         var flags = new List<Enum>();
         foreach (var field in бит_флаги.GetType().GetFields(BindingFlags.Public | BindingFlags.Static))
         {
-            // Every declared member is added, whether or not its bit is set in the argument.
-            flags.Add((Enum)field.GetValue(бит_флаги));
+            // Only members whose bits are set in the argument are added.
+            var значение = (Enum)field.GetValue(бит_флаги);
+            if (бит_флаги.HasFlag(значение))
+                flags.Add(значение);
         }
         return flags;
     }

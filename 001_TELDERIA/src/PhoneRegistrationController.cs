@@ -95,7 +95,17 @@ class PhoneRegistrationController
             request.BeginGetRequestStream(requestResult =>
             {
                 var pendingRequest = (System.Net.HttpWebRequest)requestResult.AsyncState;
-                using (var requestStream = pendingRequest.EndGetRequestStream(requestResult))
+                System.IO.Stream requestStream;
+                try
+                {
+                    requestStream = pendingRequest.EndGetRequestStream(requestResult);
+                }
+                catch (WebException exception)
+                {
+                    PhoneRegistrationController.OnFailed(exception.Message);
+                    return;
+                }
+                using (requestStream)
                 {
                     // Pairs are sorted as whole "key=value" strings, so the body's order does not
                     // depend on dictionary order. Only values are escaped, so keys must already be
@@ -115,7 +125,10 @@ class PhoneRegistrationController
                     catch (WebException exception)
                     {
                         if (exception.Status == WebExceptionStatus.RequestCanceled)
+                        {
                             Send();
+                            return;
+                        }
                     }
                     // A null response here means EndGetResponse threw a WebException. Listeners
                     // then get Failed with an empty message.

@@ -107,7 +107,7 @@ namespace TELDERIA.Server.FilesTeldeRia
                 // from the stream on first use, and a disposed upload keeps -1 until Size is set.
                 while (_size == -1)
                 {
-                    if (!Disposed)
+                    if (!Disposed && FileStream != null)
                         _size = FileStream.Length;
 
                     break;

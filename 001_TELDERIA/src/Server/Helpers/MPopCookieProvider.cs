@@ -185,7 +185,7 @@ namespace TELDERIA.Server.Helpers
 							if (cookieValue == null)
 								cookieValue = string.Empty;
 
-							string[] cookis = cookieValue.Split(';');
+							string[] cookis = cookieValue.Split(';', ',').Select((c) => c.Trim()).ToArray();
 
 							string cookiestring = cookis.Where((i) => i.StartsWith("Mpop", StringComparison.OrdinalIgnoreCase)).FirstOrDefault();
 

@@ -129,6 +129,10 @@ namespace TELDERIA.Server.Torvono
                 {
                     if (args.LastOperation == SocketAsyncOperation.Receive)
                     {
+                        if (args.SocketError != SocketError.Success || args.BytesTransferred == 0)
+                        {
+                            return;
+                        }
                         cc nextEvent = cc.bfd;
                         // In this state incoming bytes are file data and go straight to the
                         // current file stream; in the others they are appended to the line buffer
@@ -168,10 +172,9 @@ namespace TELDERIA.Server.Torvono
                                     break;
                             }
                         }
-                        // The next receive is posted only once the line buffer has been fully
-                        // drained, so a partial handshake line waits for more data without being
-                        // re-read.
-                        if (bbp.Length == 0 && bbo != null)
+                        // The next receive is always posted; a partial handshake line or any
+                        // leftover bytes stay in the line buffer and wait for more data.
+                        if (bbo != null)
                         {
                             try
                             {
@@ -498,7 +501,8 @@ namespace TELDERIA.Server.Torvono
                     // Bytes after the terminator are kept as the new buffer so a following line
                     // that arrived in the same read is not lost; an empty stream is used when
                     // nothing follows.
-                    this.bbp = ((zeroIndex + 1 != data.Length) ? new MemoryStream(data, zeroIndex + 1, data.Length - zeroIndex - 1) : new MemoryStream());
+                    this.bbp = new MemoryStream();
+                    this.bbp.Write(data, zeroIndex + 1, data.Length - zeroIndex - 1);
                     return line;
                 }
                 return null;
@@ -512,7 +516,10 @@ namespace TELDERIA.Server.Torvono
                 sendArgs.RemoteEndPoint = bbo.RemoteEndPoint;
                 sendArgs.Completed += new EventHandler<SocketAsyncEventArgs>(this.bdg);
                 sendArgs.SetBuffer(buffer, offset, count);
-                bbo.SendAsync(sendArgs);
+                if (!bbo.SendAsync(sendArgs))
+                {
+                    bdg(this, sendArgs);
+                }
             }
 
             private void bdu(string line)

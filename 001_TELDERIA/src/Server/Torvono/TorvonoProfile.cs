@@ -657,8 +657,7 @@ namespace TELDERIA.Server.Torvono
                     for(int i = 0; i < fieldCount; i++)
                     {
                         // Names match case-sensitively and exactly as sent. A field name missing
-                        // from this switch is not read at all, which leaves the rest of the record
-                        // out of step.
+                        // from this switch is read as a string and its value dropped.
                         switch(fieldNames[i])
                         {
                             case "Username":
@@ -706,10 +705,11 @@ namespace TELDERIA.Server.Torvono
                             case "Nickname":
                                 {
                                     // While no contact is resolved, this and the fields below are
-                                    // not read, so the record's remaining bytes stay unconsumed.
+                                    // read and their values dropped.
+                                    string value = ReadLPSW();
                                     if(contact != null)
                                     {
-                                        exInfo.ExNickName = ReadLPSW();
+                                        exInfo.ExNickName = value;
                                     }
 
                                     break;
@@ -717,9 +717,10 @@ namespace TELDERIA.Server.Torvono
 
                             case "FirstName":
                                 {
+                                    string value = ReadLPSW();
                                     if(contact != null)
                                     {
-                                        exInfo.ExFirstName = ReadLPSW();
+                                        exInfo.ExFirstName = value;
                                     }
 
                                     break;
@@ -727,9 +728,10 @@ namespace TELDERIA.Server.Torvono
 
                             case "LastName":
                                 {
+                                    string value = ReadLPSW();
                                     if(contact != null)
                                     {
-                                        exInfo.ExLastName = ReadLPSW();
+                                        exInfo.ExLastName = value;
                                     }
 
                                     break;
@@ -737,9 +739,10 @@ namespace TELDERIA.Server.Torvono
 
                             case "status_title":
                                 {
+                                    string value = ReadLPSW();
                                     if(contact != null)
                                     {
-                                        contact.StatusDesc = ReadLPSW();
+                                        contact.StatusDesc = value;
                                     }
 
                                     break;
@@ -747,21 +750,19 @@ namespace TELDERIA.Server.Torvono
 
                             case "status_desc":
                                 {
-                                    if(contact != null)
-                                    {
-                                        // The status description is read only to advance past it,
-                                        // and the value is discarded.
-                                        ReadLPSW();
-                                    }
+                                    // The status description is read only to advance past it,
+                                    // and the value is discarded.
+                                    ReadLPSW();
 
                                     break;
                                 }
 
                             case "Location":
                                 {
+                                    string value = ReadLPSW();
                                     if(contact != null)
                                     {
-                                        exInfo.ExLocation = ReadLPSW();
+                                        exInfo.ExLocation = value;
                                     }
 
                                     break;
@@ -769,9 +770,10 @@ namespace TELDERIA.Server.Torvono
 
                             case "Phone":
                                 {
+                                    string value = ReadLPSA();
                                     if(contact != null)
                                     {
-                                        exInfo.ExPhone = ReadLPSA();
+                                        exInfo.ExPhone = value;
                                     }
 
                                     break;
@@ -779,9 +781,9 @@ namespace TELDERIA.Server.Torvono
 
                             case "torvono_status":
                                 {
+                                    string statusText = ReadLPSA();
                                     if(contact != null)
                                     {
-                                        string statusText = ReadLPSA();
                                         uint status;
                                         // torvono_status and ua_features arrive as hexadecimal text.
                                         // When a value does not parse, the contact keeps its
@@ -797,9 +799,10 @@ namespace TELDERIA.Server.Torvono
 
                             case "status_uri":
                                 {
+                                    string value = ReadLPSA();
                                     if(contact != null)
                                     {
-                                        contact.StatusPict = ReadLPSA();
+                                        contact.StatusPict = value;
                                     }
 
                                     break;
@@ -807,9 +810,10 @@ namespace TELDERIA.Server.Torvono
 
                             case "Sex":
                                 {
+                                    string value = ReadLPSA();
                                     if(contact != null)
                                     {
-                                        exInfo.ExSex = ReadLPSA();
+                                        exInfo.ExSex = value;
                                     }
 
                                     break;
@@ -817,9 +821,10 @@ namespace TELDERIA.Server.Torvono
 
                             case "Birthday":
                                 {
+                                    string value = ReadLPSA();
                                     if(contact != null)
                                     {
-                                        exInfo.ExBirthday = ReadLPSA();
+                                        exInfo.ExBirthday = value;
                                     }
 
                                     break;
@@ -827,9 +832,10 @@ namespace TELDERIA.Server.Torvono
 
                             case "Zodiac":
                                 {
+                                    string value = ReadLPSA();
                                     if(contact != null)
                                     {
-                                        exInfo.ExZodiac = ReadLPSA();
+                                        exInfo.ExZodiac = value;
                                     }
 
                                     break;
@@ -837,9 +843,10 @@ namespace TELDERIA.Server.Torvono
 
                             case "Country_id":
                                 {
+                                    string value = ReadLPSA();
                                     if(contact != null)
                                     {
-                                        exInfo.ExCountry = ReadLPSA();
+                                        exInfo.ExCountry = value;
                                     }
 
                                     break;
@@ -847,9 +854,10 @@ namespace TELDERIA.Server.Torvono
 
                             case "City_ID":
                                 {
+                                    string value = ReadLPSA();
                                     if(contact != null)
                                     {
-                                        exInfo.ExCity = ReadLPSA();
+                                        exInfo.ExCity = value;
                                     }
 
                                     break;
@@ -857,9 +865,9 @@ namespace TELDERIA.Server.Torvono
 
                             case "ua_features":
                                 {
+                                    var featuresText = ReadLPSA();
                                     if(contact != null)
                                     {
-                                        var featuresText = ReadLPSA();
                                         uint features;
                                         if(uint.TryParse(featuresText, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out features))
                                         {
@@ -867,6 +875,12 @@ namespace TELDERIA.Server.Torvono
                                         }
                                     }
 
+                                    break;
+                                }
+
+                            default:
+                                {
+                                    ReadLPSA();
                                     break;
                                 }
                         }

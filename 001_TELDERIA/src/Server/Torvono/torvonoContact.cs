@@ -600,6 +600,7 @@ namespace TELDERIA.Server.Torvono
 				{
 					ls = true;
 					Phones = oth.Phones;
+					m_PhoneNumbers = null;
 				}
 				if (Type != oth.Type)
 				{

@@ -303,10 +303,8 @@ namespace TELDERIA.Server
                 {
                     text = text.Substring(0, index) + string.Format("<SMILE>id={0} alt=':{1}:'</SMILE>", altSmile.Id, altSmile.TextAlt)
                                                     + text.Substring(index + altSmile.Alt.Length);
-                    // The index moves on by the Alt length, not by the inserted tag length, so it
-                    // can land inside the new tag, and an Alt that also occurs in the tag can be
-                    // found again.
-                    index += altSmile.Alt.Length;
+                    // The index moves past the whole inserted tag, so the tag is not scanned again.
+                    index += string.Format("<SMILE>id={0} alt=':{1}:'</SMILE>", altSmile.Id, altSmile.TextAlt).Length;
                 }
             }
 

@@ -202,11 +202,20 @@ namespace TELDERIA.Server.Wim
         {
         	// Each _s_ wrapper is the serialized form of an enum property: it writes the enum name
         	// and parses it back case-insensitively. An unknown, empty or null string from the
-        	// server makes Enum.Parse throw, so the whole event fails to deserialize.
+        	// server falls back to the enum's default value.
         	get { return Channel.ToString() ; }
         	// Parsing ignores case, so "im" and "IM" both map to the same IMChannel member.
-        	set { Channel = ( IMChannel ) Enum.Parse( typeof( IMChannel ), value, true ) ; }
+        	set { Channel = ParseEnum<IMChannel>( value ) ; }
         }
+
+		/// <summary>
+		/// Parses an enum name case-insensitively, returning the default value when it cannot be parsed.
+		/// </summary>
+		private static T ParseEnum<T>( string value )
+		{
+			try { return ( T ) Enum.Parse( typeof( T ), value, true ) ; }
+			catch ( ArgumentException ) { return default( T ) ; }
+		}
 		#endregion
 		
 		#region Code
@@ -221,7 +230,7 @@ namespace TELDERIA.Server.Wim
         	// Same string-to-enum rule as Channel. When "code" is absent the enum keeps its
         	// default value and the setter is never called.
         	get { return Code.ToString() ; }
-        	set { Code = ( ClientError ) Enum.Parse( typeof( ClientError ), value, true ) ; }
+        	set { Code = ParseEnum<ClientError>( value ) ; }
         }
         #endregion
 
@@ -235,9 +244,9 @@ namespace TELDERIA.Server.Wim
         public string _s_RejectReason
         {
         	// Same string-to-enum rule as Channel. A rejectReason string with no matching member
-        	// throws on parse.
+        	// falls back to the default value.
         	get { return RejectReason.ToString() ; }
-        	set { RejectReason = ( RejectReason ) Enum.Parse( typeof( RejectReason ), value, true ) ; }
+        	set { RejectReason = ParseEnum<RejectReason>( value ) ; }
         }
         #endregion
 
@@ -268,7 +277,7 @@ namespace TELDERIA.Server.Wim
         	// Same string-to-enum rule as Channel. The enum name, not its numeric value, goes on
         	// the wire.
         	get { return DataType.ToString() ; }
-        	set { DataType = ( DataIMType ) Enum.Parse( typeof( DataIMType ), value, true ) ; }
+        	set { DataType = ParseEnum<DataIMType>( value ) ; }
         }
         #endregion
         
@@ -393,7 +402,7 @@ namespace TELDERIA.Server.Wim
         	// Same string-to-enum rule as Channel. This wrapper only round-trips values that are
         	// SpecialIM member names.
         	get { return SpecialIM.ToString() ; }
-        	set { SpecialIM = ( SpecialIM ) Enum.Parse( typeof( SpecialIM ), value, true ) ; }
+        	set { SpecialIM = ParseEnum<SpecialIM>( value ) ; }
         }
         #endregion
         
@@ -529,10 +538,10 @@ namespace TELDERIA.Server.Wim
 		[DataMember( Name="typingStatus" )]
         public string _s_TypingStatus
         {
-        	// Same string-to-enum rule as Channel. A typingStatus value outside the enum throws
-        	// during deserialization.
+        	// Same string-to-enum rule as Channel. A typingStatus value outside the enum falls
+        	// back to the default value during deserialization.
         	get { return TypingStatus.ToString() ; }
-        	set { TypingStatus = ( TypingStatus ) Enum.Parse( typeof( TypingStatus ), value, true ) ; }
+        	set { TypingStatus = ParseEnum<TypingStatus>( value ) ; }
         }
         #endregion
 

@@ -146,9 +146,10 @@ namespace TELDERIA.Server.Wim
 	}
 	
 	/// <summary>
-	/// No DataContract attribute on this class, so the DataMember names here do not apply under the
-	/// data contract serializer.
+	/// Marked with DataContract, so the DataMember names here apply under the data contract
+	/// serializer.
 	/// </summary>
+	[DataContract]
 	public class GetBuddyAttributeResponseData
 	{
 		[DataMember( Name="privateKey" )]
@@ -174,11 +175,11 @@ namespace TELDERIA.Server.Wim
 	}
 
 	/// <summary>
-	/// The data member is typed as the fetch-events payload, not as GetBuddyAttributeResponseData.
+	/// The data member is typed as GetBuddyAttributeResponseData.
 	/// </summary>
 	public class GetBuddyAttributeResponse : WimResponseBase
 	{
-		public FetchEventsResponseData data;
+		public GetBuddyAttributeResponseData data;
 	}
 
 	public class GetMemberDirResponse  : WimResponseBase

@@ -240,10 +240,10 @@ namespace TELDERIA.Server.Wim
 						}
 						break;
 					case UserType.Interop:
-						// Interop statuses are matched by Id rather than by index, so this can
-						// yield null when no entry matches.
+						// Interop statuses are matched by Id rather than by index; when no entry
+						// matches, the ICQ fallback is used.
 						ret = AppResources.UiScheme.StatusesSet.AgentContact.FirstOrDefault(
-							a => a.Id == State);
+							a => a.Id == State) ?? AppResources.UiScheme.StatusesSet.Icq[1];
 						break;
 					case UserType.Sms:
 						ret = AppResources.UiScheme.StatusesSet.Sms[(int)State];

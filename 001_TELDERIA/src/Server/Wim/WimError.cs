@@ -108,10 +108,10 @@ namespace TELDERIA.Server.Wim
         {
             get
             {
-                // The indexer throws KeyNotFoundException for any answer code not listed in
-                // errorList; only the codes in the table, including 0, have a description, and 0
-                // maps to an empty string.
-                return errorList[answerCode];
+                // Only the codes in errorList, including 0, have a description; 0 and any answer
+                // code not listed in the table give an empty string.
+                string description;
+                return errorList.TryGetValue(answerCode, out description) ? description : string.Empty;
             }
         }
     }

@@ -103,6 +103,7 @@ namespace Tests
             servers.Files.ChunkDelayMilliseconds = 1500;
             device.SignInWim("ann@mail.test", "a-pass");
             servers.Wim.AddBuddy("ann@mail.test", "bob@mail.test");
+            device.Expect("- bob@mail.test | Offline");
             device.Send("tap bob@mail.test", "tap attach", "tap add", "tap done");
             device.Expect("50 KB / 117 KB | (Cancel)");
             device.Send("tap UploadCancelButton");

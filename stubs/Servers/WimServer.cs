@@ -498,6 +498,9 @@ namespace TELDERIA.Stubs.Servers
 
         private void EndSession(Session s)
         {
+            // A fetch held at this moment takes the sessionEnded event; with none held the session is forgotten at once.
+            if (s.Signal == null)
+                sessions.Remove(s.Aimsid);
             Add(s, "sessionEnded", new JsonObject());
             s.Ended = true;
             s.Account.Sessions.Remove(s);

@@ -212,22 +212,18 @@ namespace TELDERIA.Server.Wim
                 // After a SessionEnded event no further poll is scheduled.
                 if (response.Data.Events.FirstOrDefault(a => a.Type == EventType.SessionEnded) == null)
                 {
-                    var currentTime = Environment.TickCount;
-                    // Both sides are compared against Environment.TickCount, so TimeToNextFetch is
-                    // taken here as a tick-count moment, not a duration. Example: a value of 5000
-                    // plus a delay of 1000 with the current count at 4000 schedules the poll 2000
-                    // ms from now.
+                    // TimeToNextFetch is a duration in ms relative to now. Example: a value of 5000
+                    // plus a delay of 1000 schedules the poll 6000 ms from now.
                     var pollingTime = response.Data.TimeToNextFetch + FetchDelayInMs;
 
                     // рассчет типа задержки между fetch запросами, см FetchDelayInMs
-                    if (pollingTime > currentTime)
+                    if (pollingTime > 0)
                     {
-                        Scheduler.Instance.Schedule(pollingTime - currentTime, Fetch, this);
+                        Scheduler.Instance.Schedule(pollingTime, Fetch, this);
                     }
                     else
                     {
-                        // A moment already passed polls at once instead of scheduling a zero or
-                        // negative delay.
+                        // A zero or negative delay polls at once instead of being scheduled.
                         Fetch();
                     }
                 }

@@ -535,7 +535,7 @@ namespace TELDERIA.Server.Wim
 				const string format = "a={0}&f={1}&fromUinSignedUrl={2}&k={3}&r={4}&ts={5}";
 
 				// hostTime fills both r and ts.
-				string body = string.Format(format, args.LoginResponse.data.token.a, btz, signedUrl, btx, hostTime, hostTime);
+				string body = string.Format(format, Uri.EscapeDataString(args.LoginResponse.data.token.a), btz, signedUrl, btx, hostTime, hostTime);
 				const string url = "https://www.icq.com/smsreg/replaceAccount.php";
 				string signatureBase = "POST&" + Uri.EscapeDataString(url) + "&" + Uri.EscapeDataString(body);
 				string signature = GenerateSignature(sessionKey, signatureBase);
@@ -716,7 +716,7 @@ namespace TELDERIA.Server.Wim
 				string u = string.Format("{0}im/sendIM", Owner.bun);
 				const string buf = "f={0}&aimsid={1}&t={2}&message={3}&offlineIM=1";
 				// offlineIM=1 is sent with every text message.
-				string p = string.Format(buf, btz, Owner.SessionState.data.aimsid, y.AimId, Uri.EscapeDataString(message));
+				string p = string.Format(buf, btz, Owner.SessionState.data.aimsid, Uri.EscapeDataString(y.AimId), Uri.EscapeDataString(message));
 
 				base.InvokePost(u, p, null);
 			}

@@ -382,7 +382,7 @@ namespace TELDERIA.Server.Wim
 
 		private void GetExpressionMethod_ResponseReceived(object sender, DataEventArgs<GetExpressionResponse> e)
 		{
-			if (e.Data == null)
+			if (e.Data == null || e.Data.data == null || e.Data.data.expressions == null || !e.Data.data.expressions.Any())
 				return;
 
 					// BitmapImage must be created and assigned on the UI thread, hence the

@@ -257,6 +257,9 @@ namespace TELDERIA.UI
                 timer = null;
             }
 
+            if (e.NavigationMode == NavigationMode.Back)
+                TELDERIA.Server.ProfileBase.BuddyAdded -= profile_BuddyAdded;
+
             base.OnNavigatingFrom(e);
         }
 

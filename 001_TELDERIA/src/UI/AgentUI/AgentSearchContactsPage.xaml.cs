@@ -153,6 +153,8 @@ namespace TELDERIA.UI
                     stackRegion.Visibility = Visibility.Collapsed;
                 }
 
+                stackCity.Visibility = Visibility.Collapsed;
+                pickerCity.ItemsSource = null;
                 pickerRegion.ItemsSource = locs;
             }
         }

@@ -17,7 +17,7 @@ namespace TELDERIA.UI
     {
         /// <summary>
         /// Must be set before navigating here. Every handler dereferences it, and OnNavigatedTo
-        /// still subscribes even when it is null.
+        /// navigates away when it is null.
         /// </summary>
         public static TorvonoProfile Profile;
 
@@ -65,7 +65,8 @@ namespace TELDERIA.UI
 
             // Runs from the constructor, before OnNavigatedTo attaches handlers. If the client is
             // offline now, the State handler retries once it comes online.
-            PerformSearch();
+            if (Profile != null)
+                PerformSearch();
         }
         protected override void OnNavigatedTo(System.Windows.Navigation.NavigationEventArgs e)
         {
@@ -75,9 +76,13 @@ namespace TELDERIA.UI
                     NavigationService.GoBack();
                 else
                     Helper.Navigate.MainPage(this);
+                base.OnNavigatedTo(e);
+                return;
             }
-            // Runs even after navigating away when Profile is null. That case throws here.
             Profile.PropertyChanged += new PropertyChangedEventHandler(Profile_PropertyChanged);
+            // Restarts a search that was still pending when the page was left.
+            if (Profile.State == ClientState.Online && !searchTimeoutExpired)
+                PerformSearch();
             base.OnNavigatedTo(e);
         }
 
@@ -85,8 +90,11 @@ namespace TELDERIA.UI
         {
             // Unsubscribing works because delegates to the same instance method compare equal.
             // Without it, a reply arriving after leaving would touch this page.
-            Profile.MimSearch -= new EventHandler<DataEventArgs<TorvonoProfile.SearchResult>>(Profile_MimSearch);
-            Profile.PropertyChanged -= new PropertyChangedEventHandler(Profile_PropertyChanged);
+            if (Profile != null)
+            {
+                Profile.MimSearch -= new EventHandler<DataEventArgs<TorvonoProfile.SearchResult>>(Profile_MimSearch);
+                Profile.PropertyChanged -= new PropertyChangedEventHandler(Profile_PropertyChanged);
+            }
             if (searchTimeout != null)
             {
                 searchTimeout.Stop();

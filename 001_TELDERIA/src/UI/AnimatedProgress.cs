@@ -107,7 +107,9 @@ namespace TELDERIA.UI.Controls
                 // Jumps a running animation to its end first, so X2 holds the final value before
                 // rescaling.
                 sb.SkipToFill();
+                double x2 = lineForeground.X2;
                 sb.Stop();
+                lineForeground.X2 = x2;
             }
             lineBackground.X2 = NewRange;
             if (mPriorRange > 0.0)
@@ -132,7 +134,9 @@ namespace TELDERIA.UI.Controls
         {
             if (sb != null)
             {
+                double x2 = lineForeground.X2;
                 sb.Stop();
+                lineForeground.X2 = x2;
             }
 
             //Ensure that the min/max values are valid.

@@ -133,7 +133,7 @@ namespace TELDERIA.UI
 
                 // The default country is matched on the region part of the current culture name,
                 // for example "US" from "en-US"; with no match the DataContext is null and the
-                // send step would fail on the cast.
+                // send step asks for a country first.
                 this.Country.DataContext = Localization.Country.CountryCodes.Where(country => country.Id == CultureInfo.CurrentCulture.Name.Split('-').LastOrDefault()).FirstOrDefault();
             }
 
@@ -241,6 +241,13 @@ namespace TELDERIA.UI
                 return;
             }
 
+            if (this.Country.DataContext == null)
+            {
+                this.countrySelecting = true;
+                Helper.Navigate.SelectCountry(this, null, true);
+                return;
+            }
+
             this.SendingPanel.Visibility = Visibility.Visible;
             this.ProgressBar.IsIndeterminate = true;
 
@@ -252,8 +259,7 @@ namespace TELDERIA.UI
             PhoneRegistrationController.Failed += this.ProfileRequestCodeFailedHandler;
             PhoneRegistrationController.SmsRequested += this.ProfileRequestCodeHandler;
 
-            // The cast assumes a country is set; a null DataContext throws here after the busy
-            // panel is already shown.
+            // The cast relies on the country check above, so a country is always set here.
             PhoneRegistrationController.RegisterPhone(((Country)this.Country.DataContext).CountryCode, this.PhoneNumber.Text);
         }
 

@@ -74,7 +74,7 @@ namespace TELDERIA.UI
 			           && !String.IsNullOrEmpty(webBrowser1.Source.ToString())
 			           && webBrowser1.Source.ToString() != "about:blank")
 				          ? webBrowser1.Source
-				          : new Uri(NavigationContext.QueryString["src"]);
+				          : new Uri(HttpUtility.UrlDecode(NavigationContext.QueryString["src"]));
 			Helper.Navigate.dco(this, url);
 		}
 

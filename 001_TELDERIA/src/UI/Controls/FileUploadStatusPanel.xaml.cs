@@ -130,9 +130,9 @@ namespace TELDERIA.UI.Controls
                 }
 
 
-                // This dereferences _FileUpload even when the new value is null, so a null
-                // assignment throws here.
-                UpdateControlsToState(_FileUpload.State);
+                // The controls follow the state only when an upload is assigned.
+                if (_FileUpload != null)
+                    UpdateControlsToState(_FileUpload.State);
             }
         }
 

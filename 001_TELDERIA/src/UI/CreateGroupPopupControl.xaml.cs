@@ -54,7 +54,7 @@ namespace TELDERIA.UI
             {
                 case ClientState.Online:
                     // Blank or whitespace-only names are ignored silently, leaving the popup open.
-                    if( !string.IsNullOrEmpty( textBox1.Text.Trim() ) )
+                    if( !performanceProgressBar.IsIndeterminate && !string.IsNullOrEmpty( textBox1.Text.Trim() ) )
                     {
                         // The completion event is static and shared by all profiles, so the
                         // handler subscribes just before the request and filters by sender.

@@ -93,10 +93,10 @@ namespace TELDERIA.UI
 						}
 						else
 						{
-							// No known code matched: a bare "+" entry is bound and the full phone
-							// stays in the box, so the saved value starts with "++".
+							// No known code matched: a bare "+" entry is bound and the rest of the
+							// phone after its "+" stays in the box.
 							countryCode.DataContext = new Country("", "", null, "+");
-							phoneNumber.Text = phone;
+							phoneNumber.Text = phone.Substring(1);
 						}
 					}
 					else
@@ -136,15 +136,15 @@ namespace TELDERIA.UI
 					{
 						// Each non-empty box is prefixed with its bound country code; empty boxes
 						// are skipped, so the list holds zero to three entries.
-						phones.Add((this.CountryCode1.DataContext as Country).CountryCode + this.PhoneNumber1.Text);
+						phones.Add(CodeOf(this.CountryCode1.DataContext) + this.PhoneNumber1.Text);
 					}					
 					if (!string.IsNullOrEmpty(this.PhoneNumber2.Text))
 					{
-						phones.Add((this.CountryCode2.DataContext as Country).CountryCode + this.PhoneNumber2.Text);
+						phones.Add(CodeOf(this.CountryCode2.DataContext) + this.PhoneNumber2.Text);
 					}
 					if (!string.IsNullOrEmpty(this.PhoneNumber3.Text))
 					{
-						phones.Add((this.CountryCode3.DataContext as Country).CountryCode + this.PhoneNumber3.Text);
+						phones.Add(CodeOf(this.CountryCode3.DataContext) + this.PhoneNumber3.Text);
 					}
 
 					OnAccept(phones);
@@ -152,6 +152,12 @@ namespace TELDERIA.UI
 			}
 			
 			base.BeforeHide();
+		}
+
+		private static string CodeOf(object dataContext)
+		{
+			Country country = dataContext as Country;
+			return country != null ? country.CountryCode : "";
 		}
 
 		private void textbox_GotFocus(object sender, RoutedEventArgs e)

@@ -53,10 +53,13 @@ namespace TELDERIA.UI
             // With no contact there is nothing to show, so the page leaves: back if there is
             // history, otherwise to the main page.
             if (Contact == null)
+            {
                 if (this.NavigationService.CanGoBack)
                     this.NavigationService.GoBack();
                 else
                     Helper.Navigate.MainPage(this);
+                return;
+            }
 
             Profile = Contact.Profile;
 
@@ -203,7 +206,23 @@ namespace TELDERIA.UI
                     }
                     else
                     {
+                        this.performanceProgressBar2.IsIndeterminate = false;
+                        this.ApplicationBar.IsVisible = true;
                         MessageBox.Show(UI.EmptyAuthRequest);
+                    }
+                }
+                else
+                {
+                    this.performanceProgressBar2.IsIndeterminate = false;
+                    this.ApplicationBar.IsVisible = true;
+
+                    if (this.NavigationService.CanGoBack)
+                    {
+                        this.NavigationService.GoBack();
+                    }
+                    else
+                    {
+                        Helper.Navigate.MainPage(this);
                     }
                 }
             }
@@ -211,7 +230,14 @@ namespace TELDERIA.UI
             {
                 // The contact is already in the list: leave at once and still send the positive
                 // reply.
-                this.NavigationService.GoBack();
+                if (this.NavigationService.CanGoBack)
+                {
+                    this.NavigationService.GoBack();
+                }
+                else
+                {
+                    Helper.Navigate.MainPage(this);
+                }
                 Contact.AuthRequest = null;
                 Profile.AuthReply(Contact, true);
             }

@@ -101,7 +101,7 @@ namespace TELDERIA.UI
 
         // Matched by exact name, and the first match wins. With no match the selection stays as it
         // was.
-        var createdGroup = profileBase.Groups.FirstOrDefault(a => a.Name == CreateGroupControl.NewName);
+        var createdGroup = profileBase.Groups.FirstOrDefault(a => !a.IsVirtual && a.Name == CreateGroupControl.NewName);
 
         if(createdGroup!=null)
           listPicker1.SelectedItem = createdGroup;
@@ -133,6 +133,15 @@ namespace TELDERIA.UI
       }
 
       base.OnNavigatingFrom(e);
+    }
+
+    protected override void OnNavigatedFrom(NavigationEventArgs e)
+    {
+      // Leaving by back removes this page, so a pending move must not navigate from it.
+      if (e.NavigationMode == NavigationMode.Back)
+        ProfileBase.GroupsChanged -= Profile_MovedToGroup;
+
+      base.OnNavigatedFrom(e);
     }
     
     private void ApplicationBarIconButton_Click(object sender, EventArgs e)

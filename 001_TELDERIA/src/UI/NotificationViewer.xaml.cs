@@ -320,6 +320,7 @@ namespace TELDERIA.UI
             nextNotificationItem = previousItem;
             currentNotificationItem.Margin = new Thickness();
             nextNotificationItem.Visibility = Visibility.Collapsed;
+            showSb.Stop();
             ((TranslateTransform)LayoutRoot.RenderTransform).Y = 0;
         }
 

@@ -258,8 +258,7 @@ namespace TELDERIA.UI
 				storyboardFlipClose.Stop();
 
 			UIElement content = null;
-			// Without a first child no close animation runs, so ReleaseFlipAnimation is never
-			// reached and the app bar, tray and orientation stay as Show left them.
+			// Without a first child no close animation runs, so the popup is released at once.
 			if (Content is Grid && ((Grid)Content).Children.Count > 0)
 			{
 				if (this.Content is Grid)
@@ -322,6 +321,8 @@ namespace TELDERIA.UI
 				storyboardFlipRelease.Completed += storyboardFlipClose_Completed;
 				storyboardFlipRelease.Begin();
 			}
+			else
+				this.ReleaseFlipAnimation();
 		}
 
 		void storyboardFlip_Completed(object sender, EventArgs e)

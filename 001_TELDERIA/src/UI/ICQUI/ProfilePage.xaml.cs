@@ -485,8 +485,9 @@ namespace TELDERIA.UI
 
 			if (CurrentGroup != null)
 			{
-				// The CurrentGroup setter already subscribed this handler; this adds a second
-				// subscription on each call, so the handler can run more than once per change.
+				// The CurrentGroup setter already subscribed this handler; removing it before adding
+				// keeps a single subscription however often this runs.
+				CurrentGroup.PropertyChanged -= OnGroup_PropertyChanged;
 				CurrentGroup.PropertyChanged += OnGroup_PropertyChanged;
 				GroupName.Text = CurrentGroup.Name;
 				if (CurrentGroup.IsEditable)

@@ -67,9 +67,9 @@ namespace TELDERIA.UI
             {
                 if (this.DataContext is GroupBase)
                 {
-                    // Profile is read here before the null check below, so that check never guards
-                    // this line.
-                    if (this.Profile.State == ClientState.Online)
+                    // A missing Profile skips the state read; the null check below then skips the
+                    // rename.
+                    if (this.Profile == null || this.Profile.State == ClientState.Online)
                     {
                         GroupBase group = (GroupBase)this.DataContext;
                         if (this.Profile != null)

@@ -87,6 +87,18 @@ namespace Tests
             }
         }
 
+        // Cancel leaves the general settings as they were.
+        [Fact]
+        public void AGeneralSettingCancelledIsNotKept()
+        {
+            device.SignIn("ICQ", "ann@mail.test", "a-pass");
+            device.Send("tap settings", "tap general", "tap pickerAutoDownloadFiles", "tap Never");
+            device.Expect("<Never>");
+            device.Send("tap cancel", "tap general");
+            device.Expect("== /Core;component/UI/Settings/SettingsGeneralPage.xaml");
+            Assert.Contains("<Only via Wi-Fi>", device.Expect("app bar: (save) (cancel)"));
+        }
+
         [Fact]
         public void LeavingFromTheMainPageTellsAboutPushOnceAndAnsweredPushIsKeptByTheServer()
         {

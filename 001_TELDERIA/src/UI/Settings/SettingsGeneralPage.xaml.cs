@@ -13,6 +13,8 @@ namespace TELDERIA.UI.Settings
 {
     public partial class SettingsGeneralPage : PhoneApplicationPage
     {
+        private bool skipApplyOnBack;
+
         public SettingsGeneralPage()
         {
             InitializeComponent();
@@ -70,7 +72,7 @@ namespace TELDERIA.UI.Settings
         protected override void OnNavigatedFrom(NavigationEventArgs e)
         {
             // Save changes
-            if (NavigationMode.Back == e.NavigationMode) ApplyChanges();
+            if (NavigationMode.Back == e.NavigationMode && !skipApplyOnBack) ApplyChanges();
             base.OnNavigatedFrom(e);
         }
 
@@ -92,11 +94,13 @@ namespace TELDERIA.UI.Settings
         private void Btn_Save_Click(object sender, EventArgs e)
         {
             ApplyChanges();
+            skipApplyOnBack = true;
             NavigationService.GoBack();
         }
 
         private void Btn_Cancel_Click(object sender, EventArgs e)
         {
+            skipApplyOnBack = true;
             NavigationService.GoBack();
         }
 

@@ -57,10 +57,11 @@ namespace TELDERIA.UI
 		{
 			// Both lists are needed, and either one changing triggers setup.
 			if (TargetCollection == null || SourceCollection == null) return;
+			StackContainer.Children.Clear();
 
 			// Distinct gives one picker per source item even when the target lists it twice. Items
 			// missing from the source map to -1 and are skipped along with index 0.
-			foreach (int index in TargetCollection.Cast<object>().Select((e) => SourceCollection.IndexOf(e)).Distinct())
+			foreach (int index in TargetCollection.Cast<object>().Select((e) => SourceCollection.IndexOf(e)).Distinct().ToList())
 			{
 				if (index > 0)
 				{

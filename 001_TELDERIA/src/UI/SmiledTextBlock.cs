@@ -96,6 +96,7 @@ namespace TELDERIA.UI
 				if (_InlineBuilders == null)
 				{
 					_InlineBuilders = new List<RichTextBoxInlineBuilder>();
+					if (Messages != null)
 					foreach (InstantMessage message in Messages)
 					{
 						BuildInline(Messages, message);

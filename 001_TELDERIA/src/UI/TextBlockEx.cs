@@ -396,6 +396,13 @@ namespace TELDERIA.UI
                 }
                 catch
                 {
+                  if (!_links.ContainsKey(uri) && (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps))
+                  {
+                    var newInfo = new LinkInfo(uri);
+                    newInfo.Completed += bl_Completed;
+                    _links.Add(uri, newInfo);
+                    newInfo.Check();
+                  }
                   InlineOutput(text, begin, match.Index + nc, availableSize, jo.drt, ref curPosition, ref position, helper);
                 }
               }

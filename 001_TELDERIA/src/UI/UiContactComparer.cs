@@ -43,7 +43,7 @@ namespace TELDERIA.UI
         #endregion
 
         /// <summary>
-        /// Walks the collection and stops at the first item that sorts before the contact,
+        /// Walks the collection and stops at the first item that sorts after the contact,
         /// returning its index; with no such item it returns the count.
         /// </summary>
         public int FindIndexToInsert(System.Collections.Generic.ICollection<ContactBase> collection, ContactBase contact)
@@ -51,7 +51,7 @@ namespace TELDERIA.UI
             int i = 0;
             foreach (var item in collection)
             {
-                if (Compare(item, contact) < 0)
+                if (Compare(item, contact) > 0)
                 {
                     break;
                 }

@@ -527,7 +527,7 @@ namespace TELDERIA.UI
 			{
 				_colorStoryboard = new Storyboard();
 				colorAnimation = new ColorAnimation();
-				Storyboard.SetTargetProperty(colorAnimation, new PropertyPath("(SolidColorBrush.Foreground).Color"));
+				Storyboard.SetTargetProperty(colorAnimation, new PropertyPath("(TextElement.Foreground).(SolidColorBrush.Color)"));
 
 				Color color = AppResources.UiScheme.HeaderForeground.Color;
 				colorAnimation.From = color;

@@ -39,7 +39,7 @@ namespace TELDERIA.UI
 		private bool _isCancelling = false;
 
 		/// <summary>
-		/// Set only by Grid_Tap, so a Back navigation takes SelectCountryPage.SelectedCountry only
+		/// Set by Grid_Tap and by a send with no country, so a Back navigation takes SelectCountryPage.SelectedCountry only
 		/// when returning from the country picker. OnNavigatedTo clears it on every visit.
 		/// </summary>
 		private bool _naivigaNewCoutryPage;
@@ -104,8 +104,8 @@ namespace TELDERIA.UI
 						}
 
 						// Picks a country from the culture's last segment, e.g. "ru-RU" gives
-						// "RU". If no entry has that Id, DataContext becomes null and the cast in
-						// GetSmsCode throws.
+						// "RU". If no entry has that Id, DataContext becomes null and the send
+						// step asks for a country first.
 						this.Country.DataContext = Localization.Country.CountryCodes.FirstOrDefault(a => a.Id == CultureInfo.CurrentCulture.Name.Split('-').LastOrDefault());
 					}
 					else
@@ -274,6 +274,11 @@ namespace TELDERIA.UI
 				{
 					this.PhoneEmpty.Visibility = Visibility.Visible;
 				}
+				else if (Country.DataContext == null)
+				{
+					this._naivigaNewCoutryPage = true;
+					Helper.Navigate.SelectCountry(this, null, true);
+				}
 				else
 				{
 					this.SendingPanel.Visibility = Visibility.Visible;
@@ -286,8 +291,7 @@ namespace TELDERIA.UI
 					IcqProvider.Failed += new EventHandler<DataEventArgs<string>>(SetProfileValue_Success);
 					IcqProvider.SmsRequested += new EventHandler<DataEventArgs<PhoneRegistrationState>>(PhoneRegistrationInitializeRequest_Success);
 
-					// The cast assumes Country.DataContext holds a Localization.Country; a null
-					// context throws here.
+					// The cast relies on the country check above, so a country is always set here.
 					IcqProvider.RegisterPhone(((Localization.Country)Country.DataContext).CountryCode, this.PhoneNumber.Text);
 				}
 			}

@@ -241,7 +241,7 @@ namespace TELDERIA.UI
                 listPicker1.ItemsSource = null;
                 listPicker1.ItemsSource = Profile.Groups.Where(a => !a.IsVirtual).ToArray();
 
-                var gr = Profile.Groups.FirstOrDefault(a => a.Name == s);
+                var gr = Profile.Groups.FirstOrDefault(a => !a.IsVirtual && a.Name == s);
 
                 if (gr != null)
                     listPicker1.SelectedItem = gr;

@@ -106,7 +106,7 @@ namespace TELDERIA.UI
 
                     // The new group is found by name. With no match the selection is left as it
                     // was; with duplicate names the first is taken.
-                    var createdGroup = Profile.Groups.FirstOrDefault(g => g.Name == this.CreateGroupControl.NewName);
+                    var createdGroup = Profile.Groups.FirstOrDefault(g => !g.IsVirtual && g.Name == this.CreateGroupControl.NewName);
 
                     if (createdGroup != null)
                     {

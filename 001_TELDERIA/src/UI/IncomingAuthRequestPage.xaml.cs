@@ -80,7 +80,7 @@ namespace TELDERIA.UI
 
         private void CreateGroupControl_OkHandler(object sender, EventArgs e)
         {
-            if (!String.IsNullOrEmpty(this.CreateGroupControl.NewName))
+            if (!this.performanceProgressBar1.IsIndeterminate && !String.IsNullOrEmpty(this.CreateGroupControl.NewName))
             {
                 // Subscribing before the request means an update raised while AddGroup runs is not
                 // missed. With an empty name nothing happens and the popup stays open.

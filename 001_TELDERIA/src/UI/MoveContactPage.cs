@@ -74,7 +74,7 @@ namespace TELDERIA.UI
 
     private void CreateGroupControl_OkHandler(object sender, EventArgs e)
     {
-      if (string.IsNullOrEmpty(CreateGroupControl.NewName))
+      if (performanceProgressBar1.IsIndeterminate || string.IsNullOrEmpty(CreateGroupControl.NewName))
         return;
 
 

@@ -364,8 +364,11 @@ namespace TELDERIA.UI
                 imgStatus.Source = Profile.StateIcon;
                 imgStatus.Visibility = Visibility.Visible;
 
-                // These subscriptions are added on every refresh; OnNavigatedFrom removes them.
+                // These subscriptions are renewed on every refresh, so each is held once;
+                // OnNavigatedFrom removes them.
+                Profile.MicroblogUpdated -= OnMicroblogLoaded;
                 Profile.MicroblogUpdated += OnMicroblogLoaded;
+                Profile.ContactDataLoaded -= OnSearched;
                 Profile.ContactDataLoaded += OnSearched;
 
                 // A zero id means no request was started, so the handler is detached right away.
@@ -475,7 +478,9 @@ namespace TELDERIA.UI
                     // groups.
                     bool isEnabled = Profile != null && Profile.State == ClientState.Online;
 
-                    // Keeps the group name in step while the page is open.
+                    // Keeps the group name in step while the page is open; removing it before
+                    // adding keeps a single subscription however often this runs.
+                    groupBase.PropertyChanged -= OnGroupNameChanged;
                     groupBase.PropertyChanged += OnGroupNameChanged;
 
                     GroupName.Text = groupBase.Name;

@@ -232,8 +232,8 @@ namespace TELDERIA.UI
           {
             sb.Append('{');
             // A slot without an underlying Phone is sent as Mobile. The phone value is the country
-            // code followed directly by the typed number.
-            sb.AppendFormat("type={0},phone={1}", ((PhoneType)(item.Phone != null? item.Phone.Type : PhoneType.Mobile)).EnumToString(), item.Country.CountryCode + item.Number );
+            // code, if a country is known, followed directly by the typed number.
+            sb.AppendFormat("type={0},phone={1}", ((PhoneType)(item.Phone != null? item.Phone.Type : PhoneType.Mobile)).EnumToString(), (item.Country != null ? item.Country.CountryCode : "") + item.Number );
             sb.Append('}');
           }
         }

@@ -741,7 +741,7 @@ namespace TELDERIA.Server.Wim
 				// The file reference is "id,storage=files.telderia", with the comma and the equals
 				// sign escaped in the value of the file parameter.
 				string p = string.Format("f=json&aimsid={0}&t={1}&offlineIM=1&file={2}%2Cstorage%3D" + Uri.EscapeDataString("files.telderia"),
-										 Owner.SessionState.data.aimsid, y.AimId, uploaded.ULinkID);
+										 Owner.SessionState.data.aimsid, Uri.EscapeDataString(y.AimId), uploaded.ULinkID);
 				base.InvokePost(u, p, null);
 			}
 

@@ -348,7 +348,7 @@ namespace TELDERIA.Server.Wim
 
 				}
 				string url = String.Format("{0}buddylist/setBuddyAttribute?f={1}&t={2}&aimsid={3}",
-					Owner.WIM_URL, WimProfile.deviceId, buddyAimId, Owner.SessionState.data.aimsid);
+					Owner.WIM_URL, WimProfile.deviceId, Uri.EscapeDataString(buddyAimId), Owner.SessionState.data.aimsid);
 
 				if (friendly != null)
 				{
@@ -400,7 +400,7 @@ namespace TELDERIA.Server.Wim
 
 				}
 				string url = string.Format("{0}aim/removeTempBuddy?f={1}&aimsid={2}&t={3}",
-					Owner.WIM_URL, WimProfile.deviceId, Owner.SessionState.data.aimsid, buddyAimId);
+					Owner.WIM_URL, WimProfile.deviceId, Owner.SessionState.data.aimsid, Uri.EscapeDataString(buddyAimId));
 				InvokeGet(url, null);
 			}
 		}

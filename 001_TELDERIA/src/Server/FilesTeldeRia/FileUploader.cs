@@ -430,7 +430,16 @@ namespace TELDERIA.Server.FilesTeldeRia
             }
 
             HttpWebRequest request = requestState.Request;
-            Stream stream = request.EndGetRequestStream(ar as IAsyncResult);
+            Stream stream;
+            try
+            {
+                stream = request.EndGetRequestStream(ar as IAsyncResult);
+            }
+            catch (WebException ex)
+            {
+                UploadFailed(requestState.Upload, ex);
+                return;
+            }
             using (stream)
             {
                 // вот тут мы отправляем данные

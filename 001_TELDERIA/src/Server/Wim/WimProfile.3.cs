@@ -476,7 +476,16 @@ namespace TELDERIA.Server.Wim
 			{
 				// Формируем HTTP запрос
 				SignInArgs args = (SignInArgs)ar.AsyncState;
-				Stream requestStream = args.Request.EndGetRequestStream(ar);
+				Stream requestStream;
+				try
+				{
+					requestStream = args.Request.EndGetRequestStream(ar);
+				}
+				catch (WebException)
+				{
+					OnLoginFailed();
+					return;
+				}
 				requestStream.Write(args.Data, 0, args.Data.Length);
 				requestStream.Close();
 				// Идём дальше

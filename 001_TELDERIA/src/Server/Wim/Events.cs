@@ -207,15 +207,6 @@ namespace TELDERIA.Server.Wim
         	// Parsing ignores case, so "im" and "IM" both map to the same IMChannel member.
         	set { Channel = ParseEnum<IMChannel>( value ) ; }
         }
-
-		/// <summary>
-		/// Parses an enum name case-insensitively, returning the default value when it cannot be parsed.
-		/// </summary>
-		private static T ParseEnum<T>( string value )
-		{
-			try { return ( T ) Enum.Parse( typeof( T ), value, true ) ; }
-			catch ( ArgumentException ) { return default( T ) ; }
-		}
 		#endregion
 		
 		#region Code

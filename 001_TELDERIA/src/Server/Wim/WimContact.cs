@@ -113,16 +113,25 @@ namespace TELDERIA.Server.Wim
 		}
 
 		/// <summary>
-		/// Serialized as the lower-case PresenceStatus name; parsing ignores case and throws on an
-		/// unknown name.
+		/// Serialized as the lower-case PresenceStatus name; parsing ignores case and an unknown
+		/// name gives Unknown.
 		/// </summary>
 		[DataMember(Name="state")]
 		public string _s_State { 
 			get { return ((PresenceStatus)State).ToString().ToLower(); } 
-			set { State = (Statuses.ClientStatusGeneral)Enum.Parse(typeof(PresenceStatus), value, true); } }
+			set { State = (Statuses.ClientStatusGeneral)ParseEnum<PresenceStatus>(value); } }
 
 		[DataMember(Name = "userType")]
-		public string _s_UserType { get { return ((UserType)UserType).ToString(); } set { UserType = (UserType)Enum.Parse(typeof(UserType), value, true); } }
+		public string _s_UserType { get { return ((UserType)UserType).ToString(); } set { UserType = ParseEnum<UserType>(value); } }
+
+		/// <summary>
+		/// Parses an enum name case-insensitively, returning the default value when it cannot be parsed.
+		/// </summary>
+		protected static T ParseEnum<T>(string value)
+		{
+			try { return (T)Enum.Parse(typeof(T), value, true); }
+			catch (ArgumentException) { return default(T); }
+		}
 
 		[DataMember(Name="imserv")]
 		public string Imserv

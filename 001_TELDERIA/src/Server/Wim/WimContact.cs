@@ -373,8 +373,8 @@ namespace TELDERIA.Server.Wim
 				{
 					// Starts one asynchronous load; the default is returned until a callback
 					// raises AvatarIcon.
-					m_AvatarIcon = ImageCache.Load(new Uri(BuddyIcon, UriKind.Absolute), OnAvatarIconLoaded, OnAvatarIconSet,
-												  OnErrorLoadingAvatarIcon);
+					m_AvatarIcon = ImageCache.Load(new Uri(BuddyIcon, UriKind.Absolute), OnAvatarIconLoaded, OnAvatarIconLoadFailed,
+												  OnAvatarIconLoadCanceled);
 				}
 				else
 				{
@@ -389,7 +389,7 @@ namespace TELDERIA.Server.Wim
 			OnPropertyChanged("AvatarIcon");
 		}
 
-		private void OnAvatarIconSet()
+		private void OnAvatarIconLoadFailed()
 		{
 			m_AvatarIcon = null;
 			_avatarResolved = true;
@@ -399,7 +399,7 @@ namespace TELDERIA.Server.Wim
 		/// <summary>
 		/// Leaves the avatar unresolved, so the next read of AvatarIcon retries the load.
 		/// </summary>
-		private void OnErrorLoadingAvatarIcon()
+		private void OnAvatarIconLoadCanceled()
 		{
 			m_AvatarIcon = null;
 			_avatarResolved = false;

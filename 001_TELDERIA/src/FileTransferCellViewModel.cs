@@ -754,9 +754,7 @@ namespace TELDERIA
         /// </summary>
         public void Cancel()
         {
-            var self = this;
-
-            self.CreateStarted = false;
+            CreateStarted = false;
 
             if (createRequest != null) createRequest.Abort();
 

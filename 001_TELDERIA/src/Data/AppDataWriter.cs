@@ -266,7 +266,7 @@ namespace TELDERIA.Data
             if (wim != null)
             {
                Write((byte)1);
-               Write((Server.Wim.WimContact)src);
+               Write(wim);
                return;
             }
 

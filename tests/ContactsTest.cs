@@ -128,7 +128,9 @@ namespace Tests
             WaitFor(() => carol.State == ClientState.Online && carol.Groups.Count > 0);
             device.Send("tap search", "tap Search");
             device.Expect("Invalid address");
-            device.Send("type UIN carol@mbox.example", "tap Search", "tap add", "type AuthRequest hi carol", "tap Add contact");
+            device.Send("type UIN carol@mbox.example", "tap Search");
+            device.Expect("- carol   hold: (info) (add)");
+            device.Send("tap add", "type AuthRequest hi carol", "tap Add contact");
             device.Expect("[message box] Contact added.");
             WaitFor(() => carol.GetContactById("ann@mbox.example") != null && carol.GetContactById("ann@mbox.example").AuthRequest != null);
             carol.AuthReply(carol.GetContactById("ann@mbox.example"), true);

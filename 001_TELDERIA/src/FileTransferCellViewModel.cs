@@ -742,8 +742,8 @@ namespace TELDERIA
             // Buffering is turned off so the response is read in chunks as it arrives, which lets
             // the loop report progress and stop on Cancel.
             createRequest.AllowReadStreamBuffering = false;
-            createRequest.BeginGetResponse(ReadImage, createRequest);
             CreateStarted = true;
+            createRequest.BeginGetResponse(ReadImage, createRequest);
             var _onProgress = onImageProgress;
             if (_onProgress != null) _onProgress(this, new DataEventArgs<Double>(0.2));
         }
@@ -754,9 +754,7 @@ namespace TELDERIA
         /// </summary>
         public void Cancel()
         {
-            var self = this;
-
-            self.CreateStarted = false;
+            CreateStarted = false;
 
             if (createRequest != null) createRequest.Abort();
 
@@ -919,7 +917,6 @@ namespace TELDERIA
                                     done.Set();
                                 });
 
-                                done.Reset();
                                 done.WaitOne();
                             }
                         }

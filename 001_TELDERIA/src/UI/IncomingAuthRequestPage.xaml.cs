@@ -53,10 +53,13 @@ namespace TELDERIA.UI
             // With no contact there is nothing to show, so the page leaves: back if there is
             // history, otherwise to the main page.
             if (Contact == null)
+            {
                 if (this.NavigationService.CanGoBack)
                     this.NavigationService.GoBack();
                 else
                     Helper.Navigate.MainPage(this);
+                return;
+            }
 
             Profile = Contact.Profile;
 
@@ -77,7 +80,7 @@ namespace TELDERIA.UI
 
         private void CreateGroupControl_OkHandler(object sender, EventArgs e)
         {
-            if (!String.IsNullOrEmpty(this.CreateGroupControl.NewName))
+            if (!this.performanceProgressBar1.IsIndeterminate && !String.IsNullOrEmpty(this.CreateGroupControl.NewName))
             {
                 // Subscribing before the request means an update raised while AddGroup runs is not
                 // missed. With an empty name nothing happens and the popup stays open.
@@ -103,7 +106,7 @@ namespace TELDERIA.UI
 
                     // The new group is found by name. With no match the selection is left as it
                     // was; with duplicate names the first is taken.
-                    var createdGroup = Profile.Groups.FirstOrDefault(g => g.Name == this.CreateGroupControl.NewName);
+                    var createdGroup = Profile.Groups.FirstOrDefault(g => !g.IsVirtual && g.Name == this.CreateGroupControl.NewName);
 
                     if (createdGroup != null)
                     {
@@ -203,7 +206,23 @@ namespace TELDERIA.UI
                     }
                     else
                     {
+                        this.performanceProgressBar2.IsIndeterminate = false;
+                        this.ApplicationBar.IsVisible = true;
                         MessageBox.Show(UI.EmptyAuthRequest);
+                    }
+                }
+                else
+                {
+                    this.performanceProgressBar2.IsIndeterminate = false;
+                    this.ApplicationBar.IsVisible = true;
+
+                    if (this.NavigationService.CanGoBack)
+                    {
+                        this.NavigationService.GoBack();
+                    }
+                    else
+                    {
+                        Helper.Navigate.MainPage(this);
                     }
                 }
             }
@@ -211,7 +230,14 @@ namespace TELDERIA.UI
             {
                 // The contact is already in the list: leave at once and still send the positive
                 // reply.
-                this.NavigationService.GoBack();
+                if (this.NavigationService.CanGoBack)
+                {
+                    this.NavigationService.GoBack();
+                }
+                else
+                {
+                    Helper.Navigate.MainPage(this);
+                }
                 Contact.AuthRequest = null;
                 Profile.AuthReply(Contact, true);
             }

@@ -113,16 +113,25 @@ namespace TELDERIA.Server.Wim
 		}
 
 		/// <summary>
-		/// Serialized as the lower-case PresenceStatus name; parsing ignores case and throws on an
-		/// unknown name.
+		/// Serialized as the lower-case PresenceStatus name; parsing ignores case and an unknown
+		/// name gives Unknown.
 		/// </summary>
 		[DataMember(Name="state")]
 		public string _s_State { 
 			get { return ((PresenceStatus)State).ToString().ToLower(); } 
-			set { State = (Statuses.ClientStatusGeneral)Enum.Parse(typeof(PresenceStatus), value, true); } }
+			set { State = (Statuses.ClientStatusGeneral)ParseEnum<PresenceStatus>(value); } }
 
 		[DataMember(Name = "userType")]
-		public string _s_UserType { get { return ((UserType)UserType).ToString(); } set { UserType = (UserType)Enum.Parse(typeof(UserType), value, true); } }
+		public string _s_UserType { get { return ((UserType)UserType).ToString(); } set { UserType = ParseEnum<UserType>(value); } }
+
+		/// <summary>
+		/// Parses an enum name case-insensitively, returning the default value when it cannot be parsed.
+		/// </summary>
+		protected static T ParseEnum<T>(string value)
+		{
+			try { return (T)Enum.Parse(typeof(T), value, true); }
+			catch (ArgumentException) { return default(T); }
+		}
 
 		[DataMember(Name="imserv")]
 		public string Imserv
@@ -240,10 +249,10 @@ namespace TELDERIA.Server.Wim
 						}
 						break;
 					case UserType.Interop:
-						// Interop statuses are matched by Id rather than by index, so this can
-						// yield null when no entry matches.
+						// Interop statuses are matched by Id rather than by index; when no entry
+						// matches, the ICQ fallback is used.
 						ret = AppResources.UiScheme.StatusesSet.AgentContact.FirstOrDefault(
-							a => a.Id == State);
+							a => a.Id == State) ?? AppResources.UiScheme.StatusesSet.Icq[1];
 						break;
 					case UserType.Sms:
 						ret = AppResources.UiScheme.StatusesSet.Sms[(int)State];
@@ -364,8 +373,8 @@ namespace TELDERIA.Server.Wim
 				{
 					// Starts one asynchronous load; the default is returned until a callback
 					// raises AvatarIcon.
-					m_AvatarIcon = ImageCache.Load(new Uri(BuddyIcon, UriKind.Absolute), OnAvatarIconLoaded, OnAvatarIconSet,
-												  OnErrorLoadingAvatarIcon);
+					m_AvatarIcon = ImageCache.Load(new Uri(BuddyIcon, UriKind.Absolute), OnAvatarIconLoaded, OnAvatarIconLoadFailed,
+												  OnAvatarIconLoadCanceled);
 				}
 				else
 				{
@@ -380,7 +389,7 @@ namespace TELDERIA.Server.Wim
 			OnPropertyChanged("AvatarIcon");
 		}
 
-		private void OnAvatarIconSet()
+		private void OnAvatarIconLoadFailed()
 		{
 			m_AvatarIcon = null;
 			_avatarResolved = true;
@@ -390,7 +399,7 @@ namespace TELDERIA.Server.Wim
 		/// <summary>
 		/// Leaves the avatar unresolved, so the next read of AvatarIcon retries the load.
 		/// </summary>
-		private void OnErrorLoadingAvatarIcon()
+		private void OnAvatarIconLoadCanceled()
 		{
 			m_AvatarIcon = null;
 			_avatarResolved = false;

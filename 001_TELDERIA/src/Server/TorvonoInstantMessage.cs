@@ -301,10 +301,11 @@ namespace TELDERIA.Server
                 int index = 0;
                 while ((index = text.IndexOf(altSmile.Alt, index)) != -1)
                 {
-                    text = text.Substring(0, index) + string.Format("<SMILE>id={0} alt=':{1}:'</SMILE>", altSmile.Id, altSmile.TextAlt)
+                    string tag = string.Format("<SMILE>id={0} alt=':{1}:'</SMILE>", altSmile.Id, altSmile.TextAlt);
+                    text = text.Substring(0, index) + tag
                                                     + text.Substring(index + altSmile.Alt.Length);
                     // The index moves past the whole inserted tag, so the tag is not scanned again.
-                    index += string.Format("<SMILE>id={0} alt=':{1}:'</SMILE>", altSmile.Id, altSmile.TextAlt).Length;
+                    index += tag.Length;
                 }
             }
 

@@ -1112,8 +1112,8 @@ namespace TELDERIA.Data
 					// Both branches of this choice give the same white status set, so this scheme
 					// uses white icons in either theme.
 					defverdue.StatusesSet = new StatusSet(isBlack ? "/Images/Statuses/White" : "/Images/Statuses/White", "/Images/Statuses/White");
-					SelfCheck(defverdue);
 					defverdue.Build();
+					SelfCheck(defverdue);
 					_default = defverdue;
 				}
 
@@ -1204,8 +1204,8 @@ namespace TELDERIA.Data
 
 					icqverdue.StatusesSet = new StatusSet("/Images/Statuses/Green", "/Images/Statuses/White");
 
-					SelfCheck(icqverdue);
 					icqverdue.Build();
+					SelfCheck(icqverdue);
 					_icq = icqverdue;
 				}
 				return _icq;
@@ -1310,8 +1310,8 @@ namespace TELDERIA.Data
 						CollapsedContentForeground = new SolidColorBrush(Colors.White),
 					};
 					systemverdue.StatusesSet = new StatusSet(isBlack ? "/Images/Statuses/White" : "/Images/Statuses/Green", "/Images/Statuses/White");
-					SelfCheck(systemverdue);
 					systemverdue.Build();
+					SelfCheck(systemverdue);
 					_systemscheme = systemverdue;
 				}
 				return _systemscheme;
@@ -1393,8 +1393,8 @@ namespace TELDERIA.Data
 					// Status icons come in two sets: the themed set for lists and profiles, and
 					// the white set for the toolbar.
 					pinkverdue.StatusesSet = new StatusSet("/Images/Statuses/Pink", "/Images/Statuses/White");
-					SelfCheck(pinkverdue);
 					pinkverdue.Build();
+					SelfCheck(pinkverdue);
 					_pink = pinkverdue;
 				}
 				return _pink;
@@ -1479,8 +1479,8 @@ namespace TELDERIA.Data
 
 					darkverdue.StatusesSet = new StatusSet("/Images/Statuses/Blue", "/Images/Statuses/White");
 
-					SelfCheck(darkverdue);
 					darkverdue.Build();
+					SelfCheck(darkverdue);
 					_dark = darkverdue;
 				}
 				return _dark;
@@ -1568,8 +1568,8 @@ namespace TELDERIA.Data
 					// when nothing is set yet.
 					woodverdue.PopupGroupBackground = woodverdue.GroupBackground;
 					woodverdue.TextBox.Build();
-					SelfCheck(woodverdue);
 					woodverdue.Build();
+					SelfCheck(woodverdue);
 					_wood = woodverdue;
 				}
 				return _wood;
@@ -1651,8 +1651,8 @@ namespace TELDERIA.Data
 					};
 					leatherverdue.TextBox.Build();
 					leatherverdue.StatusesSet = new StatusSet("/Images/Statuses/Leather", "/Images/Statuses/White");
-					SelfCheck(leatherverdue);
 					leatherverdue.Build();
+					SelfCheck(leatherverdue);
 					_leather = leatherverdue;
 				}
 				return _leather;
@@ -2192,11 +2192,9 @@ namespace TELDERIA.Data
 		{
 			if (target == null)
 				throw new Exception("target is null");
-			// Only public properties are checked, so any value a scheme leaves for Build to fill
-			// must already be non-null here, or debug builds throw. This is why SelfCheck runs
-			// before Build while scheme members like ButtonStyle, AppBar brushes,
-			// MicroblogForeground and AnketaFieldForeground are still null: those are the ones a
-			// debug check would flag.
+			// Only public properties are checked. SelfCheck runs after Build, so the members that
+			// Build fills (ButtonStyle, the AppBar brushes, MicroblogForeground,
+			// AnketaFieldForeground) are checked too.
 			foreach (var prop in target.GetType().GetProperties())
 			{
 				// Skips properties typed AppScheme, which are the static scheme properties;

@@ -56,6 +56,11 @@ namespace Tests
 
             bob.Status = Statuses.ClientStatusGeneral.Away;
             WaitFor(() => bobSeenByAlice.State == Statuses.ClientStatusGeneral.Away);
+            // Custom statuses 20 and 30 are two statuses, each seen as itself.
+            bob.Status = Statuses.ClientStatusGeneral.AgentX20;
+            WaitFor(() => bobSeenByAlice.State.ToString() == "AgentX20");
+            bob.Status = Statuses.ClientStatusGeneral.AgentX30;
+            WaitFor(() => bobSeenByAlice.State.ToString() == "AgentX30");
 
             bob.Status = Statuses.ClientStatusGeneral.Offline;
             WaitFor(() => bob.State == ClientState.Offline && bobSeenByAlice.State == Statuses.ClientStatusGeneral.Offline);

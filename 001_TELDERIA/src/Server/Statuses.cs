@@ -36,10 +36,9 @@ namespace TELDERIA.Server {
             AgentX01 = 101, AgentX02, AgentX03, AgentX04, AgentX05, AgentX06, AgentX07, AgentX08, AgentX09, AgentX10, 
             AgentX11, AgentX12, AgentX13, AgentX14, AgentX15, AgentX16, AgentX17, AgentX18, AgentX19, AgentX20,
             /// <summary>
-            /// AgentX01 to AgentX20 are 101 to 120 and AgentX21 to AgentX29 are 121 to 129.
-            /// AgentX30 is set to 120. AgentX31 to AgentX48 are 131 to 148.
+            /// AgentX01 to AgentX48 are 101 to 148.
             /// </summary>
-            AgentX21, AgentX22, AgentX23, AgentX24, AgentX25, AgentX26, AgentX27, AgentX28, AgentX29, AgentX30 = 120,
+            AgentX21, AgentX22, AgentX23, AgentX24, AgentX25, AgentX26, AgentX27, AgentX28, AgentX29, AgentX30,
             AgentX31 = 131, AgentX32, AgentX33, AgentX34, AgentX35, AgentX36, AgentX37, AgentX38, AgentX39, AgentX40,
             AgentX41, AgentX42, AgentX43, AgentX44, AgentX45, AgentX46, AgentX47, AgentX48,
             // Aliases: Available is the name WimProfile keeps for Online; Pending (authorization
@@ -64,7 +63,7 @@ namespace TELDERIA.Server {
             ClientStatusGeneral.Online, ClientStatusGeneral.ReadyForChat, ClientStatusGeneral.Away, ClientStatusGeneral.Busy, ClientStatusGeneral.Invisible, ClientStatusGeneral.Offline, ClientStatusGeneral.Connecting,
             ClientStatusGeneral.AgentX01, ClientStatusGeneral.AgentX02, ClientStatusGeneral.AgentX03, ClientStatusGeneral.AgentX04, ClientStatusGeneral.AgentX05, ClientStatusGeneral.AgentX06, ClientStatusGeneral.AgentX07, ClientStatusGeneral.AgentX08, ClientStatusGeneral.AgentX09, ClientStatusGeneral.AgentX10,
             ClientStatusGeneral.AgentX11, ClientStatusGeneral.AgentX12, ClientStatusGeneral.AgentX13, ClientStatusGeneral.AgentX14, ClientStatusGeneral.AgentX15, ClientStatusGeneral.AgentX16, ClientStatusGeneral.AgentX17, ClientStatusGeneral.AgentX18, ClientStatusGeneral.AgentX19, ClientStatusGeneral.AgentX20,
-            ClientStatusGeneral.AgentX21, ClientStatusGeneral.AgentX22, ClientStatusGeneral.AgentX23, ClientStatusGeneral.AgentX24, ClientStatusGeneral.AgentX25, ClientStatusGeneral.AgentX26, ClientStatusGeneral.AgentX27, ClientStatusGeneral.AgentX28, ClientStatusGeneral.AgentX29, ClientStatusGeneral.AgentX20,
+            ClientStatusGeneral.AgentX21, ClientStatusGeneral.AgentX22, ClientStatusGeneral.AgentX23, ClientStatusGeneral.AgentX24, ClientStatusGeneral.AgentX25, ClientStatusGeneral.AgentX26, ClientStatusGeneral.AgentX27, ClientStatusGeneral.AgentX28, ClientStatusGeneral.AgentX29, ClientStatusGeneral.AgentX30,
             ClientStatusGeneral.AgentX31, ClientStatusGeneral.AgentX32, ClientStatusGeneral.AgentX33, ClientStatusGeneral.AgentX34, ClientStatusGeneral.AgentX35, ClientStatusGeneral.AgentX36, ClientStatusGeneral.AgentX37, ClientStatusGeneral.AgentX38, ClientStatusGeneral.AgentX39, ClientStatusGeneral.AgentX40,
             ClientStatusGeneral.AgentX41, ClientStatusGeneral.AgentX42, ClientStatusGeneral.AgentX43, ClientStatusGeneral.AgentX44, ClientStatusGeneral.AgentX45, ClientStatusGeneral.AgentX46, ClientStatusGeneral.AgentX47, ClientStatusGeneral.AgentX48
         };
@@ -77,7 +76,7 @@ namespace TELDERIA.Server {
            ClientStatusGeneral.Online, ClientStatusGeneral.ReadyForChat, ClientStatusGeneral.Away, ClientStatusGeneral.Busy, ClientStatusGeneral.Invisible, ClientStatusGeneral.Offline,
            ClientStatusGeneral.AgentX01, ClientStatusGeneral.AgentX02, ClientStatusGeneral.AgentX03, ClientStatusGeneral.AgentX04, ClientStatusGeneral.AgentX05, ClientStatusGeneral.AgentX06, ClientStatusGeneral.AgentX07, ClientStatusGeneral.AgentX08, ClientStatusGeneral.AgentX09, ClientStatusGeneral.AgentX10,
            ClientStatusGeneral.AgentX11, ClientStatusGeneral.AgentX12, ClientStatusGeneral.AgentX13, ClientStatusGeneral.AgentX14, ClientStatusGeneral.AgentX15, ClientStatusGeneral.AgentX16, ClientStatusGeneral.AgentX17, ClientStatusGeneral.AgentX18, ClientStatusGeneral.AgentX19, ClientStatusGeneral.AgentX20,
-           ClientStatusGeneral.AgentX21, ClientStatusGeneral.AgentX22, ClientStatusGeneral.AgentX23, ClientStatusGeneral.AgentX24, ClientStatusGeneral.AgentX25, ClientStatusGeneral.AgentX26, ClientStatusGeneral.AgentX27, ClientStatusGeneral.AgentX28, ClientStatusGeneral.AgentX29, ClientStatusGeneral.AgentX20,
+           ClientStatusGeneral.AgentX21, ClientStatusGeneral.AgentX22, ClientStatusGeneral.AgentX23, ClientStatusGeneral.AgentX24, ClientStatusGeneral.AgentX25, ClientStatusGeneral.AgentX26, ClientStatusGeneral.AgentX27, ClientStatusGeneral.AgentX28, ClientStatusGeneral.AgentX29, ClientStatusGeneral.AgentX30,
            ClientStatusGeneral.AgentX31, ClientStatusGeneral.AgentX32, ClientStatusGeneral.AgentX33, ClientStatusGeneral.AgentX34, ClientStatusGeneral.AgentX35, ClientStatusGeneral.AgentX36, ClientStatusGeneral.AgentX37, ClientStatusGeneral.AgentX38, ClientStatusGeneral.AgentX39, ClientStatusGeneral.AgentX40,
            ClientStatusGeneral.AgentX41, ClientStatusGeneral.AgentX42, ClientStatusGeneral.AgentX43, ClientStatusGeneral.AgentX44, ClientStatusGeneral.AgentX45, ClientStatusGeneral.AgentX46, ClientStatusGeneral.AgentX47, ClientStatusGeneral.AgentX48
         };
@@ -90,7 +89,7 @@ namespace TELDERIA.Server {
             ClientStatusGeneral.NotAuthorized, ClientStatusGeneral.Offline, ClientStatusGeneral.Online, ClientStatusGeneral.Busy, ClientStatusGeneral.ReadyForChat, ClientStatusGeneral.Away, ClientStatusGeneral.Busy, ClientStatusGeneral.Invisible, ClientStatusGeneral.Undetermined,
             ClientStatusGeneral.AgentX01, ClientStatusGeneral.AgentX02, ClientStatusGeneral.AgentX03, ClientStatusGeneral.AgentX04, ClientStatusGeneral.AgentX05, ClientStatusGeneral.AgentX06, ClientStatusGeneral.AgentX07, ClientStatusGeneral.AgentX08, ClientStatusGeneral.AgentX09, ClientStatusGeneral.AgentX10,
             ClientStatusGeneral.AgentX11, ClientStatusGeneral.AgentX12, ClientStatusGeneral.AgentX13, ClientStatusGeneral.AgentX14, ClientStatusGeneral.AgentX15, ClientStatusGeneral.AgentX16, ClientStatusGeneral.AgentX17, ClientStatusGeneral.AgentX18, ClientStatusGeneral.AgentX19, ClientStatusGeneral.AgentX20,
-            ClientStatusGeneral.AgentX21, ClientStatusGeneral.AgentX22, ClientStatusGeneral.AgentX23, ClientStatusGeneral.AgentX24, ClientStatusGeneral.AgentX25, ClientStatusGeneral.AgentX26, ClientStatusGeneral.AgentX27, ClientStatusGeneral.AgentX28, ClientStatusGeneral.AgentX29, ClientStatusGeneral.AgentX20,
+            ClientStatusGeneral.AgentX21, ClientStatusGeneral.AgentX22, ClientStatusGeneral.AgentX23, ClientStatusGeneral.AgentX24, ClientStatusGeneral.AgentX25, ClientStatusGeneral.AgentX26, ClientStatusGeneral.AgentX27, ClientStatusGeneral.AgentX28, ClientStatusGeneral.AgentX29, ClientStatusGeneral.AgentX30,
             ClientStatusGeneral.AgentX31, ClientStatusGeneral.AgentX32, ClientStatusGeneral.AgentX33, ClientStatusGeneral.AgentX34, ClientStatusGeneral.AgentX35, ClientStatusGeneral.AgentX36, ClientStatusGeneral.AgentX37, ClientStatusGeneral.AgentX38, ClientStatusGeneral.AgentX39, ClientStatusGeneral.AgentX40,
             ClientStatusGeneral.AgentX41, ClientStatusGeneral.AgentX42, ClientStatusGeneral.AgentX43, ClientStatusGeneral.AgentX44, ClientStatusGeneral.AgentX45, ClientStatusGeneral.AgentX46, ClientStatusGeneral.AgentX47, ClientStatusGeneral.AgentX48
         };

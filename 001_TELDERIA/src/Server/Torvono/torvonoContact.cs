@@ -384,8 +384,7 @@ namespace TELDERIA.Server.Torvono
 			stats["status_11"] = Statuses.ClientStatusGeneral.AgentX27;
 			stats["status_14"] = Statuses.ClientStatusGeneral.AgentX28;
 			stats["status_48"] = Statuses.ClientStatusGeneral.AgentX29;
-			// "status_53" maps to AgentX20, the same value as "status_16".
-			stats["status_53"] = Statuses.ClientStatusGeneral.AgentX20;
+			stats["status_53"] = Statuses.ClientStatusGeneral.AgentX30;
 			stats["status_29"] = Statuses.ClientStatusGeneral.AgentX31;
 			stats["status_30"] = Statuses.ClientStatusGeneral.AgentX32;
 			stats["status_32"] = Statuses.ClientStatusGeneral.AgentX33;

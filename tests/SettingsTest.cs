@@ -85,6 +85,12 @@ namespace Tests
                 again.Expect("[textBoxASQuestion: two and two?]");
                 again.Expect("[textBoxASAnswer: four]");
             }
+
+            // A settings file that cannot be read leaves the defaults, and the app starts with its accounts.
+            string file = System.IO.Directory.GetFiles(device.Storage, "Settings.dat", System.IO.SearchOption.AllDirectories).Single();
+            System.IO.File.WriteAllBytes(file, new byte[] { 2, 1 });
+            using (var third = new Device(servers, device.Storage))
+                third.Expect("pivot: <ann@mail.test>");
         }
 
         // Cancel leaves the general settings as they were.

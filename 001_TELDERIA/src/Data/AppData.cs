@@ -79,7 +79,7 @@ namespace TELDERIA.Data
                 if (!IsAppDataLoaded)
                 {
                     // The flag is set before the read, so a failed read is not retried; settings
-                    // and statistics then stay null.
+                    // and statistics then start from their defaults, as when the files are missing.
                     IsAppDataLoaded = true;
                     AppStorage.Initialize();
                     try
@@ -98,7 +98,8 @@ namespace TELDERIA.Data
                     }
                     catch (Exception)
                     {
-                        // ignored
+                        appDataSettings = appDataSettings ?? new AppSettings { ColorScheme = AppScheme.Schemes.Default };
+                        appDataStatistics = appDataStatistics ?? new AppStatistics();
                     }
                 }
             }

@@ -135,9 +135,7 @@ namespace TELDERIA.Data
 
             Write(src.UniqueIdentifier);
             Write((int)src.Flags);
-            // This writes the scheme from the global AppData settings, not from src, so it records
-            // the current scheme even when src is a different AppSettings instance.
-            Write((int)AppData.Instance.Settings.ColorScheme);
+            Write((int)src.ColorScheme);
             Write((int)src.PreviousScheme);
             // DateTimes are stored as raw Ticks (Int64). Kind is not stored, so local and UTC
             // values read back the same way.

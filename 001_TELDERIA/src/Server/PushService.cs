@@ -20,7 +20,7 @@ namespace TELDERIA.Server {
         private const String PushServiceKnownHostsFile = "PushKnownUrls.dat";
         private const String NotificationChannelName = "telderia.push.channel";
 
-        private static readonly DataContractSerializer KnownHostSerializer = new DataContractSerializer(typeof(List<Uri>));
+        private static readonly DataContractSerializer KnownHostSerializer = new DataContractSerializer(typeof(ObservableCollection<Uri>));
         private static HttpNotificationChannel CurrentChannel;
         private static ObservableCollection<Uri> knownUrls;
                 

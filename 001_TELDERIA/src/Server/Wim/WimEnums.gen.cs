@@ -467,8 +467,8 @@ namespace TELDERIA.Server.Wim
           /// <summary>[JsonName("morningmist")]</summary>
           [JsonName("morningmist")]
           Morningmist,
-          /// <summary>[JsonName("")]</summary>
-          [JsonName("")]
+          /// <summary>[JsonName("pitchblack")]</summary>
+          [JsonName("pitchblack")]
           Pitchblack,
           /// <summary>[JsonName("bubblegum")]</summary>
           [JsonName("bubblegum")]

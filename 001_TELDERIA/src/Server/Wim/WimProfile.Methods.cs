@@ -352,11 +352,10 @@ namespace TELDERIA.Server.Wim
 					return;
 				}
 
-				// The contacts string is escaped once more here, so entries that are already
-				// escaped, as in the example, reach the server escaped twice.
+				// The contacts string comes escaped, as in the example, and goes out as it is.
 				string u = string.Format(
 					"{0}presence/get?f={1}&k={2}&aimsid={3}&t={4}&presenceIcon=1&friendly=1",
-					Owner.bun, btz, btx, Owner.SessionState.data.aimsid, Uri.EscapeDataString(contacts)
+					Owner.bun, btz, btx, Owner.SessionState.data.aimsid, contacts
 				);
 
 				base.InvokeGet(u, tag);

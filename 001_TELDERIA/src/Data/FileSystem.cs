@@ -86,7 +86,9 @@ namespace TELDERIA.Data
                     str2 = rootDirs[index];
                     string path = str2;
                     TELDERIA.Server.ProfileBase profile2 = AppData.Instance.Profiles.FirstOrDefault<TELDERIA.Server.ProfileBase>((TELDERIA.Server.ProfileBase a) => string.Equals(Uri.EscapeDataString(a.Login), path, StringComparison.InvariantCultureIgnoreCase));
-                    if (profile2 != null)
+                    // A folder without Contacts.dat has nothing to move and is passed over, so it
+                    // does not stop the folders after it.
+                    if (profile2 != null && storage.FileExists(path + "/Contacts.dat"))
                     {
                         // This runs after the folder moves so the target profile folder may
                         // already exist; if it does not, it is created first.

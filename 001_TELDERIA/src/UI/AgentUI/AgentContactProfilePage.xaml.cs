@@ -93,11 +93,11 @@ namespace TELDERIA.UI
             {
                 // Phone-only contacts get no application bar at all, since none of the list
                 // actions below are offered for them.
-                if (Contact.IsPhone)
+                if (groupContact.IsPhone)
                 {
                     ApplicationBar.IsVisible = false;
                 }
-                else if(Contact.IsChat)
+                else if(groupContact.IsChat)
                 {
                     ApplicationBar.Mode = ApplicationBarMode.Minimized;
                     ApplicationBar.IsMenuEnabled = true;
@@ -215,6 +215,7 @@ namespace TELDERIA.UI
                 {
                     Helper.Navigate.MainPage(this);
                 }
+                return;
             }
 
             // Removed again in OnNavigatedFrom so a page left on the back stack does not keep
@@ -310,6 +311,7 @@ namespace TELDERIA.UI
                             // when these using blocks end, before the dispatched lambda runs.
                             var memory = new MemoryStream();
                             stream.CopyTo(memory);
+                            memory.Seek(0, SeekOrigin.Begin);
 
                             // BitmapImage must be created and assigned on the UI thread.
                             Dispatcher.BeginInvoke(() =>
@@ -450,6 +452,7 @@ namespace TELDERIA.UI
                     }
                     else
                     {
+                        Contact.ExtendedInfoLoaded -= OnContactInfoLoaded;
                         Contact.ExtendedInfoLoaded += OnContactInfoLoaded;
                         
                         searchOpId = Profile.GetInfoOperation(Contact);
@@ -543,6 +546,7 @@ namespace TELDERIA.UI
                     ValueId.Text = Wim_Id;
                     panelMicroblog.Visibility = Visibility.Collapsed;
 
+                    Profile.ContactDataLoaded -= OnSearched;
                     Profile.ContactDataLoaded += OnSearched;
                     
                     searchOpId = Profile.GetInfoOperation(Wim_Id);
@@ -638,12 +642,21 @@ namespace TELDERIA.UI
                 Contact.ExtendedInfoLoaded -= OnContactInfoLoaded;
             }
 
-            if (isChat)
+            // A page left for want of a profile (OnNavigatedTo) has nothing to release on it.
+            if (isChat && Profile != null)
             {
                 Profile.MicroblogUpdated -= OnMicroblogLoaded;
             }
 
-            Profile.ContactDataLoaded -= OnSearched;
+            if (Profile != null)
+            {
+                Profile.ContactDataLoaded -= OnSearched;
+            }
+
+            if (groupBase != null)
+            {
+                groupBase.PropertyChanged -= OnGroupNameChanged;
+            }
 
             ProfileBase.ProfileModified -= OnProfileModified;
             base.OnNavigatedFrom(e);

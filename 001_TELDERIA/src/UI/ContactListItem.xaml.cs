@@ -110,12 +110,24 @@ namespace TELDERIA.UI
                               Foreground = AppResources.UiScheme.HeaderForeground,
                               VerticalAlignment = VerticalAlignment.Top
                           };
-            AppData.Instance.Settings.PropertyChanged += OnSettingsPropertyChanged;
             MouseLeftButtonDown += (sender, e) => Helper.PlayTilePressStoryboard(this);
             MouseLeftButtonUp += (sender, e) => Helper.PlayTileReleaseStoryboard(this);
             MouseLeave += (sender, e) => Helper.PlayTileReleaseStoryboard(this);
             Tap += OnTap;
-            AppResources.Instance.PropertyChanged += OnResourcesPropertyChanged;
+            // The settings and resources hold the item only while it is shown; shown again, it
+            // takes up the scheme and the avatar setting it may have missed.
+            Loaded += (sender, e) =>
+            {
+                AppData.Instance.Settings.PropertyChanged += OnSettingsPropertyChanged;
+                AppResources.Instance.PropertyChanged += OnResourcesPropertyChanged;
+                OnResourcesPropertyChanged(this, new PropertyChangedEventArgs("Scheme"));
+                InvalidateMeasure();
+            };
+            Unloaded += (sender, e) =>
+            {
+                AppData.Instance.Settings.PropertyChanged -= OnSettingsPropertyChanged;
+                AppResources.Instance.PropertyChanged -= OnResourcesPropertyChanged;
+            };
         }
 
         private void OnTap(object sender, System.Windows.Input.GestureEventArgs e)
@@ -265,7 +277,8 @@ namespace TELDERIA.UI
 
         protected override Size ArrangeOverride(Size finalSize)
         {
-            if (contactList == null) return new Size(finalSize.Width, ItemHeight);
+            // Measure adds no children until the list is found and a contact is set.
+            if (contactList == null || Contact == null) return new Size(finalSize.Width, ItemHeight);
 
             // When the isScrolling value cached by measure is true, these children were not added,
             // and some may never have been created. Arranging them would fail.
@@ -373,7 +386,7 @@ namespace TELDERIA.UI
             var group = contact.GetGroup(false);
             // Most actions are enabled only while the contact's profile is online. Visibility is
             // decided separately below.
-            var isOnline = contact.Profile.State == ClientState.Online;
+            var isOnline = contact.Profile != null && contact.Profile.State == ClientState.Online;
             contactInfoItem.IsEnabled = isOnline;
             removeItem.IsEnabled = isOnline;
             closeChatItem.Visibility = AppData.Instance.OpenChats.Contains(contact) ? Visibility.Visible : Visibility.Collapsed;

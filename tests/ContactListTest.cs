@@ -70,5 +70,38 @@ namespace Tests
                 : (((TextBlock)c).TextDecorations == TextDecorations.Underline ? "link " : "") + ((TextBlock)c).Text).ToArray();
             Assert.Equal(new[] { "hi ", "smile :)", " see ", "link www.pics.test/a", ".. or ", "http://[x", " now" }, parts);
         }
+
+        [Fact]
+        public void AnOutgoingBubbleTakesTheDeliveredColoursOnceItsMessageIsDelivered()
+        {
+            var bob = Contact(new WimProfile { Login = "ann@mail.test" }, "bob", Statuses.ClientStatusGeneral.Online);
+            var sent = new TELDERIA.Server.TorvonoInstantMessage(bob, bob, 0, DateTime.Now, "hi", InstantMessageFlags.Outgoing, 7);
+            var group = new InstantMessagesGroup();
+            group.Add(sent);
+            var item = new ChatItem { Messages = group };
+            item.Measure(new Size(480, 800));
+            Assert.Same(AppResources.UiScheme.ChatItem.Delivering, item.Scheme);
+
+            sent.DeliveryStatus = TELDERIA.Server.Torvono.TorvonoProfile.TORVONO_CS_MESSAGE_ACK_STATUS.MESSAGE_DELIVERED;
+            Phone.WaitFor(() => item.Scheme == AppResources.UiScheme.ChatItem.Outgoing);
+        }
+
+        // A list or chat item that is made and dropped is not kept by the frame, the settings or the resources.
+        [Fact]
+        public void ItemsThatAreDroppedAreNotKept()
+        {
+            WeakReference chatItem = Made(() => new ChatItem()), listItem = Made(() => new ContactListItem());
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            GC.Collect();
+            Assert.False(chatItem.IsAlive);
+            Assert.False(listItem.IsAlive);
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        static WeakReference Made(Func<object> make)
+        {
+            return new WeakReference(make());
+        }
     }
 }

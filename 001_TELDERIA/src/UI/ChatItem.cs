@@ -52,6 +52,9 @@ namespace TELDERIA.UI
 		Polygon _polyIncoming, _polyOutgoing;
 		TextBlock _dateTime;
 		Dictionary<UIElement, Rect> _allrects = new Dictionary<UIElement, Rect>();
+		// Handlers that a measure hangs on file transfers: the next measure, or the item's unloading,
+		// takes them off, so that the transfers keep no old panels or items.
+		List<Action> _detach = new List<Action>();
 		#endregion
 
 		#region Ctor
@@ -79,8 +82,19 @@ namespace TELDERIA.UI
 			PhoneApplicationFrame rootFrame = (Application.Current.RootVisual as PhoneApplicationFrame);
 			if (rootFrame != null)
 			{
-				rootFrame.OrientationChanged += new EventHandler<OrientationChangedEventArgs>(ChatItem_OrientationChanged);
 				_pageOrientation = rootFrame.Orientation;
+				// The frame holds the item only while it is shown; shown again, it takes up the
+				// orientation it missed.
+				Loaded += (sender, e) =>
+				{
+					rootFrame.OrientationChanged += new EventHandler<OrientationChangedEventArgs>(ChatItem_OrientationChanged);
+					ChatItem_OrientationChanged(rootFrame, new OrientationChangedEventArgs(rootFrame.Orientation));
+				};
+				Unloaded += (sender, e) =>
+				{
+					rootFrame.OrientationChanged -= ChatItem_OrientationChanged;
+					Detach();
+				};
 			}
 
 			var contextMenu = new ContextMenu();
@@ -205,8 +219,17 @@ namespace TELDERIA.UI
 		#endregion
 
 		#region Private Members
+		void Detach()
+		{
+			foreach (Action detach in _detach)
+				detach();
+			_detach.Clear();
+		}
+
 		void Reset()
 		{
+			// The bubble's colours are picked again: the last message may have been delivered since.
+			_scheme = null;
 			this._allrects.Clear();
 			this.Children.Clear();
 			this._canvas.Children.Clear();
@@ -258,6 +281,7 @@ namespace TELDERIA.UI
 			base.Children.Clear();
 			this._allrects.Clear();
 			this._canvas.Children.Clear();
+			Detach();
 			if ((Messages[0].Flags & InstantMessageFlags.StickersOnly) != 0)
 				return Size.Empty;
 			Size lineSize = availableSize;
@@ -435,7 +459,8 @@ namespace TELDERIA.UI
 					src = vm.Bitmap;
 				}
 				else
-					upload.ThumbCreated += (obj, ea) => Dispatcher.BeginInvoke(() =>
+				{
+					EventHandler<EventArgs> thumbCreated = (obj, ea) => Dispatcher.BeginInvoke(() =>
 					{
 						var thumbUri = Data.ViewModel.ImageViewModel.ImageByUriCache(new Uri(upload.ThumbLocation, UriKind.RelativeOrAbsolute));
 						thumbUri.BeginLoading();
@@ -443,6 +468,9 @@ namespace TELDERIA.UI
 
 						img.Source = thumbUri.Bitmap;
 					});
+					upload.ThumbCreated += thumbCreated;
+					_detach.Add(() => upload.ThumbCreated -= thumbCreated);
+				}
 
 				img.Source = src;
 
@@ -474,20 +502,23 @@ namespace TELDERIA.UI
 				pnlCancelled.Width = 192;
 				pnlCancelled.Measure(availableSize);
 
-				upload.Failed += new EventHandler<UploadFailedEventArgs>((object failObj, UploadFailedEventArgs failEa) => Dispatcher.BeginInvoke(() =>
+				var failed = new EventHandler<UploadFailedEventArgs>((object failObj, UploadFailedEventArgs failEa) => Dispatcher.BeginInvoke(() =>
 					{
 						pnlFailed.Visibility = Visibility.Visible;
 						pnl.Visibility = Visibility.Collapsed;
 						pnlCancelled.Visibility = Visibility.Collapsed;
 						InvalidateArrange();
 					}));
-				upload.Cancelled += new EventHandler<EventArgs>((object cancelObj, EventArgs cancelEa) => Dispatcher.BeginInvoke(() =>
+				var cancelled = new EventHandler<EventArgs>((object cancelObj, EventArgs cancelEa) => Dispatcher.BeginInvoke(() =>
 						{
 							pnlCancelled.Visibility = Visibility.Visible;
 							pnl.Visibility = Visibility.Collapsed;
 							pnlFailed.Visibility = Visibility.Collapsed;
 							InvalidateArrange();
 						}));
+				upload.Failed += failed;
+				upload.Cancelled += cancelled;
+				_detach.Add(() => { upload.Failed -= failed; upload.Cancelled -= cancelled; });
 
 				EventHandler<EventArgs> retryClicked = (retryObj, retryEa) =>
 					{
@@ -533,7 +564,7 @@ namespace TELDERIA.UI
 					Source = download.Thumbnail
 				};
 				bool arrangeRequested = false;
-				download.ImageProgress += new EventHandler<DataEventArgs<double>>((obj, ea) =>
+				var imageProgress = new EventHandler<DataEventArgs<double>>((obj, ea) =>
 				{
 					// Only the first progress event queues an arrange; later ones do nothing.
 					if (!arrangeRequested)
@@ -542,6 +573,8 @@ namespace TELDERIA.UI
 						arrangeRequested = true;
 					}
 				});
+				download.ImageProgress += imageProgress;
+				_detach.Add(() => download.ImageProgress -= imageProgress);
 				img.Tag = download;
 				img.Tap += new EventHandler<System.Windows.Input.GestureEventArgs>(LinkedImage_Tap);
 				this._canvas.Children.Add(img);
@@ -556,12 +589,14 @@ namespace TELDERIA.UI
 				pnl.FileDownloadInfo = download;
 				pnl.UpdateControlsToState();
 
-				download.TextChanged += new EventHandler<EventArgs>((obj, ea) => Dispatcher.BeginInvoke(() =>
+				var textChanged = new EventHandler<EventArgs>((obj, ea) => Dispatcher.BeginInvoke(() =>
 					{
 						img.Source = download.Thumbnail;
 						pnl.UpdateControlsToState();
 						InvalidateArrange();
 					}));
+				download.TextChanged += textChanged;
+				_detach.Add(() => download.TextChanged -= textChanged);
 
 				var pnlFailed = new FileTransferFailedPanel();
 				pnlFailed.Visibility = (download.HasError && !download.IsLinkOnly) ? Visibility.Visible : Visibility.Collapsed;
@@ -569,13 +604,15 @@ namespace TELDERIA.UI
 				pnlFailed.Width = 192;
 				pnlFailed.Measure(availableSize);
 
-				download.ImageError += new EventHandler<EventArgs>((object failObj, EventArgs failEa) => Dispatcher.BeginInvoke(() =>
+				var imageError = new EventHandler<EventArgs>((object failObj, EventArgs failEa) => Dispatcher.BeginInvoke(() =>
 					{
 						pnl.Visibility = Visibility.Collapsed;
 						pnlFailed.Visibility = Visibility.Visible;
 						pnlFailed.InvalidateArrange();
 						InvalidateArrange();
 					}));
+				download.ImageError += imageError;
+				_detach.Add(() => download.ImageError -= imageError);
 
 				EventHandler<EventArgs> retryClicked = (retryObj, retryEa) =>
 					{

@@ -63,6 +63,12 @@ namespace Tests
             device.Expect("== /Core;component/UI/IcqUI/AttachPhoneNumberStep1Page.xaml");
             device.Send("type PhoneNumber 5550001111", "tap Continue");
             device.Expect("Waiting for the SMS code sent to +15550001111");
+            string code = servers.Wim.GetSmsCode("15550001111");
+            device.Send("type SmsCode " + (code == "111111" ? "222222" : "111111"), "tap Continue");
+            device.Expect("[message box] Agent: Incorrect SMS code.");
+            device.Expect("== /Core;component/UI/IcqUI/AttachPhoneNumberStep1Page.xaml");
+            device.Send("tap Continue");
+            device.Expect("Waiting for the SMS code sent to +15550001111");
             device.Send("type SmsCode " + servers.Wim.GetSmsCode("15550001111"), "tap Continue");
             device.Expect("[message box] Agent: Phone number 15550001111 is now attached to ann@mail.test.");
             Assert.Equal("15550001111", servers.Wim.GetPhone("ann@mail.test"));

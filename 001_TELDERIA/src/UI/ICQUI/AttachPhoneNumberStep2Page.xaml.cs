@@ -157,9 +157,9 @@ namespace TELDERIA.UI
 
             this.Dispatcher.BeginInvoke(() =>
             {
-                // Only outcomes that end the flow go back to step 1, which shows the message; any
-                // other result just re-enables input here.
-                if (d.Data == AttachPhoneNumberResult.AlreadyAttached || d.Data == AttachPhoneNumberResult.Success)
+                // Every outcome goes back to step 1, which shows its message (a wrong code or a
+                // network error asks there for a new code); no result just re-enables input here.
+                if (d.Data != AttachPhoneNumberResult.None)
                 {
                     AttachPhoneNumberStep1Page.Step2Result = d.Data;
                     this.NavigationService.GoBack();
